@@ -1,0 +1,28 @@
+using UnityEngine;
+using DG.Tweening;
+
+using Engine;
+using Engine.Common;
+using Engine.Networking;
+using Engine.Framework;
+using Engine.Platform.Unity.NGUI;
+using Engine.Platform.Unity.NGUI.Dialog;
+using Engine.Extension;
+
+
+using Game.Model;
+using Game.Model.MasterModel;
+
+namespace Game.Bacon.Map
+{
+	public class EventRouteBgTransition : MainRouteBgTransition
+	{
+		/// <summary>
+		/// Same transitions as the main route. Only the portrait's focused offset changes.
+		/// </summary>
+		public EventRouteBgTransition(UIPanel panel, Transform bgContainer, Transform transform, GameObject _portrait) : base(panel, bgContainer, transform, _portrait)
+		{
+				this._height = 100.0f;
+		}
+	}
+}

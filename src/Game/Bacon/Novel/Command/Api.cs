@@ -1,0 +1,13 @@
+using Elranix;
+
+using Game.Bacon.Home;
+using Game.Bacon.Main;
+
+namespace Game.Bacon.Novel.Command {
+  public class Api : NovelBaseCommand{
+    public Api(INovelInterprenterAccessor accessor) : base(accessor) { }
+
+    public override void Execute(Process process, ArgsStack args) {
+    }
+  }
+}

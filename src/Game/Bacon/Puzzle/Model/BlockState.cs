@@ -1,0 +1,18 @@
+namespace Game.Bacon.Puzzle.Model
+{
+    /// <summary>
+    /// A block's stage in the swap, match, clear and refill cycle.
+    /// </summary>
+    public enum BlockState
+    {
+        Wait,
+        Move,
+        Change,
+        Match,
+        Burst,
+        Remove,
+        Destroy,
+        Fall,
+        Generate,
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Game.Bacon.Puzzle.Model
+{
+	#region ItemReiryoku
+	// データ構造
+	#endregion
+
+	/// <summary>
+	/// ドロップアイテム
+	/// </summary>
+	public class DropItemModel
+	{
+		public ItemRarity rarity;
+		public int count;
+	}
+}
