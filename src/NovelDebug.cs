@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Engine.Common;
-using Engine.Debug;
 using Engine.Platform.Unity.Asset;
 
 using Game;

@@ -139,7 +139,7 @@ namespace Elranix
             AddCommand("goto", new Goto(new InterpreterAccessor(this)));
             AddCommand("wait", new Wait(new InterpreterAccessor(this)));
             AddCommand("trigger", new Trigger(new InterpreterAccessor(this)));
-            AddCommand("console", new Console(new InterpreterAccessor(this)));
+            AddCommand("console", new Elranix.Command.Console(new InterpreterAccessor(this)));
             AddCommand("dump", new Dump(new InterpreterAccessor(this)));
 
             // Runs last so subclasses can register extra commands after the built-ins;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Game.Bacon.View;
 using Game.Manager;
 using Game.Model;
-using Game.Platform;
 using ModelSuite;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.Asset;

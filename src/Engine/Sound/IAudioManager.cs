@@ -26,7 +26,7 @@ namespace Engine.Sound
         /// se_asset is taken as object, so the caller decides the asset type the implementation
         /// accepts.
         /// </summary>
-        void RegistSE(string key, object se_asset, float defeault_volume, System.Action oncomplete);
+        void RegistSE(string key, object se_asset, float defeault_volume = 1.0f, System.Action oncomplete = null);
         void UnloadSE(string key);
         void UnloadSEAll();
         /// <summary>
@@ -45,25 +45,25 @@ namespace Engine.Sound
         // --------------------------------------------------------
 		// Key指定選択式
 		// --------------------------------------------------------
-        void PlayBGM(string bgm, float volume);
+        void PlayBGM(string bgm, float volume = 1.0f);
 		/// <summary>
 		/// The ducking argument lowers other audio while the jingle plays.
 		/// </summary>
 		void PlayJingle(string jingle, float volume, float ducking);
         void PlayVoice(string vo);
-        void PlayVoice(string voice, float volume, float ducking);
+        void PlayVoice(string voice, float volume, float ducking = 1.0f);
 
         void PlaySE(string se);
         /// <summary>
         /// limitation caps how many copies of the same SE may sound at once.
         /// </summary>
-        void PlaySE(string se, float volume, int limitation, bool loop, float duration);
+        void PlaySE(string se, float volume, int limitation, bool loop, float duration = 0.0f);
         void PlayInstantSE(string se);
 
 		/// <summary>
 		/// Every Stop call takes a fade duration, so stopping can be gradual rather than cut off.
 		/// </summary>
-		void StopBGM(float duration);
+		void StopBGM(float duration = 0.0f);
 		void StopJingle(float duration);
         void StopSE(float duration);
 		void StopSE(string se, float duration);

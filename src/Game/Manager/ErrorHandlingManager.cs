@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Game.Url;
 using Engine.Common;
 using ModelSuite;
 using LitJson;
 using System;
-using Game.Api.Master;
 using Game.Bacon.View;
 
 namespace Game.Manager {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SceneSuite;
-using Game.Api.Buy;
 using Game.Model;
 using TapjoyUnity;
 using MATSDK;

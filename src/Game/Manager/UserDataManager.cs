@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Game.Api;
-using Game.Api.Profile;
 using ModelSuite;
 using Game.Model;
 using LitJson;

@@ -1,6 +1,6 @@
 using Engine.Common;
 using Game.Manager;
-using MasterModel;
+using static Game.Model.MasterModel;
 using System.Collections.Generic;
 
 namespace Game.Model

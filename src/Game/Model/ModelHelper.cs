@@ -4,7 +4,7 @@ using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Bacon.View;
 using Game.Manager;
-using MasterModel;
+using static Game.Model.MasterModel;
 using SceneSuite;
 using System.Collections;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using Game.Bacon.Puzzle.Model;
 using System.Collections.Generic;
 using Game.Model.Work;
-using MasterModel;
+using static Game.Model.MasterModel;
 using ModelSuite;
 
 namespace Game.Model

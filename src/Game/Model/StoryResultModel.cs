@@ -1,5 +1,5 @@
 using Engine.Common;
-using MasterModel;
+using static Game.Model.MasterModel;
 using ModelSuite;
 
 namespace Game.Model

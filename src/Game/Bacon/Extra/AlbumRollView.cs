@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Engine.Common;
 using Engine.Platform.Unity;
-using Engine.UI;
 using Game.Model;
 using UnityEngine;
 

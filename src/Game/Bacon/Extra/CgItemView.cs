@@ -1,5 +1,4 @@
 using System;
-using Engine.Adapter;
 using Engine.Common;
 using Engine.Platform.Unity.Asset;
 using UnityEngine;

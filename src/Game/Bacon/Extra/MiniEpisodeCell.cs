@@ -2,7 +2,7 @@ using System;
 using Engine.Common;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Model;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 using UnityEngine;
 
 namespace Game.Bacon.Extra

@@ -4,7 +4,7 @@ using Engine.Common;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI.ListView;
 using Game.Bacon.View;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 using UnityEngine;
 
 namespace Game.Bacon.Extra

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Engine.Common;
 using Game.Manager;
 using Engine.Platform.Unity;
-using Game.Model.MasterModel;
 using UnityEngine;
 
 namespace Game.Bacon.Extra

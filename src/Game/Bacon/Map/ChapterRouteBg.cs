@@ -1,6 +1,5 @@
 using Engine.Common;
 using Engine.Platform.Unity;
-using Engine.UI.Unity;
 using Game.Manager;
 using Game.Model;
 using UnityEngine;

@@ -6,7 +6,6 @@ using UnityEngine;
 using Engine.Common;
 using Engine.Platform.Unity;
 using Game.Model;
-using Game.Model.MasterModel;
 
 namespace Game.Bacon.Map
 {

@@ -6,7 +6,6 @@ using Engine.Common;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Sound;
-using Engine.UI;
 using Game.Bacon.Sound;
 using Game.Bacon.View;
 using Game.Model;
@@ -114,7 +113,7 @@ namespace Game.Bacon.Map
             return i % _routeList.Count;
         }
 
-        public void Init(ChapterMapView scene, string target_character_id, Dictionary<string, RouteNodeModel> routes, StoryAnchorInfoModel current, Type bg_transition_type)
+        public void Init(ChapterMapView scene, string target_character_id, Dictionary<string, RouteNodeModel> routes, StoryAnchorInfoModel current, System.Type bg_transition_type)
         {
             _leftArrow.enabled = false;
             _rightArrow.enabled = false;
@@ -335,7 +334,7 @@ namespace Game.Bacon.Map
             }
         }
 
-        public IEnumerator FocusCurrentRouteTransition(bool instant)
+        public IEnumerator FocusCurrentRouteTransition(bool instant = false)
         {
             _leftArrow.gameObject.SetActive(false);
             _rightArrow.gameObject.SetActive(false);
@@ -364,7 +363,7 @@ namespace Game.Bacon.Map
             }
         }
 
-        public IEnumerator BlurCurrentRouteTransition(bool instant)
+        public IEnumerator BlurCurrentRouteTransition(bool instant = false)
         {
             _leftArrow.gameObject.SetActive(true);
             _rightArrow.gameObject.SetActive(true);
@@ -385,7 +384,7 @@ namespace Game.Bacon.Map
             }
         }
 
-        public IEnumerator OpenAllRouteTransition(bool instant)
+        public IEnumerator OpenAllRouteTransition(bool instant = false)
         {
             _leftArrow.gameObject.SetActive(true);
             _rightArrow.gameObject.SetActive(true);
@@ -406,7 +405,7 @@ namespace Game.Bacon.Map
             }
         }
 
-        public IEnumerator CloseAllRouteTransition(bool instant)
+        public IEnumerator CloseAllRouteTransition(bool instant = false)
         {
             _leftArrow.gameObject.SetActive(false);
             _rightArrow.gameObject.SetActive(false);

@@ -1,7 +1,6 @@
-using Engine.Assets;
 using Engine.Common;
 using Game.Model;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 using UnityEngine;
 
 namespace Game.Bacon.Map

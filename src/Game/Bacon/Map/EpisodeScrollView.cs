@@ -7,18 +7,11 @@ using UnityEngine;
 using DG.Tweening;
 
 using Engine.Common;
-using Engine.ApplicationCore;
-using Engine.Extension;
-using Engine.Framework;
-using Engine.Networking;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 
 using Game.Bacon.View;
-using Game.Bacon.Widget;
-using Game.Bacon.Shop;
-using Game.Bacon.FlatBurger;
 using Game.Bacon.Novel;
 using Game.Model;
 
@@ -31,7 +24,7 @@ namespace Game.Bacon.Map
         [SerializeField] private       UILabel   _chapterTitle;
 				private  List<EpisodeRouteView>  _routeList;
 
-		public void Init(EpisodeMapView scene, RouteNodeModel route, List<ChapterNodeModel> chapter_list, Type layout_type)
+		public void Init(EpisodeMapView scene, RouteNodeModel route, List<ChapterNodeModel> chapter_list, System.Type layout_type)
 		{
 				this._routeList = new List<EpisodeRouteView>();
 

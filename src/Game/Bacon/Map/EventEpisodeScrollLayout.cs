@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using Engine.Common;
-using Engine.ApplicationCore;
-using Engine.Extension;
-using Engine.Framework;
-using Engine.Networking;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;

@@ -4,18 +4,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Engine.Common;
-using Engine.ApplicationCore;
-using Engine.Extension;
-using Engine.Framework;
-using Engine.Networking;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 
 using Game.Model;
-using Game.Model.MasterModel;
-using Game.Bacon.Widget;
-using Game.Bacon.FlatBurger;
+using static Game.Model.MasterModel;
 
 namespace Game.Bacon.Map
 {

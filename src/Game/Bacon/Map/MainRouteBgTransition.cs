@@ -3,15 +3,11 @@ using DG.Tweening;
 
 using Engine;
 using Engine.Common;
-using Engine.Networking;
-using Engine.Framework;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
-using Engine.Extension;
 
 
 using Game.Model;
-using Game.Model.MasterModel;
 
 namespace Game.Bacon.Map
 {

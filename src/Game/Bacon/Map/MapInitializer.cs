@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 
 using Engine.Common;
-using Engine.ApplicationCore;
-using Engine.Framework;
-using Engine.Networking;
 
 using Game.Model;
-using Game.Bacon.FlatBurger;
 using Game.Bacon.Novel;
 using Game.Bacon.View;
-using Game.Bacon.Widget;
 
 namespace Game.Bacon.Map
 {

@@ -1,17 +1,11 @@
 using UnityEngine;
 using DG.Tweening;
 using Engine.Common;
-using Engine.Networking;
-using Engine.Framework;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
-using Engine.Extension;
 
 using Game.Model;
 using Game.Bacon.Novel;
-using Game.Bacon.Widget;
-using Game.Bacon.Shop;
-using Game.Bacon.FlatBurger;
 
 namespace Game.Bacon.Map
 {

@@ -128,7 +128,7 @@ namespace Game.Bacon.Puzzle {
 					var bc = list[i];
 					if(bc.state == BlockState.Wait) {
 						bc.SetState(BlockState.Match);
-						bc.MatchBlock();
+						bc.MatchBlock(new MatchDescription(bc.type, MatchType.Normal, bc));
 					}
 				}
 			}
@@ -142,7 +142,7 @@ namespace Game.Bacon.Puzzle {
 			var bc = puzzle.blocks[x][y];
 			if(bc.state == BlockState.Wait) {
 				bc.SetState(BlockState.Match);
-				bc.MatchBlock();
+				bc.MatchBlock(new MatchDescription(bc.type, MatchType.Normal, bc));
 			}
 		}
 

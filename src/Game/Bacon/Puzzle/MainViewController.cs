@@ -5,11 +5,9 @@ namespace Game.Bacon.Puzzle
 {
 	using View;
 	using Model;
-	using Definition;
 	using Common;
 	using Sound;
 	using Type;
-	using Util;
 	using Utility;
 
 	/// <summary>
@@ -145,7 +143,7 @@ namespace Game.Bacon.Puzzle
 
 			chibiTheater.PuzzleStart();
 
-			PuzzleManager<SoundManager>.instance.PlaySE(SEType.Start, limit: 1, force: false, ignoreMilliSec: 0.1f);
+			PuzzleManager<SoundManager>.instance.PlaySE(SEType.Start, 1, false, 0.1f);
 
 			mainView.SetPauseEnabled(true);
         }
@@ -157,7 +155,7 @@ namespace Game.Bacon.Puzzle
 			mainView.CountDownStop();
 			mainView.SetFever(false);
 
-			PuzzleManager<SoundManager>.instance.PlaySE(SEType.End, limit: 1, force: false, ignoreMilliSec: 0.1f);
+			PuzzleManager<SoundManager>.instance.PlaySE(SEType.End, 1, false, 0.1f);
 
 			yield return StartCoroutine(mainView.TimeUpAnimation());
 		}
@@ -171,7 +169,7 @@ namespace Game.Bacon.Puzzle
 
 			chibiTheater.PuzzleEnd();
 
-			PuzzleManager<SoundManager>.instance.PlaySE(SEType.End, limit: 1, force: false, ignoreMilliSec: 0.1f);
+			PuzzleManager<SoundManager>.instance.PlaySE(SEType.End, 1, false, 0.1f);
 
 			yield break;
 		}
@@ -186,7 +184,7 @@ namespace Game.Bacon.Puzzle
 			// timer.
 			_stageResult.feverNum++;
 
-			PuzzleManager<SoundManager>.instance.PlaySE(SEType.FeverStart, limit: 1, force: false, ignoreMilliSec: 0.1f);
+			PuzzleManager<SoundManager>.instance.PlaySE(SEType.FeverStart, 1, false, 0.1f);
 		}
 
 		private void FeverEnd()
@@ -215,12 +213,12 @@ namespace Game.Bacon.Puzzle
 			mainView.CountDownStart();
 			chibiTheater.CountDownStart();
 
-			PuzzleManager<SoundManager>.instance.PlaySE(SEType.CountDown, limit: 1, force: false, ignoreMilliSec: 0.1f);
+			PuzzleManager<SoundManager>.instance.PlaySE(SEType.CountDown, 1, false, 0.1f);
 		}
 
 		private void CountDown()
 		{
-			PuzzleManager<SoundManager>.instance.PlaySE(SEType.CountDown, limit: 1, force: false, ignoreMilliSec: 0.1f);
+			PuzzleManager<SoundManager>.instance.PlaySE(SEType.CountDown, 1, false, 0.1f);
 		}
 
 		private void StateChange()

@@ -1,5 +1,4 @@
 using System;
-using Engine.Netowrk.Api.Sakura.Shop.Rest;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using UnityEngine;

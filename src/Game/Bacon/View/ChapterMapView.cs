@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Map = Game.Bacon.Map;
 using SceneSuite;
-using Game.Bacon.Service;
 using Game.Bacon.Sound;
 using Game.Bacon.View.ChibiCharacter;
 using DG.Tweening;
@@ -13,7 +12,6 @@ using Engine.Common;
 using Engine.Sound;
 using Game.Manager;
 using Engine.Platform.Unity;
-using Game.Bacon.Dialog;
 
 namespace Game.Bacon.View
 {

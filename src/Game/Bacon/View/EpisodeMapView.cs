@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Game.Bacon.Map;
 using Game.Model;
 using Game.Bacon.Novel;
-using Game.Network.Bacon;
 
 namespace Game.Bacon.View
 {

@@ -3,22 +3,18 @@ using Engine.Sound;
 using SceneSuite;
 using UnityEngine;
 using System.Collections;
-using Engine.Database.SQLite;
 using Engine.Platform.Unity;
 using Engine.Common;
-using Engine.Console;
-using Engine.Platform.Unity.Pool;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.Asset;
 using Game.Manager;
 using Game.Bacon.Sound;
 using Game.Bacon.Extra;
 using Game.Bacon.Novel;
-using ProtoBuf;
 using Engine.Platform.Unity.NGUI.Dialog;
 using System;
 using Game.Bacon;
-using Game.Model.ExtraIndexModel;
+using static Game.Model.ExtraIndexModel;
 
 namespace Game.Bacon.View
 {

@@ -4,12 +4,9 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
 using Engine.Common;
-using Engine.Modeling;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;

@@ -6,7 +6,6 @@ namespace Game.Bacon.View
     using Engine.Platform.Unity;
     using Engine.Platform.Unity.NGUI;
     using Engine.Sound;
-    using Game.Bacon.View.Footer;
     using SceneSuite;
     using DG.Tweening;
 	using Engine.Platform.Unity.NGUI.Dialog;

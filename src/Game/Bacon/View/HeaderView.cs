@@ -16,7 +16,6 @@ using Engine;
 
 using SceneSuite;
 
-using Game.Shop;
 
 namespace Game.Bacon.View {
 

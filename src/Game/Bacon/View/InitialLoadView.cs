@@ -1,20 +1,11 @@
-using Engine.Asset;
-using Engine.Net;
 using System.Collections;
-using Game.Bacon.Control;
-using Game.Bacon.App;
 using Game.Bacon.Sound;
-using Game.Context.DataStore;
-using Game.Context.Iid;
-using Game.Context.Master;
-using Game.Context.Master.BinaryReader;
 using Game.Model;
-using Game.Model.BinaryMasterModel;
 using UnityEngine;
 using SceneSuite;
 using Engine.Common;
 using System.Collections.Generic;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 
 namespace Game.Bacon.View
 {

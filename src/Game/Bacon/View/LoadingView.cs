@@ -1,15 +1,11 @@
 using ModelSuite;
 using DG.Tweening;
-using NGUI.Meshing;
 using Engine;
 using Engine.Common;
-using Engine.Common.Enum;
-using Engine.Migration;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using SceneSuite;
 using UnityEngine;
-using P31RestKit;
 using System.Collections;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using Engine.Asset;
 using Engine.Common;
-using Engine.Patch;
 using Engine.Sound;
 using Engine.Platform.Unity;
 using Game.Bacon.Puzzle;

@@ -13,10 +13,9 @@ using Game;
 using Game.Bacon;
 using Game.Bacon.View;
 using Game.Model;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 using Game.Manager;
 using Game.Bacon.Map;
-using Game.Bacon.Story;
 using Game.Bacon.Sound;
 
 namespace Game.Bacon.View

@@ -12,7 +12,7 @@ using UnityEngine;
 using Game.Bacon.Novel;
 using Game.Bacon.Map;
 using Game.Manager;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 
 namespace Game.Bacon.View
 {

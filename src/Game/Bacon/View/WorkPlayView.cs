@@ -3,7 +3,6 @@ using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Bacon;
-using Game.Bacon.Standard;
 using Game.Bacon.Puzzle;
 using Game.Bacon.Puzzle.Common;
 using Game.Bacon.Puzzle.Model;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Engine.Utils;
 using Game.Bacon.Puzzle.Type;
 using Game.Bacon.Sound;
 using Game.Bacon.Puzzle.Block;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game.Bacon;
-using Game.Bacon.Puzzle.Event;
 using Game.Bacon.Puzzle.Model;
 using Game.Bacon.Puzzle.Common;
 

@@ -1,6 +1,5 @@
 namespace Game.Bacon.Puzzle.Model
 {
-	using Util;
 
 	/// <summary>
 	/// One chibi reaction: voice, line and motion by category and type.

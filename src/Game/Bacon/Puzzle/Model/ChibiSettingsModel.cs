@@ -1,6 +1,5 @@
 namespace Game.Bacon.Puzzle.Model
 {
-	using Util;
 
 	/// <summary>
 	/// Settings for chibi playback; volume only.

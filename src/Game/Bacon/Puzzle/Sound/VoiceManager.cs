@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using Engine.Common;
 using Engine.Platform.Unity.Asset;
+using Game.Bacon.Puzzle.Common;
 
 namespace Game.Bacon.Puzzle.Sound
 {

@@ -1,5 +1,4 @@
 using System;
-using Engine.Core;
 using Game.Bacon.Puzzle.Model;
 using UnityEngine;
 

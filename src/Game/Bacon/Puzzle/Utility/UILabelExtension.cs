@@ -10,7 +10,7 @@ namespace Game.Bacon.Puzzle.Utility
 	/// </summary>
 	internal static class UILabelExtension
 	{
-		public static void SetText(UILabel label, string text)
+		public static void SetText(this UILabel label, string text)
 		{
 			if (label != null)
 			{
@@ -18,12 +18,12 @@ namespace Game.Bacon.Puzzle.Utility
 			}
 		}
 
-		public static void SetText(UILabel label, int value)
+		public static void SetText(this UILabel label, int value)
 		{
 			SetText(label, value.ToString());
 		}
 
-		public static void SetText(UILabel label, float value)
+		public static void SetText(this UILabel label, float value)
 		{
 			// Uses default float formatting, so the number of decimals is not fixed.
 			SetText(label, value.ToString());

@@ -3,7 +3,6 @@ using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.Asset;
 using Game.Bacon.Puzzle.Effect;
 using Game.Bacon.Puzzle.Model;
-using Game.Bacon.Puzzle.Object;
 using Game.Bacon.Puzzle.Utility;
 using Game.Bacon.Sound;
 using Game.Bacon.Type;
@@ -14,14 +13,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DG.Tweening;
-using Game.Bacon.Character;
-using Game.Bacon.Controller;
 
 namespace Game.Bacon.Puzzle.View {
 	/// <summary>
 	/// Play-screen view. Every widget reference may be left unassigned, so each setter checks for
-	/// null before forwarding. The debug label setters further down are the exception and expect
-	/// their labels to be set.
+	/// null before forwarding (the debug label setters do it through UILabelExtension.SetText).
 	/// </summary>
 	public class MainView : InteractionView {
 

@@ -1,6 +1,5 @@
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
-using Game.Bacon.Puzzle.Object;
 using Game.Bacon.Puzzle.Utility;
 using Game.Bacon.Sound;
 using Game.Bacon.Type;

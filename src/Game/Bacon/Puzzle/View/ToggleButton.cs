@@ -1,8 +1,6 @@
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
-using Engine.Platform.Unity.FSM;
 using Game.Bacon.Puzzle.Model;
-using Game.Bacon.Puzzle.Object;
 using Game.Bacon.Puzzle.View;
 using Game.Bacon.View;
 using UnityEngine;

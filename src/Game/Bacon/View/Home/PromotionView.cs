@@ -3,7 +3,6 @@ using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Engine.Sound;
-using Game.Bacon.Model;
 using Game.Bacon.Novel;
 using Game.Manager;
 using Game.Model;

@@ -4,7 +4,6 @@ using Engine;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI.ListView;
 using Engine.Common;
-using Engine.Network;
 using Game.Model;
 using Game.Manager;
 

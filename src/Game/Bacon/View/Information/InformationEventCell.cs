@@ -4,7 +4,7 @@ using Engine.Platform.Unity.NGUI.ListView;
 using Game.Model;
 using Game.Manager;
 using UnityEngine;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 
 namespace Game.Bacon.View.Information
 {

@@ -1,4 +1,3 @@
-using Engine.Asset;
 using Game.Manager;
 using Game.Model;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-using Game.Bacon.Model;
 using Game.Model;
 
 namespace Game.Bacon.View.ItemShop {

@@ -4,7 +4,7 @@ using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using DG.Tweening;
 using Engine.Common;
-using Game.Model.PuzzleEndModel;
+using static Game.Model.PuzzleEndModel;
 using Game.Bacon.Puzzle.Common;
 using Game.Bacon.Puzzle.Sound;
 

@@ -2,7 +2,6 @@ using Game.Model;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using DG.Tweening;
-using Game.Model.MasterModel;
 
 namespace Game.Bacon.View.Work
 {

@@ -5,7 +5,7 @@ using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using DG.Tweening;
 using Game.Model;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 
 namespace Game.Bacon.View.Work
 {

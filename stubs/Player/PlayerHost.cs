@@ -1,0 +1,240 @@
+// Stand-in for the Unity player's input device and screen (Unity is not available here): boots a scene
+// and carries out the commands `send TYPE METHOD [ARG]`, `gui LABEL`, `wait SECONDS`, `screen`, `quit`.
+// Used by Program and by the tests.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
+
+namespace StandIn.Player
+{
+	public static class PlayerHost
+	{
+		/// <summary>Set by the `quit` command.</summary>
+		public static bool quitRequested { get; private set; }
+		static bool s_quitSent;
+
+		/// <summary>A fresh world with the scene table registered and the scene loaded (one frame run).</summary>
+		public static void Boot(string scene)
+		{
+			Runtime.Reset();
+			quitRequested = false;
+			s_quitSent = false;
+			Scenes.Register();
+			Scenes.AddComponentScene(scene);
+			Runtime.LoadScene(scene, false);
+			Runtime.Frame();
+		}
+
+		/// <summary>Sends OnApplicationQuit once, as the player does on the way out.</summary>
+		public static void Quit()
+		{
+			if (s_quitSent) return;
+			s_quitSent = true;
+			Runtime.SendToAll("OnApplicationQuit", null);
+		}
+
+		/// <summary>Runs one command line; returns what it printed (which also goes to standard output).</summary>
+		public static string Execute(string commandLine)
+		{
+			var captured = new StringWriter();
+			var original = Console.Out;
+			Console.SetOut(new Tee(original, captured));
+			try { Run((commandLine ?? "").Trim()); }
+			catch (Exception e) { Debug.LogException(e); }
+			finally { Console.SetOut(original); }
+			return captured.ToString();
+		}
+
+		static void Run(string line)
+		{
+			if (line.Length == 0 || line.StartsWith("#", StringComparison.Ordinal)) return;
+			int space = line.IndexOf(' ');
+			string verb = space < 0 ? line : line.Substring(0, space);
+			string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+			switch (verb)
+			{
+				case "send": Send(rest); break;
+				case "gui":
+					Runtime.PressGuiButton(rest);
+					Runtime.Frame();
+					Runtime.Pace();
+					break;
+				case "wait":
+					float seconds;
+					if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+						Console.WriteLine("wait: not a number of seconds: " + rest);
+					else Runtime.RunFor(seconds);
+					break;
+				case "screen": Console.Write(Screen()); break;
+				case "quit": quitRequested = true; break;
+				default: Console.WriteLine("unknown command: " + line); break;
+			}
+		}
+
+		// ---- send ----
+
+		static void Send(string args)
+		{
+			var parts = args.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length < 2) { Console.WriteLine("usage: send TYPE METHOD [ARG]"); return; }
+			string typeName = parts[0], methodName = parts[1];
+			string arg = parts.Length > 2 ? parts[2] : null;
+
+			Component target = FindComponent(typeName);
+			if (target == null) { Console.WriteLine("send: no active " + typeName); return; }
+
+			MethodInfo method = FindMethod(target.GetType(), methodName, arg != null);
+			if (method == null) { Console.WriteLine("send: " + typeName + " has no method " + methodName); return; }
+
+			object[] values = null;
+			var ps = method.GetParameters();
+			if (ps.Length == 1)
+			{
+				string error;
+				object value = Convert(arg, ps[0].ParameterType, out error);
+				if (error != null) { Console.WriteLine("send: " + error); return; }
+				values = new[] { value };
+			}
+			object result;
+			try { result = method.Invoke(target, values); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
+			var routine = result as IEnumerator;
+			if (routine != null && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine(routine);
+		}
+
+		/// <summary>The first active and enabled component whose type (or else a base type) has that simple name.</summary>
+		static Component FindComponent(string typeName)
+		{
+			for (int pass = 0; pass < 2; pass++)
+				foreach (var go in Runtime.AllGameObjects())
+				{
+					if (!go.activeInHierarchy) continue;
+					foreach (var c in go.GetComponents<Component>())
+					{
+						var b = c as Behaviour;
+						if (b != null && !b.enabled) continue;
+						for (var t = c.GetType(); t != null; t = pass == 0 ? null : t.BaseType)
+							if (t.Name == typeName) return c;
+					}
+				}
+			return null;
+		}
+
+		static MethodInfo FindMethod(Type type, string name, bool hasArg)
+		{
+			MethodInfo none = null, one = null;
+			for (var t = type; t != null; t = t.BaseType)
+				foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name != name || m.IsGenericMethodDefinition) continue;
+					int n = m.GetParameters().Length;
+					if (n == 0 && none == null) none = m;
+					if (n == 1 && one == null) one = m;
+				}
+			return hasArg ? one ?? none : none ?? one;
+		}
+
+		static object Convert(string arg, Type type, out string error)
+		{
+			error = null;
+			if (arg == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+			try
+			{
+				if (type == typeof(string) || type == typeof(object)) return arg;
+				if (type == typeof(bool)) return bool.Parse(arg);
+				if (type.IsEnum) return Enum.Parse(type, arg, true);
+				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+				{
+					var go = GameObject.Find(arg);
+					if (go == null) { error = "no active object named " + arg; return null; }
+					if (type == typeof(GameObject)) return go;
+					var c = go.GetComponent(type);
+					if (c == null) error = arg + " has no " + type.Name;
+					return c;
+				}
+				return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+			}
+			catch (Exception e)
+			{
+				error = "cannot convert '" + arg + "' to " + type.Name + ": " + e.Message;
+				return null;
+			}
+		}
+
+		// ---- screen ----
+
+		/// <summary>The active objects in hierarchy order, indented by depth, with their components and the
+		/// texts, sprite names and texture names they show; then the IMGUI buttons of the last frame.</summary>
+		public static string Screen()
+		{
+			var sb = new StringBuilder();
+			foreach (var root in Runtime.RootObjects()) Describe(root, 0, sb);
+			var buttons = Runtime.GuiButtons();
+			if (buttons.Count > 0)
+			{
+				sb.Append("[gui]");
+				foreach (var b in buttons) sb.Append(" \"").Append(b).Append('"');
+				sb.Append('\n');
+			}
+			return sb.ToString();
+		}
+
+		static void Describe(GameObject go, int depth, StringBuilder sb)
+		{
+			if (!go.activeSelf) return;
+			sb.Append(' ', depth * 2).Append(go.name);
+			var parts = new List<string>();
+			foreach (var c in go.GetComponents<Component>())
+			{
+				if (c is Transform) continue;
+				var s = new StringBuilder(c.GetType().Name);
+				var b = c as Behaviour;
+				if (b != null && !b.enabled) s.Append(" (off)");
+				AppendShown(c, s);
+				parts.Add(s.ToString());
+			}
+			if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts.ToArray())).Append(']');
+			sb.Append('\n');
+			foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
+		}
+
+		static void AppendShown(Component c, StringBuilder s)
+		{
+			string text = Read(c, "text") as string;
+			if (text != null) s.Append(" text=\"").Append(text.Replace("\n", "\\n")).Append('"');
+			object sprite = Read(c, "spriteName");
+			if (sprite is string && (string)sprite != "") s.Append(" sprite=").Append(sprite);
+			var texture = Read(c, "mainTexture") as Object;
+			if (texture != null && texture.name != "") s.Append(" texture=").Append(texture.name);
+		}
+
+		static object Read(object target, string property)
+		{
+			try
+			{
+				var p = target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public);
+				return p == null || !p.CanRead || p.GetIndexParameters().Length > 0 ? null : p.GetValue(target, null);
+			}
+			catch (Exception) { return null; }
+		}
+
+		/// <summary>Writes to two writers (the console and the capture of one command).</summary>
+		sealed class Tee : TextWriter
+		{
+			readonly TextWriter a, b;
+			public Tee(TextWriter a, TextWriter b) { this.a = a; this.b = b; }
+			public override Encoding Encoding { get { return a.Encoding; } }
+			public override void Write(char value) { a.Write(value); b.Write(value); }
+			public override void Write(string value) { a.Write(value); b.Write(value); }
+			public override void WriteLine(string value) { a.WriteLine(value); b.WriteLine(value); }
+			public override void Flush() { a.Flush(); b.Flush(); }
+		}
+	}
+}
