@@ -3,7 +3,14 @@
 // the rest (see PLAN.md). A name that is no scene but a MonoBehaviour type of the game (a debug
 // component such as `elranix_test`) loads as a scene holding just that component.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using Engine.Platform.Unity;
+using Engine.Platform.Unity.NGUI;
+using Engine.Platform.Unity.NGUI.Dialog;
+using Game;
+using Game.Bacon.View;
+using Game.Scene;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -11,9 +18,86 @@ namespace StandIn.Player
 {
 	public static class Scenes
 	{
-		/// <summary>Adds the game's scenes to Runtime.scenes.</summary>
+		/// <summary>The screens of the scene "Game" (the scene-flow table): scene path under /Game and the view at the
+		/// root of its prefab, Resources "Scenes/" + the path's last segment.</summary>
+		static readonly KeyValuePair<string, Type>[] screens =
+		{
+			Screen<TitleView>("Title"), Screen<InitialLoadView>("InitialLoad"), Screen<HomeView>("Home"),
+			Screen<LoginBonusView>("LoginBonus"), Screen<ChapterMapView>("ChapterMap"),
+			Screen<EpisodeMapView>("ChapterMap/EpisodeMap"), Screen<StoryView>("Story"), Screen<SingleEvent>("SingleEvent"),
+			Screen<ExtraView>("Extra"), Screen<ExtraAlbumView>("Extra/Album"), Screen<ExtraProfileView>("Extra/Profile"),
+			Screen<ExtraMiniEpisodeView>("Extra/MiniEpisode"), Screen<ItemShopView>("ItemShop"), Screen<WorkTopView>("WorkTop"),
+			Screen<WorkPlayView>("Work"), Screen<WorkResultView>("WorkResult"),
+		};
+
+		static KeyValuePair<string, Type> Screen<T>(string path) { return new KeyValuePair<string, Type>(path, typeof(T)); }
+
+		/// <summary>Adds the game's scenes to Runtime.scenes and its prefabs to Runtime.prefabProvider.</summary>
 		public static void Register()
 		{
+			Runtime.scenes["Game"] = BuildGame;
+			Runtime.scenes["Test_Root"] = () => Runtime.BuildObject("/TestRoot", typeof(TestRoot));
+			Runtime.scenes["Test_Novel"] = () => Runtime.BuildObject("/NovelDebugLoad", typeof(NovelDebugLoad));
+			Runtime.scenes["Test_Sound"] = () => Runtime.BuildObject("/SoundDebug", typeof(SoundDebug));
+			var prefabs = new Dictionary<string, GameObject>();
+			Runtime.prefabProvider = path =>
+			{
+				GameObject prefab;
+				if (!prefabs.TryGetValue(path, out prefab) || prefab == null)
+				{
+					Type root = PrefabRoot(path);
+					if (root == null) return null;
+					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
+				}
+				return prefab;
+			};
+		}
+
+		/// <summary>The scene "Game": GameMain (its Awake boots the game), the UI cameras on the layers "UI" and
+		/// "DialogUI", the overlays, RootView at /Game and a SceneObjectProxy for each screen.</summary>
+		static void BuildGame()
+		{
+			Runtime.BuildObject("/GameMain", typeof(GameMain));
+			Camera("/UI Root/Camera", "UI");
+			Camera("/UI Root/DialogCamera", "DialogUI");
+			Runtime.BuildObject("/UI Root", typeof(UIRoot), typeof(UIResolution));
+			Runtime.BuildObject("/UI Root/Background", typeof(BackgroundView));
+			Runtime.BuildObject("/UI Root/Header", typeof(HeaderView));
+			Runtime.BuildObject("/UI Root/Footer", typeof(FooterView));
+			Runtime.BuildObject("/UI Root/Loading", typeof(LoadingView));
+			Runtime.BuildObject("/UI Root/ContentFade", typeof(ContentFade));
+			Runtime.BuildObject("/UI Root/DialogCamera/Dialog", typeof(DialogView)).layer = LayerMask.NameToLayer("DialogUI");
+			Runtime.BuildObject("/Game", go => go.GetComponent<RootView>().scenePath = "/Game", typeof(RootView));
+			foreach (var screen in screens)
+			{
+				string path = "/Game/" + screen.Key;
+				Runtime.BuildObject(path, go =>
+				{
+					var proxy = go.GetComponent<SceneObjectProxy>();
+					proxy.scenePath = path;
+					proxy.prefabPath = "Scenes/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1);
+				}, typeof(SceneObjectProxy));
+			}
+		}
+
+		static void Camera(string path, string layer)
+		{
+			Runtime.BuildObject(path, go => go.layer = LayerMask.NameToLayer(layer), typeof(Camera), typeof(UICamera), typeof(CameraInstance));
+		}
+
+		/// <summary>The component at the root of a prefab the game loads from Resources: a screen's view, the dialog
+		/// frame, or a dialog content (the DialogContent class named after the content, with or without
+		/// "DialogContent" appended, else the plain DialogContent). Null for any other path: the game gets a blank placeholder.</summary>
+		static Type PrefabRoot(string path)
+		{
+			foreach (var screen in screens)
+				if (path == "Scenes/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1)) return screen.Value;
+			if (!path.StartsWith(DialogFactory.PrefabPath, StringComparison.Ordinal)) return null;
+			string name = path.Substring(DialogFactory.PrefabPath.Length);
+			if (name == DialogFactory.FrameName) return typeof(Dialog);
+			foreach (var type in typeof(DialogContent).Assembly.GetTypes())
+				if ((type.Name == name + "DialogContent" || type.Name == name) && typeof(DialogContent).IsAssignableFrom(type)) return type;
+			return typeof(DialogContent);
 		}
 
 		/// <summary>When `name` is not in the table but names a MonoBehaviour type of the game, registers a scene

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using SceneSuite;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -24,8 +23,7 @@ namespace Game.Tests
 
 		static SceneMediator Boot(params string[] paths)
 		{
-			Runtime.Reset();
-			typeof(SceneMediator).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+			GameWorld.Boot("");
 			phases.Clear();
 			foreach (var path in paths)
 				Runtime.BuildObject(path, go => go.GetComponent<RecordingScene>().scenePath = path, typeof(RecordingScene));

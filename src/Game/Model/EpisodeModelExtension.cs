@@ -282,7 +282,7 @@ namespace Game.Model
 		{
 			return CreateChibiAsset(character.charaId, character.type);
 		}
-		public static UnityEngine.GameObject CreateChibiAsset(string charaId, int type)
+		public static UnityEngine.GameObject CreateChibiAsset(this string charaId, int type)
 		{
 			string assetname = ChibiAssetName(charaId, type);
 			// An empty name means there is no chibi asset, so callers must handle a null result.

@@ -14,6 +14,15 @@ namespace Game.Model
 	public static class ModelHelper
 	{
 		/// <summary>
+		/// Image kind codes sent as strings in PresentModel.image.type ("1" skill, "2" item).
+		/// </summary>
+		public enum StorageImageDataType
+		{
+			SKILL = 1,
+			ITEM = 2,
+		}
+
+		/// <summary>
 		/// Disables UI input until the unlock finishes. A condition_index below zero sends unlock
 		/// group 0, but the index is still used to read unlockConditions.
 		/// </summary>
@@ -232,8 +241,9 @@ namespace Game.Model
 			SceneMediator.GetInstance().Goto(next_scene_id);
 		}
 
-		public static void ResumeStory(MonoBehaviour view, HomeIndexModel home, string event_type, int event_id)
+		public static void ResumeStory(MonoBehaviour view, HomeIndexModel home, string event_type = "", int event_id = 0)
 		{
+			// Without event arguments the main story is resumed (no event type, event id 0).
             //バグの温床になるので遷移したときは操作はブロックしましょう。
 		    // 状態遷移の責務は遷移先で実施されます
 			UICameraSet.EnableUI(false);

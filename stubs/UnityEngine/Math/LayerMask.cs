@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's LayerMask (Unity is not available here): a 32-bit layer mask, and the
-// layer name table (Unity's built-in layers; the game's user layers are unnamed here).
+// layer name table (Unity's built-in layers; and the game's one named user layer).
 using System;
 
 namespace UnityEngine
@@ -8,11 +8,12 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		// Unity's built-in layer names; the other slots are empty as in a project that names none.
+		// Unity's built-in layer names, and the one user layer the game's project names (8, "DialogUI", the dialog
+		// camera's); the other slots are empty.
 		static readonly string[] s_Names = new string[32]
 		{
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-			"", "", "", "", "", "", "", "",
+			"DialogUI", "", "", "", "", "", "", "",
 			"", "", "", "", "", "", "", "",
 			"", "", "", "", "", "", "", ""
 		};

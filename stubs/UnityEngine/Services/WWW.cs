@@ -113,6 +113,12 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Sound is not decoded here: a blank clip named after the URL's file.</summary>
+		public AudioClip GetAudioClip(bool threeD, bool stream)
+		{
+			return (AudioClip)BlankAssets.Make(typeof(AudioClip), BlankAssets.FileName(_url, true));
+		}
+
 		/// <summary>The bundle made of the downloaded bytes; null while loading or after an error.</summary>
 		public AssetBundle assetBundle
 		{

@@ -9,8 +9,7 @@ using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 
 using Game.Model;
-using Game.Model.MasterModel;
-using Game.Bacon.Title;
+using static Game.Model.MasterModel;
 
 namespace Game.Bacon.Novel
 {

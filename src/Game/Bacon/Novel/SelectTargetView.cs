@@ -9,7 +9,7 @@ using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Bacon.Extra;
 using Game.Model;
-using Game.Model.MasterModel;
+using static Game.Model.MasterModel;
 using UnityEngine;
 
 namespace Game.Bacon.Novel

@@ -9,7 +9,7 @@ namespace Game.Bacon.Novel
 	using Engine.Platform.Unity;
 	
 	using Game.Model;
-	using Game.Model.MasterModel;
+	using static Game.Model.MasterModel;
 	using Game.Bacon.Map;
 	
 	

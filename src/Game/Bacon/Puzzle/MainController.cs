@@ -488,7 +488,7 @@ namespace Game.Bacon.Puzzle
 			_timer.Pause();
 			DOTween.PauseAll();
 
-			Singleton<DialogStack>.instance.Push(Game.Bacon.View.DialogContentType.WorkRetire)
+			Singleton<DialogStack>.instance.Push(DialogContentType.WorkRetire)
 				.OnConfirmEvent(Stop)
 				.OnCancelEvent(Resume)
 				.OnConfirmPop()

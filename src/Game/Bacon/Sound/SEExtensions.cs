@@ -1,7 +1,5 @@
 using System;
-using Engine.Netowrk.Api;
 using Engine.Sound;
-using Engine.View;
 using Engine.Common;
 using UnityEngine;
 using Engine.Platform.Unity;

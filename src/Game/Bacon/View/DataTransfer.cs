@@ -129,15 +129,15 @@ namespace Game.Bacon.View
 
          DialogStack.instance.PushCommonPopup("データ引き継ぎ確認", "データの引き継ぎが完了しました。", () =>
          {
-            // Already on the title scene it is refreshed; anywhere else the home model is set and
-            // the title scene is loaded.
+            // Already on the title scene it is refreshed; anywhere else the cached home
+            // model is cleared and the title scene is loaded.
             if ("/Game/Title" == SceneMediator.GetInstance().currentSceneId.path)
             {
                SceneMediator.GetInstance().Refresh();
             }
             else
             {
-               GameInstance.instance.SetHomeModel();
+               GameInstance.instance.SetHomeModel(null);
                SceneMediator.GetInstance().Goto(new SceneId("/Game/Title"), true);
             }
          });

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using Game.Bacon.Map;
 using Game.Model;
 using Game.Bacon.Novel;
+using Game.Bacon.Sound;
 
 namespace Game.Bacon.View
 {

@@ -11,6 +11,7 @@ using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Engine.Sound;
+using Game.Model;
 using SceneSuite;
 
 namespace Game.Bacon.View{

@@ -10,6 +10,7 @@ using Engine.Common;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Sound;
+using Game.Bacon.Sound;
 using Engine.Platform.Unity.NGUI.Dialog;
 using SceneSuite;
 

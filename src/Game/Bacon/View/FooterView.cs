@@ -6,6 +6,7 @@ namespace Game.Bacon.View
     using Engine.Platform.Unity;
     using Engine.Platform.Unity.NGUI;
     using Engine.Sound;
+    using Game.Bacon.Sound;
     using SceneSuite;
     using DG.Tweening;
 	using Engine.Platform.Unity.NGUI.Dialog;

@@ -474,10 +474,10 @@ namespace Game.Bacon.View
         {
             // Promotions are added one at a time. The next one waits until the previous view
             // reports isAdded.
-            foreach (string subView in GameInstance.instance.homeModel.promotions.Keys)
+            foreach (string subView in GameInstance.instance.homeModel.promotion.Keys)
             {
                 DebugUtils.Log("RecommendModel Key: " + subView);
-                Game.Model.HomeIndexModel.PromotionModel model = GameInstance.instance.homeModel.promotions[subView];
+                Game.Model.HomeIndexModel.PromotionModel model = GameInstance.instance.homeModel.promotion[subView];
                 Game.Bacon.View.Home.PromotionView view = SingletonBehaviour<PromotionManager>.instance.Add(model);
 
                 while (!view.isAdded)

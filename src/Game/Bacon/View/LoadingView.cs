@@ -125,7 +125,7 @@ namespace Game.Bacon.View {
 			}
 		}
 
-		public void RequestModel<MODEL>(MODEL model, Action<MODEL> onComplete) where MODEL : RESTModel {
+		public void RequestModel<MODEL>(MODEL model, Action<MODEL> onComplete = null) where MODEL : RESTModel {
 			// Counted up before the coroutine starts, so Flush sees it as pending right away.
 			_model++;
 			_requestList.Add(StartCoroutine(RequestModelProcess<MODEL>(model, onComplete)));

@@ -155,7 +155,7 @@ namespace Game.Bacon.View
             {
                 // The query keys here are "type" and "id", which differ from the
                 // "eventId"/"eventType" keys that WorkView reads on load.
-                Query query = new Query();
+                Query query = new Query(string.Empty);
                 query.keyValues.Add("type", _eventType);
                 query.keyValues.Add("id", _eventId);
                 SingletonBehaviour<FooterView>.instance.SetPrevious("/Game/SingleEvent", query);

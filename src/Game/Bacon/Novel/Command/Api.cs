@@ -1,8 +1,5 @@
 using Elranix;
 
-using Game.Bacon.Home;
-using Game.Bacon.Main;
-
 namespace Game.Bacon.Novel.Command {
   public class Api : NovelBaseCommand{
     public Api(INovelInterprenterAccessor accessor) : base(accessor) { }

@@ -94,6 +94,10 @@ namespace Game.Bacon.Novel.Drama
 		/// </summary>
 		public IEmotionListView emoList
 		{
+			get
+			{
+				return _emo;
+			}
 			set
 			{
 				_emo      = value;

@@ -6,8 +6,6 @@ using System;
 using DG.Tweening;
 using System.Collections.Generic;
 using Engine.Platform.Unity.NGUI;
-using Engine.Utility.Extension;
-using Game.Bacon.Scene;
 using Game.Bacon.View;
 using Game.Manager;
 namespace Game.Bacon.Novel.Drama {

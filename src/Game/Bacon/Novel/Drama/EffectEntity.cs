@@ -1,5 +1,4 @@
 using UnityEngine;
-using Engine.Utility.Extension;
 using Engine.Platform.Unity;
 namespace Game.Bacon.Novel.Drama {
 	public class EffectEntity : Entity {

@@ -11,7 +11,7 @@ namespace Game.Bacon.Novel.Drama {
         protected override void Awake() {
             base.Awake();
             _tex = GetComponentInChildren<UITexture>();
-            _fader = GetComponentInChildren<Engine.Platform.Unity.SingleMaterialFader>();
+            _fader = GetComponentInChildren<SingleMaterialFader>();
         }
 
         public UITexture tex {

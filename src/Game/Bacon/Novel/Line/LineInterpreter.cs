@@ -366,7 +366,7 @@ namespace Game.Bacon.Novel.Line
 			List<string> items = new List<string>();
 			List<int> pointers = new List<int>();
 			// n tracks nesting, so items that belong to inner choice blocks are skipped.
-			for (var index = process.ptr+1, n=1;0<n && index<_source.Length();index++)
+			for (int index = process.ptr+1, n=1;0<n && index<_source.Length();index++)
 			{
 				if("choice"==_source[index].Command())
 				{

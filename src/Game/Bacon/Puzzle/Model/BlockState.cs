@@ -14,5 +14,9 @@ namespace Game.Bacon.Puzzle.Model
         Destroy,
         Fall,
         Generate,
+        /// <summary>
+        /// Another name for Wait, the idle state that swaps, matches and drink taps look for.
+        /// </summary>
+        None = Wait,
     }
 }

@@ -1,6 +1,5 @@
 namespace Game.Bacon.Puzzle.Model
 {
-
 	/// <summary>
 	/// One chibi reaction: voice, line and motion by category and type.
 	/// </summary>

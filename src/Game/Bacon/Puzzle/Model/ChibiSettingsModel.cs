@@ -1,6 +1,5 @@
 namespace Game.Bacon.Puzzle.Model
 {
-
 	/// <summary>
 	/// Settings for chibi playback; volume only.
 	/// </summary>

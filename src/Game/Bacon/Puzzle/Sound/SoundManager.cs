@@ -56,11 +56,11 @@ namespace Game.Bacon.Puzzle.Sound
 		/// 効果音を再生する
 		/// </summary>
 		/// <param name="type">Type.</param>
-		public void PlaySE (SEType type, int limitation = 1, bool loop = false, float volume = 0.1f)
+		public void PlaySE (SEType type, int limitation = 1, bool isLoop = false, float volume = 0.1f, float duration = 0.0f)
 		{
 			// The SEType value is used as an index into seNames, so the enum order must match that
 			// array.
-			Singleton<AudioManagerHolder>.instance.audioManager.PlaySE (SoundName.seNames [(int)type], volume, limitation, loop);
+			Singleton<AudioManagerHolder>.instance.audioManager.PlaySE (SoundName.seNames [(int)type], volume, limitation, isLoop, duration);
 
 		}
 

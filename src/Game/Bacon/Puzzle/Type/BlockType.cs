@@ -11,5 +11,9 @@ namespace Game.Bacon.Puzzle.Type
         Character,
         Bomb,
         CrossBomb,
+        /// <summary>
+        /// Another name for Normal: a plain block with no special effect.
+        /// </summary>
+        None = Normal,
     }
 }

@@ -19,6 +19,11 @@ namespace Game.Bacon.View.Home {
 
 		private bool _finished;
 
+		/// <summary>
+		/// True once Init has finished, so HomeView can start the next promotion.
+		/// </summary>
+		public bool isAdded { get; private set; }
+
 		private string _story;
 
 		private NovelBaseInterpreter _novel;
@@ -37,6 +42,7 @@ namespace Game.Bacon.View.Home {
 				yield return StartCoroutine(Story(model));
 				break;
 			}
+			isAdded = true;
 		}
 
 		private IEnumerator SlideShow(HomeIndexModel.PromotionModel model) {
@@ -84,7 +90,7 @@ namespace Game.Bacon.View.Home {
 			var filename = 1 < model.args.Length ? model.args[2] : model.args[0];
 			// A failed load also sets the flag, so the teardown below still runs; _novel may then
 			// be null at the Destroy.
-			StoryLoader.Load(this, filename, StoryLoadFinish, errorCallback: obj => {
+			StoryLoader.Load(this, filename, StoryLoadFinish, onerror: obj => {
 				Debug.LogWarning("scenarioロードしっぱい");
 				_finished = true;
 			});
@@ -125,7 +131,7 @@ namespace Game.Bacon.View.Home {
 		/// </summary>
 		private void StoryLoadFinish(string stroy) {
 			_story = stroy;
-			StoryLoader.Load(this, "define", DefineLoadFinish, errorCallback: obj => {
+			StoryLoader.Load(this, "define", DefineLoadFinish, onerror: obj => {
 				Debug.LogWarning("defineロードしっぱい");
 				_finished = true;
 			});
@@ -190,7 +196,7 @@ namespace Game.Bacon.View.Home {
 			_novel.SetReplaceString("＠名前＠＠", UserDataManager.instance.heroFirstName);
 			_novel.SetReplaceString("＠３", "ＬＩＥＮ");
 
-			_novel.SetSelectedChoice();
+			_novel.SetSelectedChoice(null);
 			_novel.gameObject.SetActive(true);
 
 			_novel.Run();

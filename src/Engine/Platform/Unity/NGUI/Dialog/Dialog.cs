@@ -132,7 +132,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
         }
 
         // Confirm
-        public void Confirm(EventData e) {
+        public void Confirm(EventData e = null) {
             if(null != onConfirm) {
                 onConfirm(this, e);
             }
@@ -140,7 +140,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
         }
 
         // Cancel
-        public void Cancel(EventData e) {
+        public void Cancel(EventData e = null) {
             if(null != onCancel) {
                 onCancel(this, e);
             }

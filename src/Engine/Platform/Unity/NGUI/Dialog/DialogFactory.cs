@@ -22,7 +22,8 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
         /// </summary>
         public static Dialog Create() {
             GameObject go = Instantiate(PrefabPath + FrameName);
-            if (null != _view && null != _view.transform) {
+            UnityEngine.Object alive = _view as UnityEngine.Object;
+            if (null != _view && (null == (object)alive || null != alive)) {
                 Place(go.transform, _view.transform);
                 SetLayer(go.transform, _view.transform.gameObject.layer);
             }

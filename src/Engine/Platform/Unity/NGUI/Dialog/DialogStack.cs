@@ -84,6 +84,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
         /// Closes the top dialog (nothing when the stack is empty).
         /// </summary>
         public void Pop() {
+            Purge();
             if (0 == _stack.Count) {
                 return;
             }
@@ -91,7 +92,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
             _stack.RemoveAt(_stack.Count - 1);
 
             if (0 == _stack.Count) {
-                if (null != _view) {
+                if (ViewAlive()) {
                     _view.Hide();
                 }
                 if (null != onFirstPop) {
@@ -117,6 +118,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
         /// The top dialog, or null.
         /// </summary>
         public Dialog Peek() {
+            Purge();
             return 0 < _stack.Count ? _stack[_stack.Count - 1] : null;
         }
 
@@ -130,6 +132,17 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
             }
         }
 
+        private void Purge() {
+            // Dialogs destroyed with their scene are no longer on screen.
+            _stack.RemoveAll(d => null == d);
+        }
+
+        private bool ViewAlive() {
+            // A view that is a destroyed component counts as none.
+            UnityEngine.Object o = _view as UnityEngine.Object;
+            return null != _view && (null == (object)o || null != o);
+        }
+
         private Dialog CreateCommon(string title, string message, ConfirmStyle style) {
             Dialog dialog = DialogFactory.Create();
             dialog.SetTitle(title);
@@ -139,6 +152,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
         }
 
         private Dialog PushDialog(Dialog dialog) {
+            Purge();
             bool first = 0 == _stack.Count;
             _stack.Add(dialog);
 
@@ -150,7 +164,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
             }
 
             if (first) {
-                if (null != _view) {
+                if (ViewAlive()) {
                     _view.Show();
                 }
                 if (null != onFirstPush) {

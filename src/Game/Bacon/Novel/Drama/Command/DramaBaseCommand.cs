@@ -369,19 +369,19 @@ namespace Game.Bacon.Novel.Drama.Command {
 		// Already-read text is tinted light blue and unread text is white. The read flag is set by
 		// EndChoice.
 		if(_intep.message.read) {
-		    msgwin.SetMessageColor(new Color(0.5f, 0.75f, 1f, 1f));
+		    msgwin.SetMessageColor(new UnityEngine.Color(0.5f, 0.75f, 1f, 1f));
 		}
 		else {
-		    msgwin.SetMessageColor(new Color(1f, 1f, 1f, 1f));
+		    msgwin.SetMessageColor(new UnityEngine.Color(1f, 1f, 1f, 1f));
 		}
 	    }
 	    else {
 		msgwin = _intep.message.Create(window);
 		if(_intep.message.read) {
-		    msgwin.SetMessageColor(new Color(0.5f, 0.75f, 1f, 1f));
+		    msgwin.SetMessageColor(new UnityEngine.Color(0.5f, 0.75f, 1f, 1f));
 		}
 		else {
-		    msgwin.SetMessageColor(new Color(1f, 1f, 1f, 1f));
+		    msgwin.SetMessageColor(new UnityEngine.Color(1f, 1f, 1f, 1f));
 		}
 		msgwin.targetInstanceName = name;
 		// The interrupt handler is attached only when the window is created. Fetched windows keep
@@ -661,7 +661,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 	    float time = args.Float(5, 0f) * (skipping ? 0 : 1);
 	    
 	    // ペイン色設定へ移行する
-	    var color = new Color(r, g, b, a);
+	    var color = new UnityEngine.Color(r, g, b, a);
 	    _intep.paneDict[pane_name].Color(color, time);
 	}
     }
@@ -721,15 +721,15 @@ namespace Game.Bacon.Novel.Drama.Command {
 		// The camera clear colour matches the blend: white with zero alpha is neutral for
 		// multiply, and black is neutral for additive.
 		_intep.paneDict[paneName].targetTexture.material.shader = Shader.Find("Custom/TransitionMultiply");
-		_intep.paneDict[paneName].cam.backgroundColor = new Color(1, 1, 1, 0);
+		_intep.paneDict[paneName].cam.backgroundColor = new UnityEngine.Color(1, 1, 1, 0);
 		break;
 	    case "additive":
 		_intep.paneDict[paneName].targetTexture.material.shader = Shader.Find("Custom/TransitionAdditive");
-		_intep.paneDict[paneName].cam.backgroundColor = new Color(0, 0, 0, 0);
+		_intep.paneDict[paneName].cam.backgroundColor = new UnityEngine.Color(0, 0, 0, 0);
 		break;
 	    case "normal":
 		_intep.paneDict[paneName].targetTexture.material.shader = Shader.Find("Custom/Transition");
-		_intep.paneDict[paneName].cam.backgroundColor = new Color(0, 0, 0, 0);
+		_intep.paneDict[paneName].cam.backgroundColor = new UnityEngine.Color(0, 0, 0, 0);
 		break;
 	    case "blur":
 		if("remove" == args.RawString(2, string.Empty)) {

@@ -20,7 +20,7 @@ namespace Game.Bacon.Novel.Drama.Command {
             // The old entity is removed at once so the new one can take its name, but it is only
             // destroyed when its fade-out ends.
             Entity entity1 = _intep.currentPane.entityDict[paneName];
-            Color bkclr = entity1.color;
+            UnityEngine.Color bkclr = entity1.color;
             _intep.currentPane.entityDict.Remove(paneName);
 
             var param = new DramaBaseCommand.EntityParam(entityName, entity1);
