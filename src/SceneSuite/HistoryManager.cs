@@ -68,7 +68,7 @@ namespace SceneSuite
 		 */
 		public void Foward ()
 		{
-			// Clamped to the last index, so at the end this re-enters the current scene.
+			// Clamped to the last index; at the end that is the current scene, which Goto ignores.
 			this._Go (Mathf.Min (this._position + 1, this._items.Count - 1));
 		}
 
@@ -103,6 +103,7 @@ namespace SceneSuite
 
 			// Same scene as the last entry: no duplicate is added, the position moves to the end.
 			if (0 < _items.Count && _preparSceneId.Equals(_items[_items.Count - 1])) {
+				_preparSceneId = null;
 				_position = _items.Count - 1;
 				return;
 			}

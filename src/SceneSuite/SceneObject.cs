@@ -60,9 +60,9 @@ namespace SceneSuite
         {
             // Checks up to depth ancestors, starting with the parent; the object itself is not
             // checked. A root transform gives null.
-            if (trans.parent == null) return null;
             while (depth-- > 0)
             {
+                if (trans.parent == null) return null;
                 SceneObject so = trans.parent.GetComponent<SceneObject>();
                 if (so != null)
                 {

@@ -1,6 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using SceneSuite;
+using SceneSuite.GUI;
+using StandIn.Player;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -18,7 +21,7 @@ namespace Game.Tests
 			public override IEnumerator OnLoad() { phases.Add("Load " + scenePath); yield break; }
 			public override IEnumerator OnInit() { phases.Add("Init " + scenePath); yield break; }
 			public override IEnumerator OnGoto() { phases.Add("Goto " + scenePath); yield break; }
-			public override IEnumerator OnUnLoad() { phases.Add("UnLoad " + scenePath); yield break; }
+			public override IEnumerator OnUnLoad() { phases.Add("UnLoad " + scenePath); yield return null; }   // takes a frame, as a fade-out does
 		}
 
 		static SceneMediator Boot(params string[] paths)
@@ -52,6 +55,104 @@ namespace Game.Tests
 			Arrive(mediator, "/Game");
 			Assert.Equal(new[] { "Goto /Game/A/B", "PreLoad /Game", "UnLoad /Game/A/B", "PreLoad /Game", "UnLoad /Game/A", "Init /Game" }, phases);
 			Assert.False(mediator.GetSceneObjectBySceneId(new SceneId("/Game/A")).gameObject.activeSelf);
+		}
+
+		static GotoButton Button(string path, string scenePath)
+		{
+			return Runtime.BuildObject(path, go => go.GetComponent<GotoButton>().scenePath = scenePath, typeof(GotoButton)).GetComponent<GotoButton>();
+		}
+
+		/// <summary>The scene-button job: NGUI's OnClick on GotoButton, ParentButton, BackButton and FowardButton.</summary>
+		[Fact]
+		public void SceneButtonsMoveThroughScenesAndHistoryWhenClicked()
+		{
+			var mediator = Boot("/Game", "/Game/A", "/Game/A/B");
+			Button("/Game/A/Next", "./B");
+			Runtime.BuildObject("/Buttons", typeof(BackButton), typeof(FowardButton), typeof(ParentButton));
+			mediator.Goto(new SceneId("/Game/A"));
+			Arrive(mediator, "/Game/A");
+			Runtime.Frame();   // the button's Start
+			foreach (var click in new[] { "GotoButton /Game/A/B", "ParentButton /Game/A", "BackButton /Game/A/B", "BackButton /Game/A", "FowardButton /Game/A/B" })
+			{
+				PlayerHost.Execute("send " + click.Split(' ')[0] + " OnClick");
+				Arrive(mediator, click.Split(' ')[1]);
+			}
+			Assert.Equal("<HistoryManager>0:/Game > 1:/Game/A > 2:/Game/A/B > 3:/Game/A", mediator.histroy.ToString());
+			Assert.Equal(2, mediator.histroy.position);
+		}
+
+		/// <summary>History: Foward and Back stop at the ends, Refresh runs the scene's Goto and Init again and Back
+		/// still goes back after it, and a new move after Back drops the entries ahead.</summary>
+		[Fact]
+		public void HistoryBackForwardAndRefresh()
+		{
+			var mediator = Boot("/Game", "/Game/A", "/Game/A/B", "/Game/C");
+			var history = mediator.histroy;
+			mediator.Goto(new SceneId("/Game/A"));
+			Arrive(mediator, "/Game/A");
+			mediator.Goto(new SceneId("/Game/A/B"));
+			Arrive(mediator, "/Game/A/B");
+			history.Foward();
+			Assert.False(mediator.isProcessing);
+			phases.Clear();
+			mediator.Refresh();
+			Arrive(mediator, "/Game/A/B");
+			Assert.Equal(new[] { "Goto /Game/A/B", "Init /Game/A/B" }, phases);
+
+			history.Back();
+			Arrive(mediator, "/Game/A");
+			history.Back();
+			Arrive(mediator, "/Game");
+			history.Back();
+			Assert.False(mediator.isProcessing);
+			mediator.Goto(new SceneId("/Game/C"));
+			Arrive(mediator, "/Game/C");
+			Assert.Equal("<HistoryManager>0:/Game > 1:/Game/C", history.ToString());
+		}
+
+		/// <summary>GotoButton paths: "./" below its containing scene, each "../" one level up, absolute paths
+		/// formatted; the query and extra object go with the move; a relative path with no containing scene fails.</summary>
+		[Fact]
+		public void SceneButtonPathsResolveAgainstTheirContainingScene()
+		{
+			var mediator = Boot("/Game", "/Game/A", "/Game/A/B");
+			var buttons = new[] { Button("/Game/A/B/b1", "./D"), Button("/Game/A/B/b2", "../C"), Button("/Game/A/B/b3", "../../X"), Button("/Game/A/b4", "/Game/A/") };
+			buttons[3].query = "k=v";
+			buttons[3].extraObject = 7;
+			mediator.Goto(new SceneId("/Game/A/B"));
+			Arrive(mediator, "/Game/A/B");
+			Runtime.Frame();
+			Assert.Equal(new[] { "/Game/A/B/D", "/Game/A/C", "/Game/X", "/Game/A" }, buttons.Select(b => b.scenePath));
+
+			buttons[3].SendMessage("OnClick");
+			Arrive(mediator, "/Game/A");
+			Assert.Equal("v", mediator.destinedSceneId.query.GetValue("k"));
+			Assert.Equal(7, mediator.destinedSceneId.query.extraObject);
+
+			var lone = new GameObject("b5");
+			lone.transform.SetParent(new GameObject("NoScene").transform);
+			lone.AddComponent<GotoButton>().scenePath = "./Z";
+			Assert.Contains("コンテナシーンが見つからないため、相対パスを解決できません", PlayerHost.Execute("wait 0.1"));
+		}
+
+		/// <summary>SceneId: path and query parsed apart (malformed pairs dropped), a trailing slash dropped; length,
+		/// Slice, Parent and Contains by segment; Equals with or without the query; a relative path refused.</summary>
+		[Fact]
+		public void SceneIdPathsAndQueries()
+		{
+			var id = new SceneId("/Game/A/B/?k=v&&x&n=1");
+			Assert.Equal("/Game/A/B", id.path);
+			Assert.Equal(3, id.length);
+			Assert.Equal(new[] { "k", "n" }, id.query.keyValues.Keys);
+			Assert.Equal("/A/B", id.Slice(1).path);
+			Assert.Equal("/Game/A", id.Parent.path);
+			Assert.True(new SceneId("/Game").Parent.IsRoot());
+			Assert.True(new SceneId("/").Contains(id) && new SceneId("/Game").Contains(id));
+			Assert.False(id.Contains(id) || new SceneId("/Gam").Contains(id));
+			Assert.True(id.Equals(new SceneId("/Game/A/B", "n=1&k=v"), true));
+			Assert.False(id.Equals(new SceneId("/Game/A/B"), true));
+			Assert.True(id.Equals(new SceneId("/Game/A/B")));
+			Assert.Throws<System.Exception>(() => new SceneId("./A"));
 		}
 	}
 }
