@@ -1,10 +1,11 @@
 // Stand-in for the game's Unity scenes (Unity is not available here): the player knows, for each scene
 // the game loads by name, only which root components stand at which object paths; placeholders fill
 // the rest (see PLAN.md). A name that is no scene but a MonoBehaviour type of the game (a debug
-// component such as `elranix_test`) loads as a scene holding just that component.
+// component such as `TestTune`) loads as a scene holding just that component.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text;
 using Engine.Platform.Unity;
 using Engine.Platform.Unity.NGUI;
 using Engine.Platform.Unity.NGUI.Dialog;
@@ -39,6 +40,10 @@ namespace StandIn.Player
 			Runtime.scenes["Test_Root"] = () => Runtime.BuildObject("/TestRoot", typeof(TestRoot));
 			Runtime.scenes["Test_Novel"] = () => Runtime.BuildObject("/NovelDebugLoad", typeof(NovelDebugLoad));
 			Runtime.scenes["Test_Sound"] = () => Runtime.BuildObject("/SoundDebug", typeof(SoundDebug));
+			// elranix_test runs its `text` in its `ip`: an InterpreterExtTest beside it and a script of that one's commands.
+			Runtime.scenes["elranix_test"] = () => Runtime.BuildObject("/elranix_test", go => go.GetComponent<elranix_test>().text =
+				new TextAsset("elranix_test", Encoding.UTF8.GetBytes("test\ncoroutine_test\nhogea\ta\nhogeb\tb\nhogec\tc\nend\n")),
+				typeof(elranix_test), typeof(InterpreterExtTest));
 			var prefabs = new Dictionary<string, GameObject>();
 			Runtime.prefabProvider = path =>
 			{
