@@ -286,10 +286,9 @@ public static class LoginConfig
         var dataArray = cookieString.Split(';');
         foreach(var str in dataArray)
         {
-            // Flags are matched by substring and case-sensitively, so "HttpOnly" or "Secure" in
-            // other casing falls through to the key=value branch.
-            if (str.Contains("httponly")) newCookie.HttpOnly = true;
-            else if (str.Contains("secure")) newCookie.Secure = true;
+            // Flags are matched by substring in any casing ("HttpOnly", "Secure").
+            if (str.ToLowerInvariant().Contains("httponly")) newCookie.HttpOnly = true;
+            else if (str.ToLowerInvariant().Contains("secure")) newCookie.Secure = true;
             else
             {
                 var keyValue = str.Split('=');

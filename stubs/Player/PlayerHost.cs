@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's input device and screen (Unity is not available here): boots a scene
 // and carries out the commands `send TYPE METHOD [ARG]`, `gui LABEL`, `wait SECONDS`, `screen`, `quit`.
-// Used by Program and by the tests.
+// Used by Program and by the tests. Each boot starts a fresh server stand-in (stubs/Server) on a free
+// loopback port and points Game.Constants.productionURL and assetURL at it (that is the setting).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +9,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using StandIn.Server;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Object = UnityEngine.Object;
@@ -20,10 +22,21 @@ namespace StandIn.Player
 		public static bool quitRequested { get; private set; }
 		static bool s_quitSent;
 
+		/// <summary>The server stand-in of the current boot.</summary>
+		public static GameServer server { get; private set; }
+
+		/// <summary>Where the server keeps its users between runs, beside the PlayerPrefs file.</summary>
+		public static string usersFile { get { return Path.Combine(Application.persistentDataPath, "ServerUsers.json"); } }
+
 		/// <summary>A fresh world with the scene table registered and the scene loaded (one frame run).</summary>
 		public static void Boot(string scene)
 		{
 			Runtime.Reset();
+			if (server != null) server.Dispose();
+			server = new GameServer(usersFile);
+			var constants = typeof(Game.GameMain).Assembly.GetType("Game.Constants");
+			constants.GetField("productionURL").SetValue(null, server.baseUrl + "api/");
+			constants.GetField("assetURL").SetValue(null, server.baseUrl);
 			quitRequested = false;
 			s_quitSent = false;
 			Scenes.Register();

@@ -9,15 +9,21 @@ using StandIn.Player;
 namespace Game.Tests
 {
 	/// <summary>A fresh start of the game inside the test process: the stand-in's world is reset by the player, and
-	/// the game's own static state (singletons, "initialized" flags, references to objects of the old world) is
-	/// cleared, as a new process would have it.</summary>
+	/// the game's own static state (singletons, "initialized" flags, static events, references to objects of the
+	/// old world, the settings in Constants) is cleared, as a new process would have it. A fresh start has no
+	/// PlayerPrefs and a server stand-in with no users unless keepUser (a second start of the same install).</summary>
 	public static class GameWorld
 	{
 		static readonly Type[] singletonBases = { typeof(Singleton<>), typeof(SingletonBehaviour<>), typeof(PuzzleManager<>) };
 		static readonly string[] stateNames = { "_instance", "_initialized", "_uiStack", "Cookie" };
 
-		public static void Boot(string scene)
+		public static void Boot(string scene, bool keepUser = false)
 		{
+			if (!keepUser)
+			{
+				UnityEngine.PlayerPrefs.DeleteAll();
+				System.IO.File.Delete(PlayerHost.usersFile);
+			}
 			foreach (var type in typeof(GameInstance).Assembly.GetTypes())
 			{
 				if (type.ContainsGenericParameters) continue;
@@ -30,6 +36,7 @@ namespace Game.Tests
 					Clear(closed);
 				}
 			}
+			typeof(GameInstance).Assembly.GetType("Game.Constants").TypeInitializer.Invoke(null, null);
 			PlayerHost.Boot(scene);
 		}
 
@@ -37,7 +44,8 @@ namespace Game.Tests
 		{
 			const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			foreach (var field in type.GetFields(statics).Where(f => !f.IsLiteral && !f.IsInitOnly))
-				if (stateNames.Contains(field.Name) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.Name.Contains("<Cookie>"))
+				if (stateNames.Contains(field.Name) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.Name.Contains("<Cookie>")
+					|| type.GetEvent(field.Name, statics) != null)
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 		}
 	}
