@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's input device and screen (Unity is not available here): boots a scene
-// and carries out the commands `send TYPE METHOD [ARG]`, `gui LABEL`, `wait SECONDS`, `screen`, `quit`.
+// and carries out the commands `send TYPE METHOD [ARG]`, `tap NAME`, `gui LABEL`, `wait SECONDS`, `screen`, `quit`.
 // Used by Program and by the tests. Each boot starts a fresh server stand-in (stubs/Server) on a free
 // loopback port and points Game.Constants.productionURL and assetURL at it (that is the setting).
 using System;
@@ -74,6 +74,7 @@ namespace StandIn.Player
 			switch (verb)
 			{
 				case "send": Send(rest); break;
+				case "tap": Tap(rest); break;
 				case "gui":
 					Runtime.PressGuiButton(rest);
 					Runtime.Frame();
@@ -120,6 +121,17 @@ namespace StandIn.Player
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
 			var routine = result as IEnumerator;
 			if (routine != null && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine(routine);
+		}
+
+		/// <summary>A touch on the active object of that name (or path): OnPress(true), OnPress(false) and OnClick, as
+		/// NGUI's UICamera sends them to the object under the finger.</summary>
+		static void Tap(string name)
+		{
+			var go = GameObject.Find(name);
+			if (go == null) { Console.WriteLine("tap: no active object named " + name); return; }
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>The first active and enabled component whose type (or else a base type) has that simple name.</summary>

@@ -38,6 +38,7 @@ namespace StandIn.Server
 		readonly JsonObject _users;                                   // uuid -> user
 		readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();  // sid -> uuid
 		readonly Dictionary<string, string> _tokens = new Dictionary<string, string>();    // uuid -> one-time token
+		readonly HashSet<string> _asked = new HashSet<string>();                            // sid + path
 		readonly Dictionary<string, KeyValuePair<int, string>> _next = new Dictionary<string, KeyValuePair<int, string>>();
 		readonly List<HttpListenerContext> _held = new List<HttpListenerContext>();
 		readonly object _lock = new object();
@@ -158,7 +159,7 @@ namespace StandIn.Server
 				{
 					var pair = part.Trim();
 					if (pair.StartsWith("sid=", StringComparison.Ordinal))
-						lock (_lock) _sessions.TryGetValue(pair.Substring(4), out request.uuid);
+						lock (_lock) if (_sessions.TryGetValue(pair.Substring(4), out request.uuid)) request.session = pair.Substring(4);
 				}
 			if (request.uuid != null) request.user = User(request.uuid);
 			return request;
@@ -190,6 +191,12 @@ namespace StandIn.Server
 			string sid = Guid.NewGuid().ToString("N");
 			lock (_lock) _sessions[sid] = uuid;
 			return sid;
+		}
+
+		/// <summary>True the first time the session asks for the path.</summary>
+		internal bool FirstOfSession(string session, string path)
+		{
+			lock (_lock) return _asked.Add(session + " " + path);
 		}
 
 		internal string IssueToken(string uuid)
@@ -229,7 +236,7 @@ namespace StandIn.Server
 		public string method, path, form;
 		public NameValueCollection query;
 		public JsonObject param;          // the POST "request" JSON and the path's {placeholders}
-		public string uuid;               // of the session, or set by login
+		public string session, uuid;      // of the request's cookie; uuid also set by login
 		public JsonObject user;
 	}
 

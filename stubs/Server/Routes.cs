@@ -33,7 +33,7 @@ namespace StandIn.Server
 			Api("POST", "api/transfer/check", Data("transfer_check")),
 			Api("POST", "api/transfer/execute", Data("transfer_execute")),
 			Api("GET", "api/master", Data("master")),
-			Api("GET", "api/home/index", Data("home_index")),
+			Api("GET", "api/home/index", HomeIndex),
 			Api("GET", "api/extra/index", Data("extra_index")),
 			Api("GET", "api/information/index", Data("information_index")),
 			Api("GET", "api/present/index", Data("present_index")),
@@ -104,6 +104,14 @@ namespace StandIn.Server
 				return route;
 			}
 			return null;
+		}
+
+		/// <summary>The promotions go with the first home index of a login session only.</summary>
+		static Reply HomeIndex(Request r)
+		{
+			var reply = Data("home_index")(r);
+			if (!r.server.FirstOfSession(r.session, r.path)) reply.content["promotion"] = new JsonObject();
+			return reply;
 		}
 
 		// ---- login ----
