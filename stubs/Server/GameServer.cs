@@ -65,8 +65,8 @@ namespace StandIn.Server
 			thread.Start();
 		}
 
-		/// <summary>The next request to path ("api/home/index") is answered with status and message instead,
-		/// or not at all for TimeOut.</summary>
+		/// <summary>The next request to path ("api/home/index") is answered with status and message instead (a
+		/// success status 1xxxx keeps the usual content), or not at all for TimeOut.</summary>
 		public void AnswerNext(string path, int status, string message = null)
 		{
 			lock (_lock) _next[path] = new KeyValuePair<int, string>(status, message);
@@ -107,9 +107,10 @@ namespace StandIn.Server
 				Route route = Routes.Find(request);
 				if (route == null) { Send(response, 404, "text/plain", new byte[0]); return; }
 				if (route.method != null && route.method != request.method) { Send(response, 405, "text/plain", new byte[0]); return; }
-				Reply reply = isForced ? Reply.Status(forced.Key, forced.Value)
+				Reply reply = isForced && forced.Key / 10000 != 1 ? Reply.Status(forced.Key, forced.Value)
 					: route.api && route.needsUser && request.user == null ? Reply.Status(40000, "ログインしていません。")
 					: route.handler(request);
+				if (isForced) reply.status = forced.Key;
 				if (!route.api) { Send(response, reply.http, "application/octet-stream", reply.body); return; }
 
 				Echo(reply.content as JsonObject, request.param);
