@@ -59,9 +59,9 @@ namespace SceneSuite
         public static SceneObject SearchParent(Transform trans, int depth = 4)
         {
             // Checks up to depth ancestors, starting with the parent; the object itself is not
-            // checked. A root transform gives null.
+            // checked. Reaching the root first gives null.
             if (trans.parent == null) return null;
-            while (depth-- > 0)
+            while (depth-- > 0 && trans.parent != null)
             {
                 SceneObject so = trans.parent.GetComponent<SceneObject>();
                 if (so != null)

@@ -95,6 +95,10 @@ namespace Game.Tests
 			DialogStack.instance.Confirm();
 			PlayerHost.Execute("tap extraButton");
 			Arrive(mediator, "/Game/Extra");
+			PlayerHost.Execute("tap _home");
+			Arrive(mediator, "/Game/Home");
+			PlayerHost.Execute("send HomeView ShowTitle");
+			Arrive(mediator, "/Game/Title");
 		}
 
 		[Fact]

@@ -570,7 +570,7 @@ namespace Game.Bacon.View
         /// </summary>
         public void ShowTitle()
         {
-            SceneMediator.GetInstance().Goto(new SceneId(scenePath + "/Title"));
+            SceneMediator.GetInstance().Goto(new SceneId(sceneId.Parent.path + "/Title"));
         }
 
         /// <summary>
