@@ -28,8 +28,8 @@ namespace StandIn.Server
 		public readonly string baseUrl;
 		public string masterVersion = "1";
 		public string resourceVersion = "1";
-		/// <summary>One line a request: method, path with query, and the decoded form body.</summary>
-		public readonly List<string> log = new List<string>();
+		/// <summary>One line a request so far: method, path with query, and the decoded form body.</summary>
+		public string[] log { get { lock (_lock) return _log.ToArray(); } }
 
 		internal static readonly string dataPath = Path.Combine(AppContext.BaseDirectory, "ServerData");
 
@@ -41,6 +41,7 @@ namespace StandIn.Server
 		readonly HashSet<string> _asked = new HashSet<string>();                            // sid + path
 		readonly Dictionary<string, KeyValuePair<int, string>> _next = new Dictionary<string, KeyValuePair<int, string>>();
 		readonly List<HttpListenerContext> _held = new List<HttpListenerContext>();
+		readonly List<string> _log = new List<string>();
 		readonly object _lock = new object();
 
 		/// <summary>Starts listening. usersFile keeps the users between runs (null: in memory only).</summary>
@@ -99,7 +100,7 @@ namespace StandIn.Server
 				bool isForced;
 				lock (_lock)
 				{
-					log.Add(request.method + " " + context.Request.Url.PathAndQuery + (request.form == null ? "" : " " + request.form));
+					_log.Add(request.method + " " + context.Request.Url.PathAndQuery + (request.form == null ? "" : " " + request.form));
 					isForced = _next.TryGetValue(request.path, out forced);
 					if (isForced) _next.Remove(request.path);
 					if (isForced && forced.Key == TimeOut) { _held.Add(context); return; }
