@@ -37,9 +37,10 @@ namespace StandIn.Player
 		public static void Register()
 		{
 			Runtime.scenes["Game"] = BuildGame;
-			Runtime.scenes["Test_Root"] = () => Runtime.BuildObject("/TestRoot", typeof(TestRoot));
-			Runtime.scenes["Test_Novel"] = () => Runtime.BuildObject("/NovelDebugLoad", typeof(NovelDebugLoad));
-			Runtime.scenes["Test_Sound"] = () => Runtime.BuildObject("/SoundDebug", typeof(SoundDebug));
+			// The debug scenes boot the game too (GameMain), for the asset pool and the audio manager they use.
+			Runtime.scenes["Test_Root"] = () => DebugScene(typeof(TestRoot), null);
+			Runtime.scenes["Test_Novel"] = () => DebugScene(typeof(NovelDebugLoad), go => go.GetComponent<NovelDebugLoad>().listfile = "list_dir.php");
+			Runtime.scenes["Test_Sound"] = () => DebugScene(typeof(SoundDebug), null);
 			// elranix_test runs its `text` in its `ip`: an InterpreterExtTest beside it and a script of that one's commands.
 			Runtime.scenes["elranix_test"] = () => Runtime.BuildObject("/elranix_test", go => go.GetComponent<elranix_test>().text =
 				new TextAsset("elranix_test", Encoding.UTF8.GetBytes("test\ncoroutine_test\nhogea\ta\nhogeb\tb\nhogec\tc\nend\n")),
@@ -53,6 +54,8 @@ namespace StandIn.Player
 					Type root = PrefabRoot(path);
 					if (root == null) return null;
 					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
+					foreach (var screen in screens)
+						if (screen.Value == root) prefab.GetComponent<SceneSuite.SceneObject>().scenePath = "/Game/" + screen.Key;
 				}
 				return prefab;
 			};
@@ -83,6 +86,12 @@ namespace StandIn.Player
 					proxy.prefabPath = "Scenes/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1);
 				}, typeof(SceneObjectProxy));
 			}
+		}
+
+		static void DebugScene(Type debug, Action<GameObject> configure)
+		{
+			Runtime.BuildObject("/GameMain", typeof(GameMain));
+			Runtime.BuildObject("/" + debug.Name, configure, debug);
 		}
 
 		static void Camera(string path, string layer)

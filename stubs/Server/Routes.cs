@@ -2,12 +2,13 @@
 // of its data file Data/api/NAME.json (fields the request carries take its values); login and user
 // creation keep the users and sessions. Asset paths are served from the folders under Data/: Scenario/
 // files (404 when missing), Bundle/ and Raw/ files (a blank body when missing: art is a blank
-// placeholder) and exclude/list_dir.php (the scenario folders, or with ?dir= the files of one, a line each).
+// placeholder; a sound bundle, by the name patterns of Bundle/blank_types.txt, a NUL and its type name) and exclude/list_dir.php (the scenario folders, or with ?dir= the files of one, a line each).
 // To add an endpoint's answer, edit or add its data file and its line in the table.
 using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 
 namespace StandIn.Server
@@ -142,7 +143,16 @@ namespace StandIn.Server
 		{
 			string path = Path.Combine(GameServer.dataPath, r.path);
 			if (System.IO.File.Exists(path)) return new Reply { body = System.IO.File.ReadAllBytes(path) };
-			return blankWhenMissing ? new Reply() : new Reply { http = 404 };
+			if (!blankWhenMissing) return new Reply { http = 404 };
+			// A blank bundle of a name Bundle/blank_types.txt gives a type (sounds) holds a blank asset of that type.
+			string name = Path.GetFileName(r.path);
+			foreach (var line in System.IO.File.ReadAllLines(Path.Combine(GameServer.dataPath, "Bundle", "blank_types.txt")))
+			{
+				string[] rule = line.Split(' ');
+				if (r.path.StartsWith("Bundle/", StringComparison.Ordinal) && Regex.IsMatch(name, "^" + rule[0] + "$"))
+					return new Reply { body = Encoding.ASCII.GetBytes("\0" + rule[1]) };
+			}
+			return new Reply();
 		}
 
 		static Reply ListDir(Request r)

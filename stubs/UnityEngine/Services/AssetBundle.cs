@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine's AssetBundle, AssetBundleRequest and AssetBundleManifest (Unity is not
 // available here). The game's bundles are art, which is not rebuilt: a bundle holds one asset named
 // after the file name of its URL (without query). When the downloaded bytes are UTF-8 text, that
-// asset is a TextAsset of them; otherwise (empty or binary body) it is a blank placeholder, which
-// answers a load for any type with a blank asset of that type (a TextAsset cannot be made up: null).
+// asset is a TextAsset of them; a body of a NUL byte and a UnityEngine type name (as the server stand-in
+// sends for sounds) holds a blank asset of that type; otherwise (empty or binary body) it is a blank
+// placeholder, which answers a load for any type with a blank asset of that type (a TextAsset cannot
+// be made up: null).
 // The manifest is kept simple: asking a text bundle for "AssetBundleManifest" gives a manifest
 // listing one bundle name per non-empty line of the text (this is how the server stand-in serves
 // it); each bundle's hash is derived from its name.
@@ -21,6 +23,7 @@ namespace UnityEngine
 
 		readonly string _assetName;
 		readonly byte[] _text;       // UTF-8 text of a text bundle, null for art
+		readonly Type _blankType;    // the type of the blank asset a typed blank bundle holds
 		Object _asset;
 		AssetBundleManifest _manifest;
 		readonly List<Object> _loaded = new List<Object>();
@@ -31,6 +34,8 @@ namespace UnityEngine
 			name = BlankAssets.FileName(url, false);
 			_assetName = name.ToLowerInvariant();
 			if (bytes != null && bytes.Length > 0 && IsText(bytes)) _text = bytes;
+			else if (bytes != null && bytes.Length > 1 && bytes[0] == 0)
+				_blankType = typeof(Object).Assembly.GetType("UnityEngine." + Encoding.ASCII.GetString(bytes, 1, bytes.Length - 1));
 		}
 
 		static bool IsText(byte[] bytes)
@@ -88,8 +93,8 @@ namespace UnityEngine
 
 			if (_asset == null)
 			{
-				_asset = _text != null
-					? (Object)new TextAsset(BlankAssets.FileName(this.name, true), _text)
+				_asset = _text != null ? new TextAsset(BlankAssets.FileName(this.name, true), _text)
+					: _blankType != null ? BlankAssets.Make(_blankType, BlankAssets.FileName(this.name, true))
 					: BlankAssets.Prefab(this.name);
 				_loaded.Add(_asset);
 			}
