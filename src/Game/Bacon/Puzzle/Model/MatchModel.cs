@@ -95,11 +95,9 @@ namespace Game.Bacon.Puzzle.Model
 			var description = new MatchDescription (mainBlockType, type, MainBlock ());
 			for (int i = 0; i < _blocks.Count; i++) {
 				var block = _blocks [i];
-				if (block.state == BlockState.Match) {
+				if (block.state != BlockState.Match) {
 					block.SetState (state);
 				}
-				// MatchBlock runs for every block, even ones whose state was not Match and so were
-				// not changed.
 				block.MatchBlock (description);
 			}
 		}
