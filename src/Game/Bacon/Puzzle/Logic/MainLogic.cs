@@ -237,14 +237,11 @@ namespace Game.Bacon.Puzzle.Logic
                 return;
             }
 
-            // The main block is added to the fever match by hand, as BombMatch's result is used as
-            // if it does not hold the centre block.
             var block = match.MainBlock();
 
             // 爆弾の取得.
             var fever = PuzzleManager<MatchFactory>.instance.BombMatch(block);
 
-            fever.blocks.Add(block);
             fever.SetMainBlock(block);
             fever.type = MatchType.Fever;
             fever.UpdateState(BlockState.Match);
