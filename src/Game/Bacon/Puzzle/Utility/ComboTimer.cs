@@ -66,6 +66,8 @@ namespace Game.Bacon.Puzzle.Utility
 		/// </summary>
 		protected override void UpdateTimer ()
 		{
+			if (_combo == 0)
+				return;
 			// _startTime counts up the time since the last combo; Combo() sets it back to 0.
 			_startTime += Time.deltaTime;
 		
