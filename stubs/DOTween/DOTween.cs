@@ -88,6 +88,19 @@ namespace DG.Tweening
 			return n;
 		}
 
+		/// <summary>Plays every paused tween on from where it is.</summary>
+		public static int PlayAll()
+		{
+			int n = 0;
+			foreach (Tween t in s_active)
+			{
+				if (t.killed || t.parent != null || t.playing || t.complete) continue;
+				t.playing = true;
+				n++;
+			}
+			return n;
+		}
+
 		/// <summary>Sends every tween back to its start and plays it again.</summary>
 		public static int RestartAll(bool includeDelay = true)
 		{

@@ -501,8 +501,7 @@ namespace Game.Bacon.Puzzle
 
 			_isPlaying = true;
 			_timer.Resume();
-			// Restarts every tween in DOTween, not just the ones paused here.
-			DOTween.RestartAll(true);
+			DOTween.PlayAll();
 
 			// Auto play comes back only outside the last bonus, matching how LastBonus stops it.
 			if (_puzzleRule.isAutoPlay && !_puzzleRule.isLastBonus) StartAutoMatch(_autoWait);
