@@ -223,6 +223,9 @@ namespace Game.Tests
 			var events = new List<string>();
 			timer.timerAction = (t, e) => { if (e.ToString().StartsWith("Combo") || e.ToString().StartsWith("Fever")) events.Add(e + " " + t.currentCombo); };
 			timer.Start();
+			// A pause and resume before any fever starts no fever timer.
+			timer.Pause();
+			timer.Resume();
 			for (int pass = 0; pass < 2; pass++)
 			{
 				if (pass == 1) { timer.Combo(); timer.Combo(); }

@@ -305,7 +305,7 @@ namespace Game.Bacon.Puzzle.Utility
 			_comboTimer.ResumeTimer ();
             _hintTimer.ResumeTimer();
 
-            if (_feverEnabled)
+            if (_feverEnabled && _isFeverTime)
             {
                 _feverTimer.ResumeTimer();
             }
