@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.GameObject (Unity is not available here): a named node holding a Transform
 // and components, with active state, component queries, messages and the blank-placeholder rule
-// (a placeholder answers GetComponent<T> for a concrete component type by adding a blank T).
+// (a placeholder answers GetComponent<T> for a concrete component type, or an interface that one component
+// type of the game implements, by adding a blank of it).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -73,8 +74,9 @@ namespace UnityEngine
 		{
 			foreach (var c in m_components)
 				if (!c.m_destroyed && c is T) return (T)(object)c;
-			if (m_isPlaceholder && Placeholders.CanBlank(typeof(T)))
-				return (T)(object)Placeholders.AddBlank(this, typeof(T), Placeholders.BlankDepth);
+			Type blank = m_isPlaceholder ? Placeholders.BlankType(typeof(T)) : null;
+			if (blank != null)
+				return (T)(object)Placeholders.AddBlank(this, blank, Placeholders.BlankDepth);
 			return default(T);
 		}
 
@@ -109,8 +111,9 @@ namespace UnityEngine
 			foreach (var go in Walk(includeInactive))
 				foreach (var c in go.m_components)
 					if (!c.m_destroyed && c is T) return (T)(object)c;
-			if (m_isPlaceholder && Placeholders.CanBlank(typeof(T)))
-				return (T)(object)Placeholders.AddBlank(this, typeof(T), Placeholders.BlankDepth);
+			Type blank = m_isPlaceholder ? Placeholders.BlankType(typeof(T)) : null;
+			if (blank != null)
+				return (T)(object)Placeholders.AddBlank(this, blank, Placeholders.BlankDepth);
 			return default(T);
 		}
 

@@ -11,7 +11,7 @@ namespace UnityEngine.StandIn
 {
 	internal static class Placeholders
 	{
-		internal const int BlankDepth = 3;
+		internal const int BlankDepth = 4;
 
 		static readonly Assembly s_standIns = typeof(Object).Assembly;
 
@@ -22,18 +22,28 @@ namespace UnityEngine.StandIn
 				&& t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(Transform);
 		}
 
+		/// <summary>What a placeholder adds for GetComponent&lt;T&gt;: T when it can be blank; for an interface, the one
+		/// component type of its assembly that implements it (the only thing data can hold there); else null.</summary>
+		internal static Type BlankType(Type t)
+		{
+			if (!t.IsInterface) return CanBlank(t) ? t : null;
+			var types = Array.FindAll(t.Assembly.GetTypes(), c => t.IsAssignableFrom(c) && CanBlank(c));
+			return types.Length == 1 ? types[0] : null;
+		}
+
 		internal static Component AddBlank(GameObject go, Type t, int depth)
 		{
 			return Lifecycle.Add(go, t, depth);
 		}
 
 		/// <summary>The serialized fields of a game type: public or [SerializeField], not static/readonly/[NonSerialized].
-		/// Fields declared by the stand-ins themselves (engine state, not scene data) are left out.</summary>
+		/// Fields declared by the stand-ins themselves (engine state, not scene data) are left out, but for a widget's
+		/// material (NGUI's UITexture.mMat), which prefab data sets.</summary>
 		internal static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
-			for (var t = type; t != null && t.Assembly != s_standIns && t != typeof(object); t = t.BaseType)
+			for (var t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (IsSerialized(f)) yield return f;
+					if (IsSerialized(f) && (t.Assembly != s_standIns || f.FieldType == typeof(Material))) yield return f;
 		}
 
 		internal static bool IsSerialized(FieldInfo f)
