@@ -105,7 +105,6 @@ namespace Elranix {
 		/// Text starting with ":" is evaluated; any other text is returned as written.
 		/// </summary>
 		public string RawStringValue(Heap heap) {
-			Parse();
 			if(arg.StartsWith(":")) {
 				return StringValue(heap);
 			} else {

@@ -76,13 +76,13 @@ namespace Elranix
                 case ">":
                     return new NumberLiteral((args[0].Solve(heap).Value(heap) > args[1].Solve(heap).Value(heap)) ? 1 : 0);
 
-                // Solved StringLiterals compare by text. Everything else is re-solved and compared
-                // as floats, so "1" and 1.0 are equal numerically.
+                // Two solved StringLiterals compare by text. Everything else is re-solved and compared
+                // as floats, where a string counts as 0.
                 case "==":
                     {
                         var s1 = args[0].Solve(heap).Solve(heap);
                         var s2 = args[1].Solve(heap).Solve(heap);
-                        if (s1.GetType() == typeof(StringLiteral) && s1.GetType() == typeof(StringLiteral))
+                        if (s1.GetType() == typeof(StringLiteral) && s2.GetType() == typeof(StringLiteral))
                         {
                             return new NumberLiteral(s1.obj.ToString() == s2.obj.ToString() ? 1 : 0);
                         }
@@ -92,7 +92,7 @@ namespace Elranix
                     {
                         var s1 = args[0].Solve(heap).Solve(heap);
                         var s2 = args[1].Solve(heap).Solve(heap);
-                        if (s1.GetType() == typeof(StringLiteral) && s1.GetType() == typeof(StringLiteral))
+                        if (s1.GetType() == typeof(StringLiteral) && s2.GetType() == typeof(StringLiteral))
                         {
                             return new NumberLiteral(s1.obj.ToString() != s2.obj.ToString() ? 1 : 0);
                         }
