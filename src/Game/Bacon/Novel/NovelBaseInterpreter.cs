@@ -135,7 +135,7 @@ namespace Game.Bacon.Novel
 		
 		/// <summary>
 		/// Rewrites _source before running: loads go at commandInsertTopOffset, which starts at the
-		/// last "initialize" line (or 0) and advances with each insert, so loads keep their scan
+		/// last "initialize_*" line (or 0) and advances with each insert, so loads keep their scan
 		/// order.
 		/// </summary>
 		public override void Run()
@@ -148,7 +148,7 @@ namespace Game.Bacon.Novel
 			// _resourceCount is the progress total.
 			for( int i = 0; i < _source.Length(); ++i )
 			{
-				if( "initialize" == _source[ i ].Command() )
+				if( _source[ i ].Command().StartsWith( "initialize" ) )
 				{
 					commandInsertTopOffset = i;
 					commandInsertBottomOffset = i;

@@ -281,7 +281,7 @@ namespace Game.Bacon.Novel.Line
 					*(_mode==MODE.SKIP? 0.0f : 1.0f);
 				if(preserve<0.0f)
 				{
-					preserve = args.Float(1);
+					preserve = args.Float(2);
 				}
 				var view = _log.CreateLeft(tex, name, "…", string.Empty);
 				_log.PreserveSwap(view, preserve, message);

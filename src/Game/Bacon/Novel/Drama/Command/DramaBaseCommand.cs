@@ -202,10 +202,9 @@ namespace Game.Bacon.Novel.Drama.Command {
 
 	// emo <instance_name> <emotion> <lifespan>
 	public override void Execute(Process process, ArgsStack args) {
-	    // Reports the short argument list but does not return. RawString(1) then runs with a
-	    // missing argument.
 	    if(args.Count < 2) {
 		_intep.Error("表情指定の引数が不足しています");
+		return;
 	    }
 	    
 	    var instance_name = args.RawString(0);
@@ -254,6 +253,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 
 	    if(args.Count < 2) {
 		_intep.Error("目パチ指定の引数が不足しています");
+		return;
 	    }
 
 	    var instance_name = args.RawString(0);
@@ -413,7 +413,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 	    }
 
 	    // メッセージ制御
-	    _intep.message.Show("__DEFAULT_TEXT_VIEW__", char_instance, message, voiceexist, showArrow, NextMessage(process));
+	    _intep.message.Show(window, char_instance, message, voiceexist, showArrow, NextMessage(process));
 	}
 
 	System.Action NextMessage(Process process) {
@@ -508,6 +508,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 	    // 引数チェック
 	    if(args.Count < 2) {
 		_intep.Error("口パク指定の引数が不足しています");
+		return;
 	    }
 
 	    var instance_name = args.RawString(0);
@@ -592,6 +593,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 	public override void Execute(Process process, ArgsStack args) {
 	    if(args.Count < 2) {
 		_intep.Error("オプション指定の引数が不足しています");
+		return;
 	    }
 	    
 	    // 読み出し

@@ -7,6 +7,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 		public override void Execute(Process process, ArgsStack args) {
 			if( args.Count < 2 ) {
 				_intep.Error("服装指定の引数が不足しています");
+				return;
 			}
 			string actor = args.RawString(0);
 			string wear = args.RawString(1);
