@@ -54,6 +54,7 @@ namespace StandIn.Player
 					Type root = PrefabRoot(path);
 					if (root == null) return null;
 					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
+					if (root == typeof(WorkTopView)) WorkPrefabs.AddBoostItemButtons(prefab);
 					foreach (var screen in screens)
 						if (screen.Value == root) prefab.GetComponent<SceneSuite.SceneObject>().scenePath = "/Game/" + screen.Key;
 				}
