@@ -22,7 +22,7 @@ namespace Game.Tests
 	public class PuzzleTests
 	{
 		/// <summary>Rows from the top (y = 6) down, a digit (BlockColor) a block: no run and no move.</summary>
-		static readonly string[] plain = { "0123450", "4501234", "2345012", "0123450", "4501234", "2345012", "0123450" };
+		internal static readonly string[] plain = { "0123450", "4501234", "2345012", "0123450", "4501234", "2345012", "0123450" };
 
 		/// <summary>The game booted to the title, the chibi theatre data and the two chibis in the asset pool (from a
 		/// folder standing in for the asset server), then a stage started; returns once it is in play.</summary>
@@ -56,7 +56,7 @@ namespace Game.Tests
 			return scores.Select((s, i) => new MatchScoreModel { id = i + 1, score = s }).ToList();
 		}
 
-		static void Paint(params string[] rows)
+		internal static void Paint(params string[] rows)
 		{
 			for (int y = 0; y < 7; y++)
 				for (int x = 0; x < 7; x++)
@@ -68,10 +68,10 @@ namespace Game.Tests
 			return plain.Take(6).Concat(new[] { bottom }).ToArray();
 		}
 
-		static BlockController Block(int x, int y) { return BlockFactory.instance.GetBlock(x, y); }
+		internal static BlockController Block(int x, int y) { return BlockFactory.instance.GetBlock(x, y); }
 
 		/// <summary>A finger on a block: pressed, dragged by (dx, dy) unless that is zero, lifted.</summary>
-		static void Touch(BlockController block, float dx, float dy)
+		internal static void Touch(BlockController block, float dx, float dy)
 		{
 			var go = block.view.gameObject;
 			go.SendMessage("OnPress", true);
