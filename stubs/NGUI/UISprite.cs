@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UISprite, UIAtlas and UISpriteData (NGUI is not available here). A sprite
 // keeps its atlas, sprite name and fill amount; an atlas answers the sprites it lists (a blank
-// atlas lists none).
+// atlas lists none). A sprite built from scene or prefab data that names no atlas stands for one whose
+// atlas is missing art: it gets a blank atlas.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -44,12 +45,19 @@ public class UISprite : UIWidget
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName = string.Empty;
 	[SerializeField] float mFillAmount = 1f;
+	bool mAtlasGiven;
 
 	public UIAtlas atlas
 	{
-		get { return mAtlas; }
+		get
+		{
+			if (mAtlas == null && !mAtlasGiven && m_fromData)
+				mAtlas = UnityEngine.StandIn.Runtime.BuildPrefab(name, typeof(UIAtlas)).GetComponent<UIAtlas>();
+			return mAtlas;
+		}
 		set
 		{
+			mAtlasGiven = true;
 			if (mAtlas == value) return;
 			mAtlas = value;
 			MarkAsChanged();

@@ -45,7 +45,7 @@ namespace StandIn.Player
 				GameObject prefab;
 				if (!prefabs.TryGetValue(path, out prefab) || prefab == null)
 				{
-					Type root = PrefabRoot(path);
+					Type[] root = PrefabRoot(path);
 					if (root == null) return null;
 					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
 				}
@@ -67,7 +67,7 @@ namespace StandIn.Player
 			Runtime.BuildObject("/UI Root/Loading", typeof(LoadingView));
 			Runtime.BuildObject("/UI Root/ContentFade", typeof(ContentFade));
 			Runtime.BuildObject("/UI Root/DialogCamera/Dialog", typeof(DialogView)).layer = LayerMask.NameToLayer("DialogUI");
-			Runtime.BuildObject("/Game", go => go.GetComponent<RootView>().scenePath = "/Game", typeof(RootView));
+			Runtime.BuildObject("/Game", go => go.GetComponent<RootView>().scenePath = "/Game", typeof(RootView), typeof(UIPanel));
 			foreach (var screen in screens)
 			{
 				string path = "/Game/" + screen.Key;
@@ -85,19 +85,30 @@ namespace StandIn.Player
 			Runtime.BuildObject(path, go => go.layer = LayerMask.NameToLayer(layer), typeof(Camera), typeof(UICamera), typeof(CameraInstance));
 		}
 
-		/// <summary>The component at the root of a prefab the game loads from Resources: a screen's view, the dialog
+		/// <summary>Dialogs whose content is no class named after them: the components at the root of their prefab.</summary>
+		static readonly Dictionary<string, Type[]> dialogRoots = new Dictionary<string, Type[]>
+		{
+			{ "ChangeName", new[] { typeof(InputUserNameDialogContent) } },
+			{ DialogContentType.PresentBox, new[] { typeof(DialogContent), typeof(PresentBoxView) } },
+			{ DialogContentType.Information, new[] { typeof(DialogContent), typeof(InformationView) } },
+			{ DialogContentType.AddDiamond, new[] { typeof(DialogContent), typeof(ShopListView) } },
+		};
+
+		/// <summary>The components at the root of a prefab the game loads from Resources: a screen's view, the dialog
 		/// frame, or a dialog content (the DialogContent class named after the content, with or without
-		/// "DialogContent" appended, else the plain DialogContent). Null for any other path: the game gets a blank placeholder.</summary>
-		static Type PrefabRoot(string path)
+		/// "DialogContent" appended, or as dialogRoots gives, else the plain DialogContent). Null for any other path: the game gets a blank placeholder.</summary>
+		static Type[] PrefabRoot(string path)
 		{
 			foreach (var screen in screens)
-				if (path == "Scenes/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1)) return screen.Value;
+				if (path == "Scenes/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1)) return new[] { screen.Value };
 			if (!path.StartsWith(DialogFactory.PrefabPath, StringComparison.Ordinal)) return null;
 			string name = path.Substring(DialogFactory.PrefabPath.Length);
-			if (name == DialogFactory.FrameName) return typeof(Dialog);
+			if (name == DialogFactory.FrameName) return new[] { typeof(Dialog) };
+			Type[] root;
+			if (dialogRoots.TryGetValue(name, out root)) return root;
 			foreach (var type in typeof(DialogContent).Assembly.GetTypes())
-				if ((type.Name == name + "DialogContent" || type.Name == name) && typeof(DialogContent).IsAssignableFrom(type)) return type;
-			return typeof(DialogContent);
+				if ((type.Name == name + "DialogContent" || type.Name == name) && typeof(DialogContent).IsAssignableFrom(type)) return new[] { type };
+			return new[] { typeof(DialogContent) };
 		}
 
 		/// <summary>When `name` is not in the table but names a MonoBehaviour type of the game, registers a scene

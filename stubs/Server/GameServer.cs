@@ -5,6 +5,7 @@
 // table and the data files of Routes.cs. It keeps no game rules beyond what lets the client's code
 // run: users (by uuid, kept in a file when one is given), sessions and the data files.
 // Hook for tests: AnswerNext makes the next answer to a path a given status or a time-out.
+// The users' own state (counters, presents, item packs bought) lives in their records (see Routes.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -66,7 +67,7 @@ namespace StandIn.Server
 		}
 
 		/// <summary>The next request to path ("api/home/index") is answered with status and message instead,
-		/// or not at all for TimeOut.</summary>
+		/// or not at all for TimeOut. A success status (1xxxx, such as 10100 for the login bonus) keeps the content.</summary>
 		public void AnswerNext(string path, int status, string message = null)
 		{
 			lock (_lock) _next[path] = new KeyValuePair<int, string>(status, message);
@@ -107,9 +108,11 @@ namespace StandIn.Server
 				Route route = Routes.Find(request);
 				if (route == null) { Send(response, 404, "text/plain", new byte[0]); return; }
 				if (route.method != null && route.method != request.method) { Send(response, 405, "text/plain", new byte[0]); return; }
-				Reply reply = isForced ? Reply.Status(forced.Key, forced.Value)
+				bool success = isForced && forced.Key / 10000 == 1;
+				Reply reply = isForced && !success ? Reply.Status(forced.Key, forced.Value)
 					: route.api && route.needsUser && request.user == null ? Reply.Status(40000, "ログインしていません。")
 					: route.handler(request);
+				if (success) reply.status = forced.Key;
 				if (!route.api) { Send(response, reply.http, "application/octet-stream", reply.body); return; }
 
 				Echo(reply.content as JsonObject, request.param);
@@ -185,6 +188,33 @@ namespace StandIn.Server
 			lock (_lock) return _users[uuid] as JsonObject;
 		}
 
+		/// <summary>The uuid of the first user the test accepts, or null.</summary>
+		internal string FindUser(Func<JsonObject, bool> test)
+		{
+			lock (_lock)
+				foreach (var pair in _users)
+					if (test(pair.Value.AsObject())) return pair.Key;
+			return null;
+		}
+
+		/// <summary>The user of uuid `from` becomes the user of uuid `to` (a data transfer).</summary>
+		internal void MoveUser(string from, string to)
+		{
+			lock (_lock)
+			{
+				var user = _users[from];
+				_users.Remove(from);
+				_users[to] = user;
+			}
+			Save();
+		}
+
+		/// <summary>Writes the users to the file (when one is given).</summary>
+		internal void Save()
+		{
+			lock (_lock) if (_usersFile != null) File.WriteAllText(_usersFile, _users.ToJsonString());
+		}
+
 		/// <summary>A new session for the user; its id goes into the SET-COOKIE header.</summary>
 		internal string OpenSession(string uuid)
 		{
@@ -217,6 +247,7 @@ namespace StandIn.Server
 				var user = ReadData("user").AsObject();
 				user["id"] = (1000 + _users.Count + 1).ToString();
 				user["userCode"] = Math.Abs(uuid.GetHashCode() % 100000000).ToString("00000000");
+				user["transferCode"] = Guid.NewGuid().ToString("N").Substring(0, 10);
 				_users[uuid] = user;
 				if (_usersFile != null) File.WriteAllText(_usersFile, _users.ToJsonString());
 				return user;

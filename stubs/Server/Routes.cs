@@ -27,24 +27,24 @@ namespace StandIn.Server
 		{
 			Api("POST", "api/login", Login, false),
 			Api("POST", "api/user/create", UserCreate, false),
-			Api("POST", "api/user/stamina", Data("user_stamina")),
-			Api("POST", "api/user/ticket", Data("user_ticket")),
+			Api("POST", "api/user/stamina", UserStamina),
+			Api("POST", "api/user/ticket", UserTicket),
 			Api("POST", "api/dev/add_ticket", Data("dev_add_ticket")),
-			Api("POST", "api/transfer/check", Data("transfer_check")),
-			Api("POST", "api/transfer/execute", Data("transfer_execute")),
+			Api("POST", "api/transfer/check", TransferCheck),
+			Api("POST", "api/transfer/execute", TransferExecute),
 			Api("GET", "api/master", Data("master")),
 			Api("GET", "api/home/index", HomeIndex),
 			Api("GET", "api/extra/index", Data("extra_index")),
 			Api("GET", "api/information/index", Data("information_index")),
-			Api("GET", "api/present/index", Data("present_index")),
-			Api("POST", "api/present/receive", Data("present_receive")),
-			Api("POST", "api/login_bonus", Data("login_bonus")),
+			Api("GET", "api/present/index", r => new Reply { content = new JsonObject { ["present"] = Presents(r).DeepClone() } }),
+			Api("POST", "api/present/receive", PresentReceive),
+			Api("POST", "api/login_bonus", r => { r.param.Remove("stampCount"); return Data("login_bonus")(r); }),
 			Api("POST", "api/daily_bonus", Data("daily_bonus")),
 			Api("GET", "api/shop/info", Data("shop_info")),
-			Api("POST", "api/shop/buy_diamond", Data("shop_buy_diamond")),
+			Api("POST", "api/shop/buy_diamond", BuyDiamond),
 			Api("POST", "api/shop/boost_item", Data("shop_boost_item")),
-			Api("GET", "api/item_shop/index", Data("item_shop_index")),
-			Api("POST", "api/item_shop/purchase", Data("item_shop_purchase")),
+			Api("GET", "api/item_shop/index", ItemShopIndex),
+			Api("POST", "api/item_shop/purchase", ItemShopPurchase),
 			Api("POST", "api/character/select", Data("character_select")),
 			Api("POST", "api/story/start", Data("story_start")),
 			Api("POST", "api/story/suspend", Data("story_suspend")),
@@ -111,7 +111,134 @@ namespace StandIn.Server
 		{
 			var reply = Data("home_index")(r);
 			if (!r.server.FirstOfSession(r.session, r.path)) reply.content["promotion"] = new JsonObject();
+			reply.content["presentCount"] = Presents(r).Count;
 			return reply;
+		}
+
+		// ---- the user's own state, kept in the user record: counters, presents, item packs bought ----
+
+		static int Get(JsonObject o, string key)
+		{
+			return o == null || o[key] == null ? 0 : o[key].GetValue<int>();
+		}
+
+		static Reply Saved(Request r, Reply reply)
+		{
+			r.server.Save();
+			return reply;
+		}
+
+		/// <summary>Stamina refilled to its max for use_diamond.</summary>
+		static Reply UserStamina(Request r)
+		{
+			r.user["currentStamina"] = Get(r.user, "maxStamina");
+			r.user["diamond"] = Get(r.user, "diamond") - Get(r.param, "use_diamond");
+			return Saved(r, Data("user_stamina")(r));
+		}
+
+		/// <summary>count tickets more, use_diamond each.</summary>
+		static Reply UserTicket(Request r)
+		{
+			int count = Get(r.param, "count");
+			r.user["currentTicket"] = Get(r.user, "currentTicket") + count;
+			r.user["diamond"] = Get(r.user, "diamond") - count * Get(r.param, "use_diamond");
+			return Saved(r, Data("user_ticket")(r));
+		}
+
+		/// <summary>The user's present box: the presents of present_index.json, then what the user bought, less what was received.</summary>
+		static JsonArray Presents(Request r)
+		{
+			if (r.user["presents"] == null) r.user["presents"] = GameServer.ReadData("present_index")["present"].DeepClone();
+			return r.user["presents"].AsArray();
+		}
+
+		/// <summary>The presents named in "receive" leave the box; the answer counts them and gives the items held.</summary>
+		static Reply PresentReceive(Request r)
+		{
+			var ids = r.param["receive"].AsArray().Select(n => (string)n).ToList();
+			var box = Presents(r);
+			var kept = new JsonArray(box.Where(p => !ids.Contains((string)p["id"])).Select(p => p.DeepClone()).ToArray());
+			var reply = Data("present_receive")(r);
+			reply.content["received"] = box.Count - kept.Count;
+			reply.content["present"] = kept.DeepClone();
+			var home = GameServer.ReadData("home_index");
+			reply.content["boostItem"] = home["boostItem"].DeepClone();
+			reply.content["releaseItem"] = home["releaseItem"].DeepClone();
+			r.user["presents"] = kept;
+			return Saved(r, reply);
+		}
+
+		/// <summary>The packs of item_shop_index.json, limit.bought counting the user's purchases.</summary>
+		static JsonNode Packs(Request r)
+		{
+			var packs = GameServer.ReadData("item_shop_index")["itemPackList"];
+			foreach (var pack in packs.AsArray())
+				if (pack["limit"] != null) pack["limit"]["bought"] = Get(r.user["bought"] as JsonObject, pack["packageId"].ToString());
+			return packs;
+		}
+
+		static Reply ItemShopIndex(Request r)
+		{
+			var reply = Data("item_shop_index")(r);
+			reply.content["itemPackList"] = Packs(r);
+			return reply;
+		}
+
+		/// <summary>The pack is paid in diamonds and its items go to the present box.</summary>
+		static Reply ItemShopPurchase(Request r)
+		{
+			string id = r.param["packageId"].ToString();
+			var pack = Packs(r).AsArray().FirstOrDefault(p => p["packageId"].ToString() == id);
+			if (pack == null) return Reply.Status(40000, null);
+			if (r.user["bought"] == null) r.user["bought"] = new JsonObject();
+			r.user["bought"][id] = Get(r.user["bought"].AsObject(), id) + 1;
+			r.user["diamond"] = Get(r.user, "diamond") - Get(pack.AsObject(), "price");
+			foreach (var item in pack["items"].AsArray())
+			{
+				var present = item.DeepClone();
+				present["id"] = Guid.NewGuid().ToString("N");
+				Presents(r).Add(present);
+			}
+			var reply = Data("item_shop_purchase")(r);
+			reply.content["itemPackList"] = Packs(r);
+			reply.content["presentCount"] = Presents(r).Count;
+			r.param.Remove("presentCount");
+			return Saved(r, reply);
+		}
+
+		/// <summary>A purchase the store reported adds the product's count of diamonds (shop_info.json).</summary>
+		static Reply BuyDiamond(Request r)
+		{
+			var product = GameServer.ReadData("shop_info")["products"].AsArray().FirstOrDefault(p => (string)p["product_id"] == (string)r.param["product_id"]);
+			if (product == null) return Reply.Status(40000, null);
+			r.user["diamond"] = Get(r.user, "diamond") + Get(product.AsObject(), "count");
+			var reply = Data("shop_buy_diamond")(r);
+			reply.content["balance"]["totalCount"] = Get(r.user, "diamond");
+			return Saved(r, reply);
+		}
+
+		// ---- data transfer ----
+
+		/// <summary>The user of the transfer code, with a hash for the execute step.</summary>
+		static Reply TransferCheck(Request r)
+		{
+			string uuid = r.server.FindUser(u => (string)u["transferCode"] == (string)r.param["transferCode"]);
+			if (uuid == null) return Reply.Status(40000, "引き継ぎコードが正しくありません。");
+			var user = r.server.User(uuid);
+			user["atomicHash"] = Guid.NewGuid().ToString("N");
+			var reply = Data("transfer_check")(r);
+			reply.content["userCode"] = user["userCode"].DeepClone();
+			reply.content["atomicHash"] = user["atomicHash"].DeepClone();
+			return reply;
+		}
+
+		/// <summary>The user of the hash becomes the user of this device's uuid.</summary>
+		static Reply TransferExecute(Request r)
+		{
+			string from = r.server.FindUser(u => (string)u["atomicHash"] == (string)r.param["atomicHash"]);
+			if (from == null) return Reply.Status(40000, null);
+			r.server.MoveUser(from, r.uuid);
+			return Data("transfer_execute")(r);
 		}
 
 		// ---- login ----

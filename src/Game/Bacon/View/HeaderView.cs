@@ -310,7 +310,7 @@ namespace Game.Bacon.View {
                 // チケット追加ダイアログ
 				DialogStack.instance.Push(DialogContentType.AddTicketMulti)
                     .OnConfirmPop()
-                    .OnConfirmEvent(OnDialogCancel)
+                    .OnCancelEvent(OnDialogCancel)
                 ;
 
 			} else {

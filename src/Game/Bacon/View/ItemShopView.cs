@@ -136,9 +136,7 @@ namespace Game.Bacon.View {
 				}
 				SingletonBehaviour<FooterView>.instance.HideHome();
 				SingletonBehaviour<FooterView>.instance.HidePrevious();
-				// This unloads a different key from the one loaded in OnLoad; "bg_074_256" is
-				// released in OnDestroy.
-				Singleton<GameInstance>.instance.assetPool.Unload("bg_049_256");
+				Singleton<GameInstance>.instance.assetPool.Unload("bg_074_256");
 			}
 		}
 

@@ -1,0 +1,115 @@
+using System.Linq;
+using Engine.Platform.Unity;
+using Engine.Platform.Unity.NGUI.Dialog;
+using Game.Bacon.View;
+using Game.Manager;
+using SceneSuite;
+using StandIn.Player;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The jobs of Home's overlays and shops, each from the start as a new user: boot, TapStart, agree,
+	/// the initial load, Home (its first promotion closed), then the job.</summary>
+	public class HomeOverlayTests
+	{
+		static SceneMediator mediator { get { return SceneMediator.GetInstance(); } }
+
+		static bool At(string path) { return mediator.currentSceneId.path == path && !mediator.isProcessing; }
+
+		static void Until(System.Func<bool> done, float seconds = 10f) { Assert.True(Runtime.RunUntil(done, seconds)); }
+
+		/// <summary>Boots and starts; homeStatus other than 10000 is the status of the first home index.</summary>
+		internal static void Start(int homeStatus = 10000)
+		{
+			GameWorld.Boot("Game");
+			Until(() => At("/Game/Title"), 15f);
+			if (homeStatus != 10000) PlayerHost.server.AnswerNext("api/home/index", homeStatus);
+			PlayerHost.Execute("send TitleView TapStart");
+			DialogStack.instance.Confirm();
+			if (homeStatus != 10000) return;
+			Until(() => At("/Game/Home"), 30f);
+			Until(() => DialogStack.instance.Peek() != null);
+			DialogStack.instance.Confirm();
+			Runtime.RunFor(0.5f);
+		}
+
+		static T Top<T>() where T : class { return DialogStack.instance.Peek().content as T; }
+
+		static string TopName() { return DialogStack.instance.Peek().content.name; }
+
+		[Fact]
+		public void LoginBonusStampsTodayAndThePopupLeadsHome()
+		{
+			Start(10100);
+			Until(() => At("/Game/LoginBonus"), 30f);
+			Runtime.RunFor(2f);
+			string screen = PlayerHost.Screen();
+			Assert.Contains("day [UILabel text=\"1\"]", screen);
+			Assert.Contains("getItemLabel [UILabel text=\"ダイヤ\"]", screen);
+			PlayerHost.Execute("tap getItemPopup");
+			Until(() => At("/Game/Home"));
+		}
+
+		[Fact]
+		public void HeaderCountsAndRefillsStaminaForDiamonds()
+		{
+			Start();
+			var user = UserDataManager.instance.userModel;
+			Assert.Contains("label [UILabel text=\"50\"]", PlayerHost.Screen());
+			Assert.Equal(3, user.currentStamina);
+			PlayerHost.Execute("tap staminaView");
+			Assert.Equal("AddStamina(Clone)", TopName());
+			DialogStack.instance.Confirm();
+			Until(() => DialogStack.instance.Peek() != null && TopName() == "AddStaminaSuccess(Clone)");
+			Assert.Equal(5, UserDataManager.instance.userModel.currentStamina);
+			Assert.Contains("label [UILabel text=\"45\"]", PlayerHost.Screen());
+		}
+
+		[Fact]
+		public void TicketDialogBuysTicketsAndCancelCloses()
+		{
+			Start();
+			UserDataManager.instance.userModel.currentTicket = 2;
+			PlayerHost.Execute("tap ticketView");
+			Assert.Equal("AddTicketMulti(Clone)", TopName());
+			DialogStack.instance.Peek().Cancel();
+			Runtime.RunFor(0.5f);
+			Assert.Null(DialogStack.instance.Peek());
+
+			PlayerHost.Execute("tap ticketView");
+			PlayerHost.Execute("send HeaderView OnTicketConfirm 2");
+			Until(() => TopName() == "AddTicketSuccess(Clone)");
+			Assert.Equal(40, UserDataManager.instance.userModel.diamond);
+			DialogStack.instance.Confirm();
+			DialogStack.instance.Confirm();
+			Runtime.RunFor(0.5f);
+			Assert.Null(DialogStack.instance.Peek());
+		}
+
+		[Fact]
+		public void FooterGoesBackAndHomeOpensSettingsAndTogglesGitai()
+		{
+			Start();
+			PlayerHost.Execute("tap Footer/_gitai");
+			Assert.True(UserDataManager.instance.gitai);
+			Assert.Equal("SlideShow(Clone)", TopName());
+			DialogStack.instance.Confirm();
+			PlayerHost.Execute("tap Footer/_gitai");
+			Assert.False(UserDataManager.instance.gitai);
+			Assert.Null(DialogStack.instance.Peek());
+
+			foreach (var button in new[] { "Footer/_back", "Footer/_home" })
+			{
+				PlayerHost.Execute("tap shopButton");
+				Until(() => At("/Game/ItemShop"));
+				PlayerHost.Execute("tap " + button);
+				Until(() => At("/Game/Home"));
+				Assert.False(GameInstance.instance.assetPool.isCached("bg_074_256"));
+			}
+			PlayerHost.Execute("tap Footer/_setting");
+			Assert.Equal("Setting(Clone)", TopName());
+		}
+	}
+}
