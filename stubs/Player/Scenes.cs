@@ -48,6 +48,7 @@ namespace StandIn.Player
 					Type[] root = PrefabRoot(path);
 					if (root == null) return null;
 					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
+					if (root[0] == typeof(ItemShopView)) JoinItemShop(prefab.GetComponent<ItemShopView>());
 				}
 				return prefab;
 			};
@@ -109,6 +110,17 @@ namespace StandIn.Player
 			foreach (var type in typeof(DialogContent).Assembly.GetTypes())
 				if ((type.Name == name + "DialogContent" || type.Name == name) && typeof(DialogContent).IsAssignableFrom(type)) return new[] { type };
 			return new[] { typeof(DialogContent) };
+		}
+
+		/// <summary>What the ItemShop prefab joins beyond its root: the pack grid, in the scroll view, carries the
+		/// UICenterOnChild (NGUI centres on the children of the object it is on).</summary>
+		static void JoinItemShop(ItemShopView view)
+		{
+			Func<string, FieldInfo> field = name => typeof(ItemShopView).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+			var grid = (UIGrid)field("_itemPackGrid").GetValue(view);
+			grid.transform.SetParent(((UIScrollView)field("_itemPackScrollView").GetValue(view)).transform, false);
+			UnityEngine.Object.DestroyImmediate(((Component)field("_itemPackSnapping").GetValue(view)).gameObject);
+			field("_itemPackSnapping").SetValue(view, grid.gameObject.AddComponent<UICenterOnChild>());
 		}
 
 		/// <summary>When `name` is not in the table but names a MonoBehaviour type of the game, registers a scene

@@ -171,7 +171,7 @@ namespace StandIn.Server
 		/// <summary>The packs of item_shop_index.json, limit.bought counting the user's purchases.</summary>
 		static JsonNode Packs(Request r)
 		{
-			var packs = GameServer.ReadData("item_shop_index")["itemPackList"];
+			var packs = GameServer.ReadData("item_shop_index")["itemPackList"].DeepClone();
 			foreach (var pack in packs.AsArray())
 				if (pack["limit"] != null) pack["limit"]["bought"] = Get(r.user["bought"] as JsonObject, pack["packageId"].ToString());
 			return packs;

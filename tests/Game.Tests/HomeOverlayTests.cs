@@ -111,5 +111,37 @@ namespace Game.Tests
 			PlayerHost.Execute("tap Footer/_setting");
 			Assert.Equal("Setting(Clone)", TopName());
 		}
+
+		static T Find<T>(string path) where T : UnityEngine.Component { return UnityEngine.GameObject.Find(path).GetComponent<T>(); }
+
+		[Fact]
+		public void ItemShopSellsPacksForDiamondsAndOffersDiamondsWhenShort()
+		{
+			Start();
+			PlayerHost.Execute("tap shopButton");
+			Until(() => At("/Game/ItemShop"));
+			Runtime.RunFor(0.5f);
+			Assert.Equal(new[] { 30, 18 }, new[] { Find<UILabel>("1/_packLabelBig").fontSize, Find<UILabel>("1/_packLabelSmall").fontSize });
+			var snapping = Find<UICenterOnChild>("_itemPackGrid");
+			Assert.Equal("1", snapping.centeredObject.name);
+			PlayerHost.Execute("tap _rightArrow");
+			Assert.Equal("2", snapping.centeredObject.name);
+
+			PlayerHost.Execute("tap _purchaseButton");
+			Assert.Equal("PurchaseItemPackConfirm(Clone)", TopName());
+			DialogStack.instance.Confirm();
+			Until(() => DialogStack.instance.Peek() != null && DialogStack.instance.Peek().titleLabel.text == "購入完了");
+			DialogStack.instance.Confirm();
+			Assert.Equal(10, UserDataManager.instance.userModel.diamond);
+			Runtime.RunFor(0.5f);
+			Assert.Equal(3, GameInstance.instance.presentCount);
+			Assert.Equal("2", snapping.centeredObject.name);
+
+			PlayerHost.Execute("tap _leftArrow");
+			PlayerHost.Execute("tap _purchaseButton");
+			Assert.Equal("AddDiamondShort(Clone)", TopName());
+			DialogStack.instance.Confirm();
+			Assert.Equal("AddDiamond(Clone)", TopName());
+		}
 	}
 }

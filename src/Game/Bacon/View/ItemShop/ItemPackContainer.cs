@@ -92,6 +92,12 @@ namespace Game.Bacon.View.ItemShop {
 				
 				for (int i = 0; i < _parsedStrings.Count; i++) {
 					int defaultSize = DefaultFontSize;
+					if (2 <= i) {
+						_left.GetComponentInChildren<UISprite>().rightAnchor.absolute = 0;
+						_right.gameObject.SetActive(true);
+						current = _right;
+					}
+
 					if (i % 2 == 0) {
 						// A non-numeric size entry throws instead of falling back to the default
 						// size.
@@ -102,13 +108,6 @@ namespace Game.Bacon.View.ItemShop {
 					} else {
 						current.text += _parsedStrings[i];
 					}
-
-					if (2 <= i) {
-						_left.GetComponentInChildren<UISprite>().rightAnchor.absolute = 0;
-						_right.gameObject.SetActive(true);
-						current = _right;
-					}
-					
 				}
 
 				// Keeps both labels on the same baseline after font sizes change.
