@@ -19,6 +19,8 @@ namespace Game.Tests
 
 		public static void Boot(string scene, bool keepUser = false)
 		{
+			// The old world goes first: its OnDestroy may fetch singletons, which are cleared after.
+			UnityEngine.StandIn.Runtime.Reset();
 			if (!keepUser)
 			{
 				UnityEngine.PlayerPrefs.DeleteAll();

@@ -134,7 +134,7 @@ namespace Game.Tests
 			DialogStack.instance.Confirm();
 			Assert.Equal(10, UserDataManager.instance.userModel.diamond);
 			Runtime.RunFor(0.5f);
-			Assert.Equal(3, GameInstance.instance.presentCount);
+			Assert.Equal(4, GameInstance.instance.presentCount);
 			Assert.Equal("2", snapping.centeredObject.name);
 
 			PlayerHost.Execute("tap _leftArrow");
@@ -142,6 +142,55 @@ namespace Game.Tests
 			Assert.Equal("AddDiamondShort(Clone)", TopName());
 			DialogStack.instance.Confirm();
 			Assert.Equal("AddDiamond(Clone)", TopName());
+		}
+
+		[Fact]
+		public void DiamondShopPurchaseIsUnpaidUntilTheStoreCompletesItAndLegalRowsOpenTheWebView()
+		{
+			Prime31.GoogleIAB.TestReset();
+			Start();
+			PlayerHost.Execute("tap diamondView");
+			Until(() => UnityEngine.GameObject.Find("cell_0") != null);
+			PlayerHost.Execute("tap cell_0/buyButton");
+			Assert.Equal("AddDiamond(Clone)", TopName());
+			Assert.DoesNotContain(PlayerHost.server.log, line => line.Contains("buy_diamond"));
+
+			Prime31.GoogleIAB.TestCompletePurchase(new Prime31.GooglePurchase { orderId = "GPA.1", productId = "diamond_10", purchaseTime = 1000 });
+			Until(() => TopName() == "AddDiamondSuccess(Clone)");
+			Assert.Equal(60, UserDataManager.instance.userModel.diamond);
+			DialogStack.instance.Confirm();
+
+			Assert.Contains("Raw/ingame/settlement.html", PlayerHost.Execute("tap PaymentTermButton"));
+			Assert.Equal("WebView(Clone)", TopName());
+			Assert.Equal("資金決済法に基づく表記", DialogStack.instance.Peek().titleLabel.text);
+		}
+
+		static Dialog Popup(string title)
+		{
+			Until(() => DialogStack.instance.Peek() != null && DialogStack.instance.Peek().titleLabel.text == title);
+			return DialogStack.instance.Peek();
+		}
+
+		[Fact]
+		public void PresentBoxReceivesOneThenAllAndCountsWhatIsLeft()
+		{
+			Start();
+			Assert.Contains("presentCountLabel [UILabel text=\"3\"]", PlayerHost.Screen());
+			PlayerHost.Execute("send HomeView ShowPresentBox");
+			Until(() => UnityEngine.GameObject.Find("cell_4") != null);
+			PlayerHost.Execute("tap cell_2/receiveButton");
+			Assert.Equal("ダイヤ×10を受け取りました\n\nはじめてのプレゼントです。", Popup("プレゼント開封確認").messageLabel.text);
+			DialogStack.instance.Confirm();
+			Until(() => UnityEngine.GameObject.Find("cell_3") != null);
+			Assert.Contains("presentCountLabel [UILabel text=\"2\"]", PlayerHost.Screen());
+
+			PlayerHost.Execute("tap button");
+			Assert.Equal("2件のプレゼントを受け取りました。", Popup("プレゼント開封確認").messageLabel.text);
+			DialogStack.instance.Confirm();
+			Runtime.RunFor(0.5f);
+			Assert.Equal("PresentBox(Clone)", TopName());
+			Assert.Equal(0, GameInstance.instance.presentCount);
+			Assert.DoesNotContain("presentCountLabel", PlayerHost.Screen());
 		}
 	}
 }
