@@ -192,5 +192,31 @@ namespace Game.Tests
 			Assert.Equal(0, GameInstance.instance.presentCount);
 			Assert.DoesNotContain("presentCountLabel", PlayerHost.Screen());
 		}
+
+		[Fact]
+		public void InformationListsNoticesAndEventsOpensANoticeAndABannerLeadsToTheEvent()
+		{
+			Start();
+			PlayerHost.Execute("send HomeView ShowInformation");
+			Until(() => UnityEngine.GameObject.Find("EventLarge_3") != null);
+			Assert.Contains("label [UILabel text=\"夏祭りの夜の物語。\"]", PlayerHost.Screen());
+			PlayerHost.Execute("tap Game.Bacon.View.InformationView+CellTypeModel_1");
+			Runtime.RunFor(0.2f);
+			var detail = Find<Game.Bacon.View.Information.InformationDetailDialogContent>("InformationDetail(Clone)");
+			Assert.Equal("千歳 知夏さんへ", detail.titleLabel.text);
+			var lines = detail.GetComponentsInChildren<UILabel>().Where(l => l.name == "_labelSrc(Clone)").Select(l => l.text);
+			Assert.Equal(new[] { "千歳 知夏さん、ようこそ。", "よろしくね。" }, lines);
+			detail.Back();
+
+			// An index with events but no notices still lists the events.
+			DialogStack.instance.Confirm();
+			UserDataManager.instance.informationIndexModel.information.Clear();
+			DialogStack.instance.Push(DialogContentType.Information).OnConfirmPop();
+			Until(() => UnityEngine.GameObject.Find("EventLarge_1") != null, 2f);
+			PlayerHost.Execute("tap EventLarge_1");
+			Until(() => mediator.currentSceneId.path == "/Game/SingleEvent");
+			Assert.Equal("1", mediator.destinedSceneId.query.GetValue("id"));
+			Assert.Null(DialogStack.instance.Peek());
+		}
 	}
 }

@@ -221,9 +221,8 @@ namespace Game.Bacon.View
 
         public void UpdateView()
         {
-            // With no notices the list is never reloaded and the empty label shows, even if events
-            // exist.
-            if (_model.information.Count > 0)
+            // With neither notices nor events the list is not reloaded and the empty label shows.
+            if (_model.information.Count + _model.eventInfo.Count > 0)
             {
                 if (_listView != null)
                 {

@@ -26,11 +26,12 @@ namespace Game.Bacon.View.Information
         public void SetModel(InformationModel model) 
         {
             _model = model;
-            // Title placeholders take the hero's last name and body placeholders the first name.
-            // This writes into the shared model, so a second call finds nothing left to replace.
+            // The default last name 千歳 takes the hero's last name and the default first name 知夏
+            // the first name. This writes into the shared model, so a second call finds nothing
+            // left to replace.
             _model.title = _model.title.Replace("千歳", UserDataManager.instance.heroLastName);
-            _model.title = _model.title.Replace("知夏", UserDataManager.instance.heroLastName);
-            _model.body = _model.body.Replace("千歳", UserDataManager.instance.heroFirstName);
+            _model.title = _model.title.Replace("知夏", UserDataManager.instance.heroFirstName);
+            _model.body = _model.body.Replace("千歳", UserDataManager.instance.heroLastName);
             _model.body = _model.body.Replace("知夏", UserDataManager.instance.heroFirstName);
             UpdateCell();
         }
