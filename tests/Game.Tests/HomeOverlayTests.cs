@@ -218,5 +218,90 @@ namespace Game.Tests
 			Assert.Equal("1", mediator.destinedSceneId.query.GetValue("id"));
 			Assert.Null(DialogStack.instance.Peek());
 		}
+
+		static void Title(bool keepUser = false)
+		{
+			GameWorld.Boot("Game", keepUser);
+			Until(() => At("/Game/Title"), 15f);
+		}
+
+		/// <summary>Opens a settings dialog as the settings menu's row does.</summary>
+		static void Open(string dialog) { DialogStack.instance.Push(dialog).OnConfirmPop(); }
+
+		[Fact]
+		public void SoundAndTextSettingsAreSavedOnConfirmAndTheVolumesRestoredAtTheNextStart()
+		{
+			Title();
+			PlayerHost.Execute("tap Footer/_setting");
+			Assert.Equal("SettingTitle(Clone)", TopName());
+			Open("SoundSettings");
+			Find<UISlider>("bgmVolumeSlider").value = 0.25f;
+			Find<UISlider>("voiceVolumeSlider").value = 0.5f;
+			Assert.Equal(0.25f, Engine.Sound.AudioManagerHolder.instance.audioManager.masterBGMVolume);
+			DialogStack.instance.Confirm();
+			Open("TextSettings");
+			Find<UISlider>("_textSpeedSlider").value = 1f;
+			Find<UISlider>("_autoSpeedSlider").value = 0f;
+			DialogStack.instance.Confirm();
+			Assert.Equal(60, UnityEngine.PlayerPrefs.GetInt("displayCPS"));
+			Assert.Equal(3f, UnityEngine.PlayerPrefs.GetFloat("autoDelay"));
+
+			Title(true);
+			var audio = Engine.Sound.AudioManagerHolder.instance.audioManager;
+			Assert.Equal(new[] { 0.25f, 0.5f }, new[] { audio.masterBGMVolume, audio.masterVoiceVolume });
+			Open("SoundSettings");
+			Assert.Equal(0.25f, Find<UISlider>("bgmVolumeSlider").value);
+			PlayerHost.Execute("tap _restoreDefaults");
+			Assert.Equal(new[] { 1f, 1f }, new[] { audio.masterBGMVolume, Find<UISlider>("bgmVolumeSlider").value });
+		}
+
+		[Fact]
+		public void UserInfoShowsTheUserChangesTheNameAndClearsTheCacheBackToTheTitle()
+		{
+			Start();
+			PlayerHost.Execute("tap Footer/_setting");
+			Open("UserInfo");
+			Assert.Contains(UserDataManager.instance.userModel.userCode, Find<UILabel>("_id").text);
+			Assert.Contains("千歳　知夏", Find<UILabel>("_name").text);
+
+			PlayerHost.Execute("tap _changeNameBtn");
+			Find<UIInput>("_seiInput").value = "山田";
+			PlayerHost.Execute("send InputUserNameDialogContent OnSeiChange");
+			DialogStack.instance.Confirm();
+			Assert.Equal("主人公の名前を\n山田　知夏\nに変更しました。", Popup("主人公名変更").messageLabel.text);
+			Runtime.RunFor(0.5f);
+			Assert.Equal("山田　知夏", Find<UILabel>("_name").text);
+			DialogStack.instance.Confirm();
+
+			PlayerHost.Execute("tap _clearCache");
+			DialogStack.instance.Confirm();
+			Popup("完了");
+			DialogStack.instance.Confirm();
+			Until(() => At("/Game/Title"));
+			Assert.Null(DialogStack.instance.Peek());
+			Assert.Null(GameInstance.instance.homeModel);
+		}
+
+		[Fact]
+		public void DataTransferMovesTheUserToANewDeviceThroughTheTitle()
+		{
+			Start();
+			var old = UserDataManager.instance.userModel;
+			UnityEngine.PlayerPrefs.DeleteAll();
+			Title(true);
+			PlayerHost.Execute("tap Footer/_setting");
+			DialogStack.instance.Push("DataTransfer").OnCancelPop();
+			Find<UIInput>("_codeInput").value = " " + old.transferCode;
+			PlayerHost.Execute("send DataTransfer OnChangeTransferCode");
+			DialogStack.instance.Confirm();
+			Assert.Contains(old.userCode, Popup("データ引き継ぎ確認").content.GetComponent<DynamicDialogContent>().GetComponentInChildren<UILabel>().text);
+			DialogStack.instance.Confirm();
+			Until(() => DialogStack.instance.Peek().messageLabel.text == "データの引き継ぎが完了しました。");
+			DialogStack.instance.Confirm();
+			Until(() => At("/Game/Title"));
+			PlayerHost.Execute("send TitleView TapStart");
+			Until(() => At("/Game/Home"), 30f);
+			Assert.Equal(old.userCode, UserDataManager.instance.userModel.userCode);
+		}
 	}
 }
