@@ -112,6 +112,7 @@ namespace Game.Bacon.View {
 
 			// スタート時はuserModelのIDが空なので即戻す
 			if( string.IsNullOrEmpty( UserDataManager.instance.userModel.id ) ){
+				_tick = 0;
 				return;
 			}
 

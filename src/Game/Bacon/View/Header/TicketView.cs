@@ -36,8 +36,8 @@ namespace Game.Bacon.View.Header {
 			// the hour before the first ':' is read.
 			if (_ticket == 0 && !string.IsNullOrEmpty(Manager.UserDataManager.instance.userModel.ticketUpdateTime)) {
 				var time =  int.Parse (Manager.UserDataManager.instance.userModel.ticketUpdateTime.Split (':') [0]);
-				// The hour is printed as parsed, e.g. "13:00:00" gives "PM13".
-				_time.text = (time < 12 ? "AM" : "PM") + time + "時に全回復";
+				// The hour is printed on the 12-hour clock, e.g. "13:00:00" gives "PM1".
+				_time.text = (time < 12 ? "AM" : "PM") + time % 12 + "時に全回復";
 				_time.gameObject.SetActive (true);
 			} else {
 				_time.gameObject.SetActive (false);
