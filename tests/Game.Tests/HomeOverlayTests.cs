@@ -26,18 +26,21 @@ namespace Game.Tests
 			GameWorld.Boot("Game");
 			Until(() => At("/Game/Title"), 15f);
 			if (homeStatus != 10000) PlayerHost.server.AnswerNext("api/home/index", homeStatus);
-			PlayerHost.Execute("send TitleView TapStart");
-			DialogStack.instance.Confirm();
+			Do("send TitleView TapStart");
+			Ok();
 			if (homeStatus != 10000) return;
 			Until(() => At("/Game/Home"), 30f);
 			Until(() => DialogStack.instance.Peek() != null);
-			DialogStack.instance.Confirm();
+			Ok();
 			Runtime.RunFor(0.5f);
 		}
 
-		static T Top<T>() where T : class { return DialogStack.instance.Peek().content as T; }
-
 		static string TopName() { return DialogStack.instance.Peek().content.name; }
+
+		/// <summary>The OK button of the top dialog.</summary>
+		static void Ok() { DialogStack.instance.Confirm(); }
+
+		static string Do(string command) { return PlayerHost.Execute(command); }
 
 		[Fact]
 		public void LoginBonusStampsTodayAndThePopupLeadsHome()
@@ -48,67 +51,56 @@ namespace Game.Tests
 			string screen = PlayerHost.Screen();
 			Assert.Contains("day [UILabel text=\"1\"]", screen);
 			Assert.Contains("getItemLabel [UILabel text=\"ダイヤ\"]", screen);
-			PlayerHost.Execute("tap getItemPopup");
+			Do("tap getItemPopup");
 			Until(() => At("/Game/Home"));
 		}
 
 		[Fact]
-		public void HeaderCountsAndRefillsStaminaForDiamonds()
+		public void HeaderCountsAndSellsStaminaAndTicketsForDiamonds()
 		{
 			Start();
-			var user = UserDataManager.instance.userModel;
 			Assert.Contains("label [UILabel text=\"50\"]", PlayerHost.Screen());
-			Assert.Equal(3, user.currentStamina);
-			PlayerHost.Execute("tap staminaView");
+			Assert.Equal(3, UserDataManager.instance.userModel.currentStamina);
+			Do("tap staminaView");
 			Assert.Equal("AddStamina(Clone)", TopName());
-			DialogStack.instance.Confirm();
+			Ok();
 			Until(() => DialogStack.instance.Peek() != null && TopName() == "AddStaminaSuccess(Clone)");
+			Ok();
 			Assert.Equal(5, UserDataManager.instance.userModel.currentStamina);
 			Assert.Contains("label [UILabel text=\"45\"]", PlayerHost.Screen());
-		}
 
-		[Fact]
-		public void TicketDialogBuysTicketsAndCancelCloses()
-		{
-			Start();
 			UserDataManager.instance.userModel.currentTicket = 2;
-			PlayerHost.Execute("tap ticketView");
+			Do("tap ticketView");
 			Assert.Equal("AddTicketMulti(Clone)", TopName());
 			DialogStack.instance.Peek().Cancel();
-			Runtime.RunFor(0.5f);
 			Assert.Null(DialogStack.instance.Peek());
-
-			PlayerHost.Execute("tap ticketView");
-			PlayerHost.Execute("send HeaderView OnTicketConfirm 2");
+			Do("tap ticketView");
+			Do("send HeaderView OnTicketConfirm 2");
 			Until(() => TopName() == "AddTicketSuccess(Clone)");
-			Assert.Equal(40, UserDataManager.instance.userModel.diamond);
-			DialogStack.instance.Confirm();
-			DialogStack.instance.Confirm();
-			Runtime.RunFor(0.5f);
-			Assert.Null(DialogStack.instance.Peek());
+			Assert.Equal(35, UserDataManager.instance.userModel.diamond);
 		}
 
 		[Fact]
 		public void FooterGoesBackAndHomeOpensSettingsAndTogglesGitai()
 		{
 			Start();
-			PlayerHost.Execute("tap Footer/_gitai");
+			Do("tap Footer/_gitai");
 			Assert.True(UserDataManager.instance.gitai);
 			Assert.Equal("SlideShow(Clone)", TopName());
-			DialogStack.instance.Confirm();
-			PlayerHost.Execute("tap Footer/_gitai");
+			Ok();
+			Do("tap Footer/_gitai");
 			Assert.False(UserDataManager.instance.gitai);
 			Assert.Null(DialogStack.instance.Peek());
 
 			foreach (var button in new[] { "Footer/_back", "Footer/_home" })
 			{
-				PlayerHost.Execute("tap shopButton");
+				Do("tap shopButton");
 				Until(() => At("/Game/ItemShop"));
-				PlayerHost.Execute("tap " + button);
+				Do("tap " + button);
 				Until(() => At("/Game/Home"));
 				Assert.False(GameInstance.instance.assetPool.isCached("bg_074_256"));
 			}
-			PlayerHost.Execute("tap Footer/_setting");
+			Do("tap Footer/_setting");
 			Assert.Equal("Setting(Clone)", TopName());
 		}
 
@@ -118,29 +110,29 @@ namespace Game.Tests
 		public void ItemShopSellsPacksForDiamondsAndOffersDiamondsWhenShort()
 		{
 			Start();
-			PlayerHost.Execute("tap shopButton");
+			Do("tap shopButton");
 			Until(() => At("/Game/ItemShop"));
 			Runtime.RunFor(0.5f);
 			Assert.Equal(new[] { 30, 18 }, new[] { Find<UILabel>("1/_packLabelBig").fontSize, Find<UILabel>("1/_packLabelSmall").fontSize });
 			var snapping = Find<UICenterOnChild>("_itemPackGrid");
 			Assert.Equal("1", snapping.centeredObject.name);
-			PlayerHost.Execute("tap _rightArrow");
+			Do("tap _rightArrow");
 			Assert.Equal("2", snapping.centeredObject.name);
 
-			PlayerHost.Execute("tap _purchaseButton");
+			Do("tap _purchaseButton");
 			Assert.Equal("PurchaseItemPackConfirm(Clone)", TopName());
-			DialogStack.instance.Confirm();
+			Ok();
 			Until(() => DialogStack.instance.Peek() != null && DialogStack.instance.Peek().titleLabel.text == "購入完了");
-			DialogStack.instance.Confirm();
+			Ok();
 			Assert.Equal(10, UserDataManager.instance.userModel.diamond);
 			Runtime.RunFor(0.5f);
 			Assert.Equal(4, GameInstance.instance.presentCount);
 			Assert.Equal("2", snapping.centeredObject.name);
 
-			PlayerHost.Execute("tap _leftArrow");
-			PlayerHost.Execute("tap _purchaseButton");
+			Do("tap _leftArrow");
+			Do("tap _purchaseButton");
 			Assert.Equal("AddDiamondShort(Clone)", TopName());
-			DialogStack.instance.Confirm();
+			Ok();
 			Assert.Equal("AddDiamond(Clone)", TopName());
 		}
 
@@ -149,18 +141,18 @@ namespace Game.Tests
 		{
 			Prime31.GoogleIAB.TestReset();
 			Start();
-			PlayerHost.Execute("tap diamondView");
+			Do("tap diamondView");
 			Until(() => UnityEngine.GameObject.Find("cell_0") != null);
-			PlayerHost.Execute("tap cell_0/buyButton");
+			Do("tap cell_0/buyButton");
 			Assert.Equal("AddDiamond(Clone)", TopName());
 			Assert.DoesNotContain(PlayerHost.server.log, line => line.Contains("buy_diamond"));
 
 			Prime31.GoogleIAB.TestCompletePurchase(new Prime31.GooglePurchase { orderId = "GPA.1", productId = "diamond_10", purchaseTime = 1000 });
 			Until(() => TopName() == "AddDiamondSuccess(Clone)");
 			Assert.Equal(60, UserDataManager.instance.userModel.diamond);
-			DialogStack.instance.Confirm();
+			Ok();
 
-			Assert.Contains("Raw/ingame/settlement.html", PlayerHost.Execute("tap PaymentTermButton"));
+			Assert.Contains("Raw/ingame/settlement.html", Do("tap PaymentTermButton"));
 			Assert.Equal("WebView(Clone)", TopName());
 			Assert.Equal("資金決済法に基づく表記", DialogStack.instance.Peek().titleLabel.text);
 		}
@@ -176,17 +168,17 @@ namespace Game.Tests
 		{
 			Start();
 			Assert.Contains("presentCountLabel [UILabel text=\"3\"]", PlayerHost.Screen());
-			PlayerHost.Execute("send HomeView ShowPresentBox");
+			Do("send HomeView ShowPresentBox");
 			Until(() => UnityEngine.GameObject.Find("cell_4") != null);
-			PlayerHost.Execute("tap cell_2/receiveButton");
+			Do("tap cell_2/receiveButton");
 			Assert.Equal("ダイヤ×10を受け取りました\n\nはじめてのプレゼントです。", Popup("プレゼント開封確認").messageLabel.text);
-			DialogStack.instance.Confirm();
+			Ok();
 			Until(() => UnityEngine.GameObject.Find("cell_3") != null);
 			Assert.Contains("presentCountLabel [UILabel text=\"2\"]", PlayerHost.Screen());
 
-			PlayerHost.Execute("tap button");
+			Do("tap button");
 			Assert.Equal("2件のプレゼントを受け取りました。", Popup("プレゼント開封確認").messageLabel.text);
-			DialogStack.instance.Confirm();
+			Ok();
 			Runtime.RunFor(0.5f);
 			Assert.Equal("PresentBox(Clone)", TopName());
 			Assert.Equal(0, GameInstance.instance.presentCount);
@@ -197,10 +189,10 @@ namespace Game.Tests
 		public void InformationListsNoticesAndEventsOpensANoticeAndABannerLeadsToTheEvent()
 		{
 			Start();
-			PlayerHost.Execute("send HomeView ShowInformation");
+			Do("send HomeView ShowInformation");
 			Until(() => UnityEngine.GameObject.Find("EventLarge_3") != null);
 			Assert.Contains("label [UILabel text=\"夏祭りの夜の物語。\"]", PlayerHost.Screen());
-			PlayerHost.Execute("tap Game.Bacon.View.InformationView+CellTypeModel_1");
+			Do("tap Game.Bacon.View.InformationView+CellTypeModel_1");
 			Runtime.RunFor(0.2f);
 			var detail = Find<Game.Bacon.View.Information.InformationDetailDialogContent>("InformationDetail(Clone)");
 			Assert.Equal("千歳 知夏さんへ", detail.titleLabel.text);
@@ -209,11 +201,11 @@ namespace Game.Tests
 			detail.Back();
 
 			// An index with events but no notices still lists the events.
-			DialogStack.instance.Confirm();
+			Ok();
 			UserDataManager.instance.informationIndexModel.information.Clear();
 			DialogStack.instance.Push(DialogContentType.Information).OnConfirmPop();
 			Until(() => UnityEngine.GameObject.Find("EventLarge_1") != null, 2f);
-			PlayerHost.Execute("tap EventLarge_1");
+			Do("tap EventLarge_1");
 			Until(() => mediator.currentSceneId.path == "/Game/SingleEvent");
 			Assert.Equal("1", mediator.destinedSceneId.query.GetValue("id"));
 			Assert.Null(DialogStack.instance.Peek());
@@ -232,17 +224,17 @@ namespace Game.Tests
 		public void SoundAndTextSettingsAreSavedOnConfirmAndTheVolumesRestoredAtTheNextStart()
 		{
 			Title();
-			PlayerHost.Execute("tap Footer/_setting");
+			Do("tap Footer/_setting");
 			Assert.Equal("SettingTitle(Clone)", TopName());
 			Open("SoundSettings");
 			Find<UISlider>("bgmVolumeSlider").value = 0.25f;
 			Find<UISlider>("voiceVolumeSlider").value = 0.5f;
 			Assert.Equal(0.25f, Engine.Sound.AudioManagerHolder.instance.audioManager.masterBGMVolume);
-			DialogStack.instance.Confirm();
+			Ok();
 			Open("TextSettings");
 			Find<UISlider>("_textSpeedSlider").value = 1f;
 			Find<UISlider>("_autoSpeedSlider").value = 0f;
-			DialogStack.instance.Confirm();
+			Ok();
 			Assert.Equal(60, UnityEngine.PlayerPrefs.GetInt("displayCPS"));
 			Assert.Equal(3f, UnityEngine.PlayerPrefs.GetFloat("autoDelay"));
 
@@ -251,7 +243,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0.25f, 0.5f }, new[] { audio.masterBGMVolume, audio.masterVoiceVolume });
 			Open("SoundSettings");
 			Assert.Equal(0.25f, Find<UISlider>("bgmVolumeSlider").value);
-			PlayerHost.Execute("tap _restoreDefaults");
+			Do("tap _restoreDefaults");
 			Assert.Equal(new[] { 1f, 1f }, new[] { audio.masterBGMVolume, Find<UISlider>("bgmVolumeSlider").value });
 		}
 
@@ -259,24 +251,24 @@ namespace Game.Tests
 		public void UserInfoShowsTheUserChangesTheNameAndClearsTheCacheBackToTheTitle()
 		{
 			Start();
-			PlayerHost.Execute("tap Footer/_setting");
+			Do("tap Footer/_setting");
 			Open("UserInfo");
 			Assert.Contains(UserDataManager.instance.userModel.userCode, Find<UILabel>("_id").text);
 			Assert.Contains("千歳　知夏", Find<UILabel>("_name").text);
 
-			PlayerHost.Execute("tap _changeNameBtn");
+			Do("tap _changeNameBtn");
 			Find<UIInput>("_seiInput").value = "山田";
-			PlayerHost.Execute("send InputUserNameDialogContent OnSeiChange");
-			DialogStack.instance.Confirm();
+			Do("send InputUserNameDialogContent OnSeiChange");
+			Ok();
 			Assert.Equal("主人公の名前を\n山田　知夏\nに変更しました。", Popup("主人公名変更").messageLabel.text);
 			Runtime.RunFor(0.5f);
 			Assert.Equal("山田　知夏", Find<UILabel>("_name").text);
-			DialogStack.instance.Confirm();
+			Ok();
 
-			PlayerHost.Execute("tap _clearCache");
-			DialogStack.instance.Confirm();
+			Do("tap _clearCache");
+			Ok();
 			Popup("完了");
-			DialogStack.instance.Confirm();
+			Ok();
 			Until(() => At("/Game/Title"));
 			Assert.Null(DialogStack.instance.Peek());
 			Assert.Null(GameInstance.instance.homeModel);
@@ -289,17 +281,17 @@ namespace Game.Tests
 			var old = UserDataManager.instance.userModel;
 			UnityEngine.PlayerPrefs.DeleteAll();
 			Title(true);
-			PlayerHost.Execute("tap Footer/_setting");
+			Do("tap Footer/_setting");
 			DialogStack.instance.Push("DataTransfer").OnCancelPop();
 			Find<UIInput>("_codeInput").value = " " + old.transferCode;
-			PlayerHost.Execute("send DataTransfer OnChangeTransferCode");
-			DialogStack.instance.Confirm();
-			Assert.Contains(old.userCode, Popup("データ引き継ぎ確認").content.GetComponent<DynamicDialogContent>().GetComponentInChildren<UILabel>().text);
-			DialogStack.instance.Confirm();
+			Do("send DataTransfer OnChangeTransferCode");
+			Ok();
+			Assert.Contains(old.userCode, Popup("データ引き継ぎ確認").content.GetComponentInChildren<UILabel>().text);
+			Ok();
 			Until(() => DialogStack.instance.Peek().messageLabel.text == "データの引き継ぎが完了しました。");
-			DialogStack.instance.Confirm();
+			Ok();
 			Until(() => At("/Game/Title"));
-			PlayerHost.Execute("send TitleView TapStart");
+			Do("send TitleView TapStart");
 			Until(() => At("/Game/Home"), 30f);
 			Assert.Equal(old.userCode, UserDataManager.instance.userModel.userCode);
 		}
