@@ -1,6 +1,7 @@
 // Stand-in for the game's server (see GameServer.cs): the routing table. An api path answers the content
 // of its data file Data/api/NAME.json (fields the request carries take its values); login and user
-// creation keep the users and sessions. Asset paths are served from the folders under Data/: Scenario/
+// creation keep the users and sessions; the user's counters, present box, item packs bought and data
+// transfer are kept in the user record. Asset paths are served from the folders under Data/: Scenario/
 // files (404 when missing), Bundle/ and Raw/ files (a blank body when missing: art is a blank
 // placeholder) and exclude/list_dir.php (the scenario folders, or with ?dir= the files of one, a line each).
 // To add an endpoint's answer, edit or add its data file and its line in the table.
@@ -38,7 +39,7 @@ namespace StandIn.Server
 			Api("GET", "api/information/index", Data("information_index")),
 			Api("GET", "api/present/index", r => new Reply { content = new JsonObject { ["present"] = Presents(r).DeepClone() } }),
 			Api("POST", "api/present/receive", PresentReceive),
-			Api("POST", "api/login_bonus", r => { r.param.Remove("stampCount"); return Data("login_bonus")(r); }),
+			Api("POST", "api/login_bonus", r => { r.param.Remove("stampCount"); return Data("login_bonus")(r); }),   // the server's count, not the request's
 			Api("POST", "api/daily_bonus", Data("daily_bonus")),
 			Api("GET", "api/shop/info", Data("shop_info")),
 			Api("POST", "api/shop/buy_diamond", BuyDiamond),
