@@ -5,6 +5,7 @@
 // table and the data files of Routes.cs. It keeps no game rules beyond what lets the client's code
 // run: users (by uuid, kept in a file when one is given), sessions and the data files.
 // Hook for tests: AnswerNext makes the next answer to a path a given status or a time-out.
+// The users' own state (counters, presents, item packs bought) lives in their records (see Routes.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -187,6 +188,33 @@ namespace StandIn.Server
 			lock (_lock) return _users[uuid] as JsonObject;
 		}
 
+		/// <summary>The uuid of the first user the test accepts, or null.</summary>
+		internal string FindUser(Func<JsonObject, bool> test)
+		{
+			lock (_lock)
+				foreach (var pair in _users)
+					if (test(pair.Value.AsObject())) return pair.Key;
+			return null;
+		}
+
+		/// <summary>The user of uuid `from` becomes the user of uuid `to` (a data transfer).</summary>
+		internal void MoveUser(string from, string to)
+		{
+			lock (_lock)
+			{
+				var user = _users[from];
+				_users.Remove(from);
+				_users[to] = user;
+			}
+			Save();
+		}
+
+		/// <summary>Writes the users to the file (when one is given).</summary>
+		internal void Save()
+		{
+			lock (_lock) if (_usersFile != null) File.WriteAllText(_usersFile, _users.ToJsonString());
+		}
+
 		/// <summary>A new session for the user; its id goes into the SET-COOKIE header.</summary>
 		internal string OpenSession(string uuid)
 		{
@@ -219,6 +247,7 @@ namespace StandIn.Server
 				var user = ReadData("user").AsObject();
 				user["id"] = (1000 + _users.Count + 1).ToString();
 				user["userCode"] = Math.Abs(uuid.GetHashCode() % 100000000).ToString("00000000");
+				user["transferCode"] = Guid.NewGuid().ToString("N").Substring(0, 10);
 				_users[uuid] = user;
 				if (_usersFile != null) File.WriteAllText(_usersFile, _users.ToJsonString());
 				return user;

@@ -5,7 +5,6 @@ namespace UnityEngine
 	// Keyboard keys (values follow Unity's, which follow ASCII for printable keys).
 	public enum KeyCode
 	{
-		None = 0,
 		Space = 32,
 		Alpha0 = 48,
 		Alpha1 = 49,
@@ -14,9 +13,6 @@ namespace UnityEngine
 		Alpha4 = 52,
 		Alpha5 = 53,
 		Alpha6 = 54,
-		Alpha7 = 55,
-		Alpha8 = 56,
-		Alpha9 = 57,
 		A = 97,
 		B = 98,
 		C = 99,
@@ -32,7 +28,6 @@ namespace UnityEngine
 		RightArrow = 275,
 		LeftArrow = 276,
 		LeftShift = 304,
-		Escape = 27,
 	}
 
 	public enum ScreenOrientation
@@ -46,17 +41,6 @@ namespace UnityEngine
 		Landscape = 3,
 	}
 
-	public enum DeviceOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		FaceUp = 5,
-		FaceDown = 6,
-	}
-
 	// Values for Screen.sleepTimeout.
 	public static class SleepTimeout
 	{
@@ -67,13 +51,9 @@ namespace UnityEngine
 	public enum RuntimePlatform
 	{
 		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
 	}
 
 	public enum NetworkReachability
@@ -96,54 +76,13 @@ namespace UnityEngine
 		LowerRight = 8,
 	}
 
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3,
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2,
-	}
-
-	public enum TextureFormat
-	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-	}
-
 	public enum RenderTextureFormat
 	{
 		ARGB32 = 0,
-		Depth = 1,
-		ARGBHalf = 2,
-		RGB565 = 4,
-		ARGB4444 = 5,
-		Default = 7,
 	}
 
 	public enum RenderTextureReadWrite
 	{
 		Default = 0,
-		Linear = 1,
-		sRGB = 2,
-	}
-
-	public enum TouchPhase
-	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4,
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Bounds (Unity is not available here): an axis-aligned box given by centre
-// and extents (half the size), with min/max, Encapsulate, Expand, Contains and Intersects.
+// and extents (half the size), with min/max and Encapsulate.
 using System;
 using System.Globalization;
 
@@ -37,29 +37,6 @@ namespace UnityEngine
 		{
 			Encapsulate(bounds.center - bounds.extents);
 			Encapsulate(bounds.center + bounds.extents);
-		}
-
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount)
-		{
-			m_Extents += amount * 0.5f;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds other)
-		{
-			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
 		}
 
 		public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Color (Unity is not available here): an RGBA float colour (0..1) with the
-// named colours, arithmetic, Lerp and the Vector4 / Color32 conversions Unity has.
+// named colours, arithmetic, Lerp and the Vector4 conversions Unity has.
 using System;
 using System.Globalization;
 
@@ -40,39 +40,9 @@ namespace UnityEngine
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-		public float this[int index]
+		public static Color Lerp(Color a, Color b, float t)
 		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return r;
-					case 1: return g;
-					case 2: return b;
-					case 3: return a;
-					default: throw new IndexOutOfRangeException("Invalid Color index");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: r = value; break;
-					case 1: g = value; break;
-					case 2: b = value; break;
-					case 3: a = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Color index");
-				}
-			}
-		}
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-		public float maxColorComponent { get { return Math.Max(r, Math.Max(g, b)); } }
-
-		public static Color Lerp(Color a, Color b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Color LerpUnclamped(Color a, Color b, float t)
-		{
+			t = Mathf.Clamp01(t);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
@@ -97,42 +67,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
-	}
-
-	// Stand-in for UnityEngine's Color32: RGBA in bytes, converting to and from Color implicitly.
-	public struct Color32
-	{
-		public byte r;
-		public byte g;
-		public byte b;
-		public byte a;
-
-		public Color32(byte r, byte g, byte b, byte a)
-		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = a;
-		}
-
-		static byte ToByte(float f)
-		{
-			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-		}
-
-		public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
-		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-		public static Color32 Lerp(Color32 a, Color32 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Quaternion (Unity is not available here): rotations with Unity's Euler
-// convention (Z, then X, then Y, in degrees), composition, vector rotation and interpolation.
+// convention (Z, then X, then Y, in degrees), Euler angles back, inverse, composition and vector
+// rotation.
 using System;
 using System.Globalization;
 
@@ -22,15 +23,7 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
-
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			Vector3 n = axis.normalized;
 			if (n.sqrMagnitude == 0f) return identity;
@@ -86,102 +79,20 @@ namespace UnityEngine
 			return a;
 		}
 
-		public static Quaternion Normalize(Quaternion q)
+		static Quaternion Normalize(Quaternion q)
 		{
 			float m = (float)Math.Sqrt(Dot(q, q));
 			if (m < 1e-12f) return identity;
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		public Quaternion normalized { get { return Normalize(this); } }
-
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float d = Dot(q, q);
 			if (d < 1e-12f) return identity;
 			return new Quaternion(-q.x / d, -q.y / d, -q.z / d, q.w / d);
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			a = Normalize(a);
-			b = Normalize(b);
-			float cos = Dot(a, b);
-			if (cos < 0f)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				cos = -cos;
-			}
-			if (cos > 0.9995f) return LerpUnclamped(a, b, t);
-			double theta = Math.Acos(cos);
-			double sin = Math.Sin(theta);
-			float wa = (float)(Math.Sin((1 - t) * theta) / sin);
-			float wb = (float)(Math.Sin(t * theta) / sin);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f) return to;
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		// Rotation whose +Z looks along forward and whose +Y is as close to upwards as possible.
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-		{
-			Vector3 f = forward.normalized;
-			if (f.sqrMagnitude == 0f) return identity;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
-			if (r.sqrMagnitude == 0f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f).normalized;
-			Vector3 u = Vector3.Cross(f, r);
-			// Columns r, u, f form the rotation matrix.
-			float m00 = r.x, m01 = u.x, m02 = f.x;
-			float m10 = r.y, m11 = u.y, m12 = f.y;
-			float m20 = r.z, m21 = u.z, m22 = f.z;
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f)
-			{
-				float s = (float)Math.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			}
-			else if (m11 > m22)
-			{
-				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			}
-			else
-			{
-				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

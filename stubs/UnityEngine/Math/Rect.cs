@@ -20,37 +20,6 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size)
-		{
-			m_XMin = position.x;
-			m_YMin = position.y;
-			m_Width = size.x;
-			m_Height = size.y;
-		}
-
-		public Rect(Rect source)
-		{
-			m_XMin = source.m_XMin;
-			m_YMin = source.m_YMin;
-			m_Width = source.m_Width;
-			m_Height = source.m_Height;
-		}
-
-		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-		{
-			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-		}
-
-		public void Set(float x, float y, float width, float height)
-		{
-			m_XMin = x;
-			m_YMin = y;
-			m_Width = width;
-			m_Height = height;
-		}
-
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
@@ -72,18 +41,6 @@ namespace UnityEngine
 		{
 			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
 			set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-		}
-
-		public Vector2 min
-		{
-			get { return new Vector2(xMin, yMin); }
-			set { xMin = value.x; yMin = value.y; }
-		}
-
-		public Vector2 max
-		{
-			get { return new Vector2(xMax, yMax); }
-			set { xMax = value.x; yMax = value.y; }
 		}
 
 		// Moving one edge keeps the opposite edge where it is.
@@ -121,27 +78,9 @@ namespace UnityEngine
 			return Contains(new Vector2(point.x, point.y));
 		}
 
-		static Rect OrderMinMax(Rect r)
-		{
-			if (r.xMin > r.xMax) { float t = r.xMin; r.xMin = r.xMax; r.xMax = t; }
-			if (r.yMin > r.yMax) { float t = r.yMin; r.yMin = r.yMax; r.yMax = t; }
-			return r;
-		}
-
 		public bool Overlaps(Rect other)
 		{
 			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
-		public bool Overlaps(Rect other, bool allowInverse)
-		{
-			Rect self = this;
-			if (allowInverse)
-			{
-				self = OrderMinMax(self);
-				other = OrderMinMax(other);
-			}
-			return self.Overlaps(other);
 		}
 
 		public static bool operator ==(Rect lhs, Rect rhs)

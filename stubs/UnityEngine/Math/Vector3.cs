@@ -32,51 +32,26 @@ namespace UnityEngine
 		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index");
-				}
-			}
-		}
-
-		public void Set(float newX, float newY, float newZ)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
-		public Vector3 normalized { get { return Normalize(this); } }
-
-		public void Normalize() { this = Normalize(this); }
-
-		public static Vector3 Normalize(Vector3 v)
+		public Vector3 normalized
 		{
-			float m = v.magnitude;
-			if (m > 1e-5f) return v / m;
-			return zero;
+			get
+			{
+				Vector3 v = this;
+				v.Normalize();
+				return v;
+			}
+		}
+
+		// Unit length; a vector too short to have a direction becomes zero.
+		public void Normalize()
+		{
+			float m = magnitude;
+			if (m > 1e-5f) this = this / m;
+			else this = zero;
 		}
 
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
@@ -87,49 +62,11 @@ namespace UnityEngine
 		}
 
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Magnitude(Vector3 v) { return v.magnitude; }
-		public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
-
-		// Angle in degrees between two directions (0..180).
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float denom = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denom < 1e-15f) return 0f;
-			float c = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
-			return (float)Math.Acos(c) * Mathf.Rad2Deg;
-		}
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 		{
-			return LerpUnclamped(a, b, Mathf.Clamp01(t));
-		}
-
-		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
-		{
+			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f) return target;
-			return current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
-		{
-			if (v.sqrMagnitude > maxLength * maxLength) return v.normalized * maxLength;
-			return v;
-		}
-
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-
-		public void Scale(Vector3 s)
-		{
-			x *= s.x;
-			y *= s.y;
-			z *= s.z;
 		}
 
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
@@ -153,12 +90,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-		}
-
-		public string ToString(string format)
-		{
-			return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture)
-				+ ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
 		}
 	}
 }

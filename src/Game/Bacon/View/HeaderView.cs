@@ -112,6 +112,7 @@ namespace Game.Bacon.View {
 
 			// スタート時はuserModelのIDが空なので即戻す
 			if( string.IsNullOrEmpty( UserDataManager.instance.userModel.id ) ){
+				_tick = 0;
 				return;
 			}
 
@@ -310,7 +311,7 @@ namespace Game.Bacon.View {
                 // チケット追加ダイアログ
 				DialogStack.instance.Push(DialogContentType.AddTicketMulti)
                     .OnConfirmPop()
-                    .OnConfirmEvent(OnDialogCancel)
+                    .OnCancelEvent(OnDialogCancel)
                 ;
 
 			} else {
