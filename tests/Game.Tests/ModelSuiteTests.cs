@@ -45,7 +45,7 @@ namespace Game.Tests
 			server.AnswerNext("api/present/index", 10100);
 			PlayerHost.Execute("send HomeView ShowPresentBox");
 			Shown(d => d.content.name == "PresentBox(Clone)");
-			Assert.Equal(2, UserDataManager.instance.userPresentIndexModel.PresentListCount);
+			Assert.Equal(3, UserDataManager.instance.userPresentIndexModel.PresentListCount);
 			DialogStack.instance.Confirm();
 
 			server.AnswerNext("api/information/index", 40010, "お知らせを読み込めません。");

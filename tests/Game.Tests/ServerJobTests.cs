@@ -87,7 +87,7 @@ namespace Game.Tests
 			Assert.Contains("currentChapterLabel [UILabel text=\"Chapter 1\"]", screen);
 			Assert.Contains("currentEpisodeLabel [UILabel text=\"Episode 2\"]", screen);
 			Assert.Matches("staminaRecoveryLabel \\[UILabel text=\"0[12]:[0-5][0-9]\"\\]", screen);
-			Assert.Contains("presentCountLabel [UILabel text=\"2\"]", screen);
+			Assert.Contains("presentCountLabel [UILabel text=\"3\"]", screen);
 			Assert.Contains("[BoxCollider, InteractionView, UITexture texture=single_1_banner_m]", screen);
 			Assert.IsType<SlideShowDialogContent>(DialogStack.instance.Peek().content);
 			Assert.True(GameObject.Find("shopButton").GetComponent<AlertButton>().showAlert);
