@@ -39,7 +39,14 @@ namespace StandIn.Player
 			Runtime.scenes["Game"] = BuildGame;
 			// The debug scenes boot the game too (GameMain), for the asset pool and the audio manager they use.
 			Runtime.scenes["Test_Root"] = () => DebugScene(typeof(TestRoot), null);
-			Runtime.scenes["Test_Novel"] = () => DebugScene(typeof(NovelDebugLoad), go => go.GetComponent<NovelDebugLoad>().listfile = "list_dir.php");
+			// Test_Novel's loader lists the server's scenario folder and runs a chosen file; NovelDebug runs its drama
+			// interpreter on the scripts the scene gives it.
+			Runtime.scenes["Test_Novel"] = () => NovelDebugScene(typeof(NovelDebugLoad), go =>
+			{
+				go.GetComponent<NovelDebugLoad>().listfile = "list_dir.php";
+				NovelPrefabs.Assign(go.GetComponent<NovelDebugLoad>());
+			});
+			Runtime.scenes["NovelDebug"] = () => NovelDebugScene(typeof(NovelDebug), go => NovelPrefabs.AssignScripts(go.GetComponent<NovelDebug>()));
 			Runtime.scenes["Test_Sound"] = () => DebugScene(typeof(SoundDebug), null);
 			// elranix_test runs its `text` in its `ip`: an InterpreterExtTest beside it and a script of that one's commands.
 			Runtime.scenes["elranix_test"] = () => Runtime.BuildObject("/elranix_test", go => go.GetComponent<elranix_test>().text =
@@ -56,6 +63,7 @@ namespace StandIn.Player
 					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
 					foreach (var screen in screens)
 						if (screen.Value == root) prefab.GetComponent<SceneSuite.SceneObject>().scenePath = "/Game/" + screen.Key;
+					if (root == typeof(StoryView)) NovelPrefabs.Assign(prefab.GetComponent<StoryView>());
 				}
 				return prefab;
 			};
@@ -66,9 +74,9 @@ namespace StandIn.Player
 		static void BuildGame()
 		{
 			Runtime.BuildObject("/GameMain", typeof(GameMain));
+			Runtime.BuildObject("/UI Root", typeof(UIRoot), typeof(UIResolution));
 			Camera("/UI Root/Camera", "UI");
 			Camera("/UI Root/DialogCamera", "DialogUI");
-			Runtime.BuildObject("/UI Root", typeof(UIRoot), typeof(UIResolution));
 			Runtime.BuildObject("/UI Root/Background", typeof(BackgroundView));
 			Runtime.BuildObject("/UI Root/Header", typeof(HeaderView));
 			Runtime.BuildObject("/UI Root/Footer", typeof(FooterView));
@@ -79,7 +87,7 @@ namespace StandIn.Player
 			foreach (var screen in screens)
 			{
 				string path = "/Game/" + screen.Key;
-				Runtime.BuildObject(path, go =>
+				Runtime.BuildObject("/Game/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1), go =>
 				{
 					var proxy = go.GetComponent<SceneObjectProxy>();
 					proxy.scenePath = path;
@@ -88,10 +96,22 @@ namespace StandIn.Player
 			}
 		}
 
-		static void DebugScene(Type debug, Action<GameObject> configure)
+		static void DebugScene(Type debug, Action<GameObject> configure) { DebugScene(debug, "/", configure); }
+
+		/// <summary>A novel debug scene: its component stands under a UI root with the UI camera, which it sets up for the
+		/// episode it runs, and the dialog view the backlog opens in.</summary>
+		static void NovelDebugScene(Type debug, Action<GameObject> configure)
+		{
+			Runtime.BuildObject("/UI Root", typeof(UIRoot), typeof(UIResolution));
+			Camera("/UI Root/Camera", "UI");
+			Runtime.BuildObject("/UI Root/Dialog", typeof(DialogView));
+			DebugScene(debug, "/UI Root/", configure);
+		}
+
+		static void DebugScene(Type debug, string parent, Action<GameObject> configure)
 		{
 			Runtime.BuildObject("/GameMain", typeof(GameMain));
-			Runtime.BuildObject("/" + debug.Name, configure, debug);
+			Runtime.BuildObject(parent + debug.Name, configure, debug);
 		}
 
 		static void Camera(string path, string layer)
@@ -109,6 +129,7 @@ namespace StandIn.Player
 			if (!path.StartsWith(DialogFactory.PrefabPath, StringComparison.Ordinal)) return null;
 			string name = path.Substring(DialogFactory.PrefabPath.Length);
 			if (name == DialogFactory.FrameName) return typeof(Dialog);
+			if (name == DialogContentType.StoryUpdateLileDialogContent) return typeof(Game.Bacon.Novel.StoryUpdateLikeDialogContent);   // the prefab is named so
 			foreach (var type in typeof(DialogContent).Assembly.GetTypes())
 				if ((type.Name == name + "DialogContent" || type.Name == name) && typeof(DialogContent).IsAssignableFrom(type)) return type;
 			return typeof(DialogContent);

@@ -147,7 +147,16 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
+		/// <summary>Find; on a blank placeholder (undescribed scene or prefab data) a child name it lacks is answered with a
+		/// blank child, as the data would hold it.</summary>
+		public Transform FindChild(string name)
+		{
+			var found = Find(name);
+			if (found != null || !m_gameObject.m_isPlaceholder || name == null || name.Contains("/")) return found;
+			var blank = Runtime.Placeholder(name).transform;
+			blank.SetParent(this, false);
+			return blank;
+		}
 
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
