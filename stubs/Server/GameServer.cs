@@ -3,7 +3,8 @@
 // shape ModelSuite reads ({"status", "content", "user", "message"} with the X_RESOURCE_VERSION and
 // X_MASTER_VERSION headers, SET-COOKIE on login) and serves the asset folders, all by the routing
 // table and the data files of Routes.cs. It keeps no game rules beyond what lets the client's code
-// run: users (by uuid, kept in a file when one is given), sessions and the data files.
+// run: users (by uuid, kept in a file when one is given), sessions, the story each user is reading
+// (in memory) and the data files.
 // Hook for tests: AnswerNext makes the next answer to a path a given status or a time-out.
 using System;
 using System.Collections.Generic;
@@ -39,6 +40,7 @@ namespace StandIn.Server
 		readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();  // sid -> uuid
 		readonly Dictionary<string, string> _tokens = new Dictionary<string, string>();    // uuid -> one-time token
 		readonly HashSet<string> _asked = new HashSet<string>();                            // sid + path
+		readonly Dictionary<string, JsonObject> _readings = new Dictionary<string, JsonObject>();  // uuid -> story in reading
 		readonly Dictionary<string, KeyValuePair<int, string>> _next = new Dictionary<string, KeyValuePair<int, string>>();
 		readonly List<HttpListenerContext> _held = new List<HttpListenerContext>();
 		readonly List<string> _log = new List<string>();
@@ -199,6 +201,21 @@ namespace StandIn.Server
 		internal bool FirstOfSession(string session, string path)
 		{
 			lock (_lock) return _asked.Add(session + " " + path);
+		}
+
+		/// <summary>The user's story in reading (episode, and once suspended its tap and choices), or null.</summary>
+		internal JsonObject Reading(string uuid)
+		{
+			JsonObject reading;
+			lock (_lock) return uuid != null && _readings.TryGetValue(uuid, out reading) ? reading : null;
+		}
+
+		/// <summary>Opens (or with null closes) the user's reading.</summary>
+		internal void SetReading(string uuid, JsonObject reading)
+		{
+			lock (_lock)
+				if (reading != null) _readings[uuid] = reading;
+				else _readings.Remove(uuid);
 		}
 
 		internal string IssueToken(string uuid)

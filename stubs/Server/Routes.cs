@@ -1,6 +1,7 @@
 // Stand-in for the game's server (see GameServer.cs): the routing table. An api path answers the content
 // of its data file Data/api/NAME.json (fields the request carries take its values); login and user
-// creation keep the users and sessions. Asset paths are served from the folders under Data/: Scenario/
+// creation keep the users and sessions; story start, suspend and result keep the story a user is
+// reading (the home index and the resume answer it). Asset paths are served from the folders under Data/: Scenario/
 // files (404 when missing), Bundle/ and Raw/ files (a blank body when missing: art is a blank
 // placeholder; a sound bundle, by the name patterns of Bundle/blank_types.txt, a NUL and its type name) and exclude/list_dir.php (the scenario folders, or with ?dir= the files of one, a line each).
 // To add an endpoint's answer, edit or add its data file and its line in the table.
@@ -47,10 +48,10 @@ namespace StandIn.Server
 			Api("GET", "api/item_shop/index", Data("item_shop_index")),
 			Api("POST", "api/item_shop/purchase", Data("item_shop_purchase")),
 			Api("POST", "api/character/select", Data("character_select")),
-			Api("POST", "api/story/start", Data("story_start")),
-			Api("POST", "api/story/suspend", Data("story_suspend")),
-			Api("GET", "api/story/resume", Data("story_resume")),
-			Api("POST", "api/story/result", Data("story_result")),
+			Api("POST", "api/story/start", StoryStart),
+			Api("POST", "api/story/suspend", StorySuspend),
+			Api("GET", "api/story/resume", StoryResume),
+			Api("POST", "api/story/result", StoryResult),
 			Api("POST", "api/story/unlock", Data("story_unlock")),
 			Api("POST", "api/story/update_like", Data("story_update_like")),
 			Api("POST", "api/puzzle/start", Data("puzzle_start")),
@@ -107,12 +108,54 @@ namespace StandIn.Server
 			return null;
 		}
 
-		/// <summary>The promotions go with the first home index of a login session only.</summary>
+		/// <summary>The promotions go with the first home index of a login session only; reading tells of a suspended story.</summary>
 		static Reply HomeIndex(Request r)
 		{
 			var reply = Data("home_index")(r);
 			if (!r.server.FirstOfSession(r.session, r.path)) reply.content["promotion"] = new JsonObject();
+			var reading = r.server.Reading(r.uuid);
+			reply.content["reading"] = reading != null && reading["taps"] != null;
 			return reply;
+		}
+
+		// ---- story ----
+
+		/// <summary>A start opens the user's reading of the episode.</summary>
+		static Reply StoryStart(Request r)
+		{
+			r.server.SetReading(r.uuid, new JsonObject { ["episodeId"] = r.param["episodeId"]?.ToString(), ["episodeGroup"] = (string)r.param["episodeGroup"] });
+			return Data("story_start")(r);
+		}
+
+		/// <summary>A suspend keeps the tap and the choices of the reading: the home index reports it and a resume answers it.</summary>
+		static Reply StorySuspend(Request r)
+		{
+			var reading = r.server.Reading(r.uuid);
+			if (reading != null)
+				foreach (var field in new[] { "taps", "choiceIndexs" }) reading[field] = r.param[field]?.DeepClone();
+			return Data("story_suspend")(r);
+		}
+
+		/// <summary>The suspended reading: its episode (with the chapter and character of the master), tap and choices.</summary>
+		static Reply StoryResume(Request r)
+		{
+			var reply = Data("story_resume")(r);
+			var reading = r.server.Reading(r.uuid);
+			if (reading == null) return reply;
+			foreach (var field in reading) reply.content[field.Key] = field.Value?.DeepClone();
+			var master = GameServer.ReadData("master");
+			string chapter = (string)master["episode"][(string)reading["episodeGroup"]][(string)reading["episodeId"]]["chapterId"];
+			reply.content["chapterId"] = chapter;
+			reply.content["characterId"] = (string)master["chapter"][chapter]["charaId"];
+			return reply;
+		}
+
+		/// <summary>A result closes the reading; its figures (love, like, unlocks) are the server's, none echoed from the request.</summary>
+		static Reply StoryResult(Request r)
+		{
+			r.server.SetReading(r.uuid, null);
+			r.param.Clear();
+			return Data("story_result")(r);
 		}
 
 		// ---- login ----
