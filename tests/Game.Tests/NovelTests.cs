@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Game.Bacon.Novel;
 using Game.Bacon.Novel.Drama;
 using Game.Bacon.Novel.Line;
@@ -16,8 +14,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The story-player jobs: an episode of the server's Scenario folder runs in its interpreter (the prefab StoryView
-	/// picks by the initialize_* tag), started as StoryView starts it; the reader taps, answers choices and uses the buttons.
-	/// Until the server stand-in runs, the asset server is a loopback port where nothing listens: art stays blank.</summary>
+	/// picks by the initialize_* tag), started as StoryView starts it; the reader taps, answers choices and uses the buttons.</summary>
 	public class NovelTests
 	{
 		readonly List<string> finished = new List<string>();
@@ -31,11 +28,6 @@ namespace Game.Tests
 
 		internal static void BootToTitle()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
-			typeof(GameInstance).Assembly.GetType("Game.Constants").GetField("assetURL").SetValue(null, url);
 			GameWorld.Boot("Game");
 			var mediator = SceneMediator.GetInstance();
 			Assert.True(Runtime.RunUntil(() => mediator.currentSceneId.path == "/Game/Title" && !mediator.isProcessing, 15f));
