@@ -46,15 +46,19 @@ namespace StandIn.Player
 				if (!prefabs.TryGetValue(path, out prefab) || prefab == null)
 				{
 					Type root = PrefabRoot(path);
-					if (root == null) return null;
-					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
+					prefab = PrefabData.Build(path) ?? (root != null ? Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root) : null);
+					if (prefab == null) return null;
+					if (root != null && typeof(SceneSuite.SceneObject).IsAssignableFrom(root))   // a screen: its objects are on the layer "UI"
+						foreach (var t in prefab.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = LayerMask.NameToLayer("UI");
+					prefabs[path] = prefab;
 				}
 				return prefab;
 			};
 		}
 
 		/// <summary>The scene "Game": GameMain (its Awake boots the game), the UI cameras on the layers "UI" and
-		/// "DialogUI", the overlays, RootView at /Game and a SceneObjectProxy for each screen.</summary>
+		/// "DialogUI", the overlays, RootView at /Game and a SceneObjectProxy for each screen, all beside each other
+		/// under /Game (a proxy hides itself on waking, so one placed under another would never wake).</summary>
 		static void BuildGame()
 		{
 			Runtime.BuildObject("/GameMain", typeof(GameMain));
@@ -71,7 +75,7 @@ namespace StandIn.Player
 			foreach (var screen in screens)
 			{
 				string path = "/Game/" + screen.Key;
-				Runtime.BuildObject(path, go =>
+				Runtime.BuildObject("/Game/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1), go =>
 				{
 					var proxy = go.GetComponent<SceneObjectProxy>();
 					proxy.scenePath = path;

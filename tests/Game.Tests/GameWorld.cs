@@ -19,6 +19,7 @@ namespace Game.Tests
 
 		public static void Boot(string scene, bool keepUser = false)
 		{
+			UnityEngine.StandIn.Runtime.Reset();   // the old world's OnDestroy handlers run before the statics are cleared
 			if (!keepUser)
 			{
 				UnityEngine.PlayerPrefs.DeleteAll();

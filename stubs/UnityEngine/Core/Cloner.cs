@@ -39,6 +39,7 @@ namespace UnityEngine.StandIn
 			var root = CloneTree(source, map, pairs);   // still flagged as an asset: inactive while fields are copied
 			foreach (var pair in pairs) CopyFields(pair.Key, pair.Value, map);
 			root.name = source.name + "(Clone)";
+			root.m_isClone = true;
 
 			var t = root.m_transform;
 			if (parent != null)

@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal bool m_isPlaceholder;
 		internal bool m_dontDestroyOnLoad;
 		internal bool m_isAsset;      // root of a prefab template: not part of the scene, no lifecycle
+		internal bool m_isClone;      // root of an Instantiate copy
 		string m_tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }

@@ -106,6 +106,7 @@ namespace UnityEngine.StandIn
 		{
 			var go = Runtime.Placeholder(name);
 			if (owner != null) go.transform.SetParent(owner.transform, false);
+			if (owner != null) go.layer = owner.layer;   // data below an object shares its layer
 			return go;
 		}
 

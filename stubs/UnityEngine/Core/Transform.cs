@@ -147,7 +147,19 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
+		/// <summary>Find; on a blank placeholder (undescribed prefab data) a child name it lacks is answered with a blank
+		/// child, as the data would hold it, unless game code has put copies under it (their names are the game's own).</summary>
+		public Transform FindChild(string name)
+		{
+			var found = Find(name);
+			if (found != null || !m_gameObject.m_isPlaceholder || name == null || name.Contains("/")) return found;
+			foreach (var c in m_children)
+				if (c.m_gameObject.m_isClone) return null;
+			var blank = Runtime.Placeholder(name).transform;
+			blank.SetParent(this, false);
+			blank.gameObject.layer = m_gameObject.layer;
+			return blank;
+		}
 
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 

@@ -1,0 +1,36 @@
+// Stand-in for the few prefab files (Unity's prefab data is not available here) that the general rules get wrong
+// (see PLAN.md and Scenes.PrefabRoot): a dialog whose content class is not named after the prefab, a prefab whose
+// game code relies on a serialized reference being left empty (a blank placeholder would fill it), and a screen whose
+// code relies on where an object sits (a blank placeholder sits right below its owner).
+using Game.Bacon.Map;
+using Game.Bacon.View;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace StandIn.Player
+{
+	internal static class PrefabData
+	{
+		/// <summary>The prefab at the Resources path built from its data, or null when it is not described here.</summary>
+		internal static GameObject Build(string path)
+		{
+			switch (path)
+			{
+				case "Prefabs/Dialog/ItemShort":
+					return Runtime.BuildPrefab("ItemShort", typeof(LessUnlockItemDialogContent));
+				case "Prefabs/Map/EpisodeNode":
+					var node = Runtime.BuildPrefab("EpisodeNode", typeof(EpisodeNodeView), typeof(PathView));
+					var links = node.GetComponent<PathView>();
+					links.left = links.right = null;   // set by InitPath when the node has such a neighbour
+					return node;
+				case "Scenes/EpisodeMap":
+					var map = Runtime.BuildPrefab("EpisodeMap", typeof(EpisodeMapView));
+					var background = Runtime.Placeholder("background").transform;   // the prologue skip removes _bg's parent
+					background.SetParent(map.transform, false);
+					map.transform.Find("_bg").SetParent(background, false);
+					return map;
+			}
+			return null;
+		}
+	}
+}
