@@ -96,9 +96,7 @@ namespace Game.Bacon.Extra
 		/// </summary>
 		public int CellCount()
 		{
-			// The count is fixed at 20, so list and flag must each hold at least 20 entries, or
-			// CreateCell goes out of range.
-			return 20;
+			return this._model.Count;
 		}
 
 		/// <summary>

@@ -275,12 +275,12 @@ namespace Game.Bacon.Novel
 			_stand.transform.localPosition = _stand.transform.localPosition + Vector3.right * 50;
 			_stand.transform.DOLocalMoveX( ( _stand.transform.localPosition.x - 50 ), 0.25f );
 			
-			// Fades the alpha of the template's textures, not the instance's.
-			var tex = new List<UITexture>( target.GetComponentsInChildren<UITexture>() );
+			// Fades the instance's textures in.
+			var tex = new List<UITexture>( _stand.GetComponentsInChildren<UITexture>() );
 			DOTween.To( ( pNewValue ) => {
 				for( int i = 0; i < tex.Count; ++i )
 					tex[ i ].alpha = pNewValue;
-			}, 1.0f, 0f, 0.25f );
+			}, 0f, 1.0f, 0.25f );
 		}
 
 		private Action AutoDestroyStand( GameObject target )

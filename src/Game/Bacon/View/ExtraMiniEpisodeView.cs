@@ -138,14 +138,14 @@ namespace Game.Bacon.View
 				range_string += "0";
 			}
 
-			// Ranges step by 20 from 1; the last range can run past max, e.g. max 45 gives 1-20,
-			// 21-40, 41-60. With max 0 or 1 no range is made.
-			for(int i=1; i<max; i+=20)
+			// Ranges step by 20 from 1; the last range ends at max, e.g. max 45 gives 1-20,
+			// 21-40, 41-45. With max 0 no range is made.
+			for(int i=1; i<=max; i+=20)
 			{
-				key_values.Add((i).ToString(range_string) + "-" + (i+19).ToString(range_string));
+				key_values.Add((i).ToString(range_string) + "-" + Mathf.Min(i+19, max).ToString(range_string));
 				// Codes are unpadded ("1-20") because _button_confirmEvent parses them back to
 				// ints.
-				key_codes.Add((i).ToString() + "-" + (i+19).ToString());
+				key_codes.Add((i).ToString() + "-" + Mathf.Min(i+19, max).ToString());
 			}
 			_button.Init(130, key_values, key_codes);
 
@@ -172,8 +172,7 @@ namespace Game.Bacon.View
 			var exists = new List<bool>();
 			var dict = new List<MiniEpisodeSummaryModel>();
 
-			// Looks up every number in the range, including those beyond max, in the master
-			// episode dictionary by string key.
+			// Looks up every number in the range in the master episode dictionary by string key.
 			for(int i=from; i<=to; i++)
 			{
 				dict.Add(GameInstance.instance.masterModel.miniEpisode[_currentCharaId].episode[i.ToString()]);

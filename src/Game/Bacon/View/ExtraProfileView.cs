@@ -292,14 +292,13 @@ namespace Game.Bacon.View{
 			// The stand starts 50 units to the right and slides back to its layout position.
 			_stand.transform.localPosition += Vector3.right*50;
 			_stand.transform.DOLocalMoveX(_stand.transform.localPosition.x-50, .25f);
-			// The alpha tween runs over the prefab's textures (target), not over the instantiated
-			// copy.
-			var tex = new List<UITexture>(target.GetComponentsInChildren<UITexture>());
+			// The copy's textures fade in.
+			var tex = new List<UITexture>(_stand.GetComponentsInChildren<UITexture>());
 			DOTween.To((newValue) => {
 				for(int index=0; index<tex.Count; index++){
 					tex[index].alpha = newValue;
 				}
-			}, 1, 0, .25f);
+			}, 0, 1, .25f);
 		}
 
 		System.Action AutoDestroyStand(GameObject target){
