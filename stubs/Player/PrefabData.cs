@@ -1,8 +1,10 @@
 // Stand-in for the few prefab files (Unity's prefab data is not available here) that the general rules get wrong
 // (see PLAN.md and Scenes.PrefabRoot): a dialog whose content class is not named after the prefab, a prefab whose
-// game code relies on a serialized reference being left empty (a blank placeholder would fill it), and a screen whose
-// code relies on where an object sits (a blank placeholder sits right below its owner).
+// game code relies on a serialized reference being left empty (a blank placeholder would fill it), a screen whose
+// code relies on where an object sits (a blank placeholder sits right below its owner), and a list the code
+// indexes (a blank list is empty).
 using Game.Bacon.Map;
+using Game.Bacon.Novel;
 using Game.Bacon.View;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -14,6 +16,18 @@ namespace StandIn.Player
 		/// <summary>The prefab at the Resources path built from its data, or null when it is not described here.</summary>
 		internal static GameObject Build(string path)
 		{
+			if (path.StartsWith("Prefabs/Novel/PremiereAppeal_", System.StringComparison.Ordinal))
+			{
+				var appeal = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), typeof(PremiumAppealView));
+				var column = appeal.GetComponent<PremiumAppealView>().appealText;   // one label a character of the vertical text
+				for (int i = 0; i < 16; i++)
+				{
+					var cell = Runtime.Placeholder("label" + i);
+					cell.transform.SetParent(column.transform, false);
+					column.labelList.Add(cell.GetComponent<UILabel>());
+				}
+				return appeal;
+			}
 			switch (path)
 			{
 				case "Prefabs/Dialog/ItemShort":

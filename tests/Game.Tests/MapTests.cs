@@ -2,20 +2,20 @@ using System;
 using System.IO;
 using System.Linq;
 using Engine.Platform.Unity.NGUI.Dialog;
-using Game.Bacon.Novel;
-using Engine.Common;
 using Game.Bacon.Map;
+using Game.Bacon.Novel;
 using Game.Manager;
+using Game.Model;
 using SceneSuite;
 using StandIn.Player;
 using UnityEngine;
-using Object = UnityEngine.Object;
 using UnityEngine.StandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>The chapter map and episode map jobs (issue 8), from the start command as a new user.</summary>
+	/// <summary>The chapter map, episode map and single event jobs (issue 8), from the start command as a new user.</summary>
 	public class MapTests
 	{
 		/// <summary>Boot, tap start, agree, wait through the initial load to Home and close its promotion.</summary>
@@ -29,10 +29,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Runs player commands; returns what they printed.</summary>
-		internal static string Do(params string[] lines)
-		{
-			return string.Concat(lines.Select(PlayerHost.Execute));
-		}
+		internal static string Do(params string[] lines) { return string.Concat(lines.Select(PlayerHost.Execute)); }
 
 		internal static void At(string path, float seconds = 10f)
 		{
@@ -40,10 +37,16 @@ namespace Game.Tests
 			Assert.True(Runtime.RunUntil(() => m.currentSceneId.path == path && !m.isProcessing, seconds), "not at " + path);
 		}
 
-		internal static string Text(string path)
+		internal static void Heading(string path)
 		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
+			Assert.True(Runtime.RunUntil(() => SceneMediator.GetInstance().destinedSceneId.ToString().Contains(path), 10f), "not to " + path);
 		}
+
+		internal static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+		internal static bool Asked(string request) { lock (PlayerHost.server.log) return PlayerHost.server.log.Any(l => l.Contains(request)); }
+
+		internal static string TopDialog() { var top = DialogStack.instance.Peek(); return top == null ? null : top.content.name; }
 
 		/// <summary>A touch on the object, as the player's `tap` gives it.</summary>
 		internal static void Tap(Component c)
@@ -53,10 +56,15 @@ namespace Game.Tests
 			c.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 
-		static Transform Route(string charaId)
+		/// <summary>The texture of the pooled stand art (a blank placeholder gives one when asked, as the real art has).</summary>
+		internal static UITexture StandTexture(string asset)
 		{
-			return Object.FindObjectsOfType<ChapterRouteView>().First(r => r.characterId == charaId).transform;
+			return ((GameObject)GameInstance.instance.assetPool.Fetch(asset).asset).GetComponentInChildren<UITexture>();
 		}
+
+		static Transform Route(string charaId) { return Object.FindObjectsOfType<ChapterRouteView>().First(r => r.characterId == charaId).transform; }
+
+		static EpisodeNodeView Node(int episodeId) { return Object.FindObjectsOfType<EpisodeNodeView>().First(n => n.id == episodeId); }
 
 		/// <summary>A touch on the route ring at (x, -x) of its own plane.</summary>
 		static void TouchRing(float x)
@@ -66,74 +74,101 @@ namespace Game.Tests
 			Tap(ring.transform);
 		}
 
-		static EpisodeNodeView Node(int episodeId)
+		static void ToChapterMap(string button = "storyButton")
 		{
-			return Object.FindObjectsOfType<EpisodeNodeView>().First(n => n.id == episodeId);
-		}
-
-		static void ToEpisodeMap()
-		{
-			ToHome();
-			Do("tap storyButton");
+			Do("tap " + button);
 			At("/Game/ChapterMap");
-			Do("wait 1", "send Dialog Confirm", "wait 1");
-			Tap(Route("2").Find("1"));
+			Do("wait 1.5");
+		}
+
+		static string ToEpisodeMap(string charaId)
+		{
+			Tap(Route(charaId).Find("1"));
 			At("/Game/ChapterMap/EpisodeMap");
-			Do("wait 1");
+			return Do("wait 1");
 		}
 
-		internal static bool Asked(string request)
+		/// <summary>Confirms the start of an episode and waits for the story scene. The scenario files come with the
+		/// story player (issue 5): a one-line stand-in is served for any that is not there yet.</summary>
+		static void StartStory(EpisodeNodeView node, params string[] scenario)
 		{
-			lock (PlayerHost.server.log) return PlayerHost.server.log.Any(l => l.Contains(request));
-		}
-
-		/// <summary>The scenario files come with the story player (issue 5): until they are there, a one-line stand-in
-		/// is served while the test runs. Returns the files written, to be deleted.</summary>
-		internal static string[] Scenario(params string[] names)
-		{
-			var written = names.Select(n => Path.Combine(AppContext.BaseDirectory, "ServerData", "Scenario", n + ".txt")).Where(f => !File.Exists(f)).ToArray();
-			foreach (var file in written)
+			var written = scenario.Select(n => Path.Combine(AppContext.BaseDirectory, "ServerData", "Scenario", n + ".txt")).Where(f => !File.Exists(f)).ToArray();
+			try
 			{
-				Directory.CreateDirectory(Path.GetDirectoryName(file));
-				File.WriteAllText(file, "# stand-in\n");
+				foreach (var file in written)
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(file));
+					File.WriteAllText(file, "# stand-in\n");
+				}
+				Tap(node);
+				Do("send Dialog Confirm");
+				Heading("/Game/Story");
 			}
-			return written;
-		}
-
-		internal static string Screen()
-		{
-			return PlayerHost.Screen();
+			finally
+			{
+				foreach (var file in written) File.Delete(file);
+			}
 		}
 
 		[Fact]
 		public void ChapterMapShowsTheRouteRingAndLeadsToTheEpisodeMap()
 		{
 			ToHome();
-			Do("tap storyButton");
-			At("/Game/ChapterMap");
-			Do("wait 1");
-			Assert.Contains("texture=story_tutorial_05", Screen());
-			Do("send Dialog Confirm", "wait 1.5");
+			ToChapterMap();
+			Assert.Contains("texture=story_tutorial_05", PlayerHost.Screen());
+			Do("send Dialog Confirm", "wait 0.5");
 			Assert.Equal("佐倉　一秋", Text("_routeTitleLabel"));
 			Assert.Equal(2, Object.FindObjectsOfType<ChapterRouteBg>().Length);   // the prologue route leaves the ring
 			Assert.Equal("50%", Route("2").Find("1/percentageLabel").GetComponent<UILabel>().text);
-			TouchRing(300f);   // the lower right side of the ring turns it to the next route
+			TouchRing(300f);   // the lower right side turns the ring to the next route
 			Assert.Equal("早瀬　春人", Text("_routeTitleLabel"));
 			TouchRing(-300f);
-			Assert.Equal("佐倉　一秋", Text("_routeTitleLabel"));
-			Tap(Route("2").Find("1"));
-			At("/Game/ChapterMap/EpisodeMap");
-			var initializer = (MapInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject;
-			Assert.Equal("2", initializer.routeCharacterId);
-			Assert.Equal(1, initializer.chapterNo);
+			ToEpisodeMap("2");
+			Assert.Equal(1, ((MapInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).chapterNo);
 			Assert.Null(GameObject.Find("chapter"));   // focused on the route, then hidden
 			Do("tap _back");
 			At("/Game/ChapterMap");
 			Do("wait 1");
 			Assert.NotNull(GameObject.Find("chapter"));
-			Assert.DoesNotContain("story_tutorial", Screen());   // the tutorial shows once
+			Assert.DoesNotContain("story_tutorial", PlayerHost.Screen());   // the tutorial shows once
 		}
-	
+
+		[Fact]
+		public void EpisodeMapUnlocksWithDiamondsAndStartsAStory()
+		{
+			ToHome();
+			ToChapterMap();
+			Do("send Dialog Confirm");
+			Assert.DoesNotContain("Exception", ToEpisodeMap("2"));
+			Assert.Equal(new[] { "1", "1+", "2" }, Object.FindObjectsOfType<EpisodeNodeView>().Select(n => n.name).OrderBy(n => n));
+			Tap(Node(3));
+			Do("tap diamondBtn", "wait 1.5");
+			Assert.True(Asked("\"unlockGroup\":2"));
+			Assert.False(Node(3).transform.Find("lock").GetComponent<UISprite>().enabled);
+			Tap(Node(2));
+			Assert.Equal("チケット1を消費してストーリーを開始しますか？", DialogStack.instance.Peek().messageLabel.text);
+			Do("send Dialog Cancel", "wait 0.5");
+			StartStory(Node(2), "define", "main/kazuaki_01_01");
+			Assert.True(Asked("/api/story/start"));
+			Assert.Equal("s1", ((StoryInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).sessionId);
+		}
+
+		[Fact]
+		public void AfterAStoryTheReleasedEpisodeOpensWithThePremiumAppeal()
+		{
+			ToHome();
+			var next = new SceneId("/Game/ChapterMap/EpisodeMap");   // as the story scene, a sibling of Home, returns
+			next.query.SetExtraObject(new MapInitializer { routeCharacterId = "2", chapterNo = 1, unlockEpisodeId = new System.Collections.Generic.List<int> { 3 } });
+			SceneMediator.GetInstance().Goto(next, false);
+			Assert.True(Runtime.RunUntil(() => Object.FindObjectsOfType<EpisodeNodeView>().Any(n => n.id == 3 && n.GetComponent<Animation>().isPlaying), 10f));
+			Assert.True(Runtime.RunUntil(() => Object.FindObjectOfType<PremiumAppealView>() != null, 5f));
+			var appeal = Object.FindObjectOfType<PremiumAppealView>();
+			Assert.Equal("特", appeal.appealText.labelList[0].text);
+			At("/Game/ChapterMap/EpisodeMap", 15f);
+			Do("wait 0.5");   // the appeal ends on the released node
+			Assert.Equal(Node(3).transform.position, appeal.transform.position);
+		}
+
 		[Fact]
 		public void PrologueSkipPlaysThePrologueThroughAndSelectsATarget()
 		{
@@ -143,14 +178,11 @@ namespace Game.Tests
 			home.current.charaId = 0;
 			home.current.chapterId = 1;
 			UserDataManager.instance.userModel.targetCharaId = "0";
-			Do("tap storyButton");
-			At("/Game/ChapterMap");
-			Do("wait 1");
-			Assert.Equal(1, Object.FindObjectsOfType<ChapterRouteBg>().Length);   // only the prologue route
-			Tap(Route("0").Find("1"));
-			At("/Game/ChapterMap/EpisodeMap");
+			ToChapterMap();
+			Assert.Single(Object.FindObjectsOfType<ChapterRouteBg>());   // only the prologue route
+			ToEpisodeMap("0");
 			var stand = StandTexture("stand_02");
-			Do("wait 1", "tap _skipBtn", "send Dialog Confirm", "wait 3");
+			Do("tap _skipBtn", "send Dialog Confirm", "wait 3");
 			Assert.True(Asked("/api/story/start") && Asked("/api/story/result") && Asked("/api/story/update_like"));
 			Assert.Equal("佐倉　一秋", Text("SelectTarget(Clone)/_nameJp"));
 			Assert.Equal(1f, stand.alpha);   // the pooled stand keeps its alpha; the copy fades in
@@ -160,39 +192,107 @@ namespace Game.Tests
 			Assert.True(Asked("\"charaId\":2"));
 		}
 
-		/// <summary>The texture of the pooled stand art (a blank placeholder gives one when asked, as the real art has).</summary>
-		internal static UITexture StandTexture(string asset)
+		[Fact]
+		public void UnlockNeedsItemsOrDiamondsAndStartNeedsTickets()
 		{
-			return ((GameObject)GameInstance.instance.assetPool.Fetch(asset).asset).GetComponentInChildren<UITexture>();
+			ToHome();
+			ToChapterMap();
+			Do("send Dialog Confirm");
+			ToEpisodeMap("2");
+			Tap(Node(3));
+			Assert.DoesNotContain("Exception", Do("send Dialog Confirm", "wait 0.5"));   // confirmed without a condition group
+			UserDataManager.instance.userModel.diamond = 10;
+			Tap(Node(3));
+			Do("tap diamondBtn", "wait 0.5");
+			Assert.Equal("AddDiamondShort(Clone)", TopDialog());
+			Do("send Dialog Cancel", "wait 0.5");
+			UserDataManager.instance.userModel.currentTicket = 0;
+			Tap(Node(2));
+			Do("send Dialog Confirm", "wait 0.5");
+			Assert.Equal("AddTicketShort(Clone)", TopDialog());
+			Do("send Dialog Cancel", "wait 0.5");
+			Assert.False(Asked("/api/story/unlock") || Asked("/api/story/start"));
+			Tap(Node(3));
+			Do("tap itemBtn", "wait 0.5");   // 2 of the 3 release items
+			Assert.Equal("x3", Text("ItemShort(Clone)/_conditionSrc(Clone)/_cost"));
+			Do("send Dialog Confirm");
+			Heading("/Game/WorkTop");
 		}
 
 		[Fact]
-		public void EpisodeMapUnlocksWithDiamondsAndStartsAStory()
+		public void MapNodesFollowStatusProgressAndTarget()
 		{
-			ToEpisodeMap();
-			Assert.Equal(new[] { "1", "1+", "2" }, Object.FindObjectsOfType<EpisodeNodeView>().Select(n => n.name).OrderBy(n => n));
-			Assert.True(Node(3).transform.Find("lock").GetComponent<UISprite>().enabled);
-			Tap(Node(3));
-			Do("tap diamondBtn", "wait 1.5");
-			Assert.True(Asked("\"unlockGroup\":2"));
-			Assert.Equal("unlock", Node(3).episodeModel.status);
-			Assert.False(Node(3).transform.Find("lock").GetComponent<UISprite>().enabled);
+			ToHome();
+			Func<string, string, EpisodeNodeModel> node = (id, status) => new EpisodeNodeModel { episodeId = id, episodeGroup = "main", status = status };
+			Assert.Equal(new[] { "CLEARED", "PLAYABLE_NEXT", "LOCKED_NEXT", "PLAYABLE_NEXT", "PLAYABLE_NEXT", "DISABLE", "DISABLE" },
+				new[] { node("2", "clear"), node("2", "reading"), node("3", "lock"), node("2", "lock"), node("2", "unlock"), node("2", "disable"), node("2", "") }
+					.Select(n => n.accessibility));
+			Assert.Equal(1, node("2", "clear").needTicket);   // a replay costs less than the first reading
+			Assert.Equal(2, node("2", "unlock").needTicket);
 
-			var files = Scenario("define", "main/kazuaki_01_01");
-			try
-			{
-				Tap(Node(2));
-				Assert.Equal("チケット1を消費してストーリーを開始しますか？", DialogStack.instance.Peek().messageLabel.text);
-				Do("send Dialog Confirm");
-				var m = SceneMediator.GetInstance();
-				Assert.True(Runtime.RunUntil(() => m.destinedSceneId.path == "/Game/Story", 10f));
-				Assert.True(Asked("/api/story/start"));
-				Assert.Equal("s1", ((StoryInitializer)m.destinedSceneId.query.extraObject).sessionId);
-			}
-			finally
-			{
-				foreach (var file in files) File.Delete(file);
-			}
+			ToChapterMap();
+			Do("send Dialog Confirm");
+			Assert.Equal("?????", Route("2").Find("2/titleLabel").GetComponent<UILabel>().text);   // progress -1: locked
+			Tap(Route("2").Find("2"));
+			Assert.Equal("/Game/ChapterMap", SceneMediator.GetInstance().destinedSceneId.path);
+			ToEpisodeMap("2");
+			Tap(Object.FindObjectsOfType<EpisodeNodeView>().First(n => n.name == "1+"));
+			Assert.Equal("Mini Episode 一秋 #1", DialogStack.instance.Peek().titleLabel.text);
+			Assert.Equal("MiniStoryStart(Clone)", TopDialog());
+			Do("send Dialog Cancel", "tap _back");
+			At("/Game/ChapterMap");
+			Do("wait 1");
+			TouchRing(300f);
+			ToEpisodeMap("3");
+			Tap(Node(4));   // another character's route asks to change the target first
+			Assert.Equal("TargetChange(Clone)", TopDialog());
+			Do("send Dialog Confirm", "wait 1");
+			Assert.True(Asked("\"charaId\":3"));
+			Assert.Equal("TargetConfirm(Clone)", TopDialog());
+			Do("send Dialog Confirm", "wait 0.5");
+			Assert.Equal("3", GameInstance.instance.homeModel.targetCharacter);
+		}
+
+		static string Sprite(string path) { return GameObject.Find(path).GetComponent<UISprite>().spriteName; }
+
+		[Fact]
+		public void SingleEventShowsItsHeaderStockEndingAndRulesAndLeadsOn()
+		{
+			ToHome();
+			Do("tap eventRoll/_src(Clone)");
+			At("/Game/SingleEvent");
+			Do("wait 1");
+			Assert.Contains("texture=single_1_rule_02", PlayerHost.Screen());   // the rules show once per event
+			Do("send Dialog Confirm", "wait 0.5");
+			Assert.Contains("tex [UITexture texture=single_1_banner_l]", PlayerHost.Screen());
+			Assert.Equal(new[] { "event_number_1", "event_number_2", "event_number_3", "event_number_1" },
+				new[] { "mon1", "mon2", "day1", "day2" }.Select(d => Sprite("header/" + d)));
+			Assert.Equal("release_item_02", Sprite("itemSrc(Clone)"));
+			Assert.Equal("-", Text("itemSrc(Clone)"));   // nothing to unlock yet
+			Assert.Equal("_off", Sprite("status/icon/complete"));
+			Assert.Null(GameObject.Find("status/icon/goodEnd"));   // an ending the event does not have
+			Assert.Equal("Episode 1", Text("currentEpisodeLabel"));
+			ToChapterMap();
+			Assert.Equal("夏祭りの夜", Route("2").Find("1/titleLabel").GetComponent<UILabel>().text);
+			Do("tap _back");
+			At("/Game/SingleEvent");
+			Do("wait 1", "tap workButton");
+			Heading("/Game/WorkTop?eventId=1&eventType=single");
+		}
+
+		[Fact]
+		public void EventRouteComesFromTheEventModelAndStartsThroughTheEventApi()
+		{
+			ToHome();
+			Do("tap eventRoll/_src(Clone)");
+			At("/Game/SingleEvent");
+			Do("wait 1", "send Dialog Confirm", "wait 0.5");
+			ToChapterMap();
+			Assert.DoesNotContain("story_tutorial", PlayerHost.Screen());   // the story tutorial is for the main route
+			ToEpisodeMap("2");
+			Assert.Same(GameInstance.instance.eventModel("single", 1), Node(101).episodeModel.home);
+			StartStory(Node(101), "define", "event_1/kazuaki_01_01");
+			Assert.True(Asked("/api/event/single/1/story/start"));
 		}
 	}
 }

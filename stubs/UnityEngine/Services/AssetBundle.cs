@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine's AssetBundle, AssetBundleRequest and AssetBundleManifest (Unity is not
 // available here). The game's bundles are art, which is not rebuilt: a bundle holds one asset named
 // after the file name of its URL (without query). When the downloaded bytes are UTF-8 text, that
-// asset is a TextAsset of them; a PNG image body gives a blank Texture2D (images are not decoded);
-// otherwise (empty or other binary body) it is a blank placeholder, which
+// asset is a TextAsset of them; a PNG image body gives a blank Texture2D and a WAV sound body a blank
+// AudioClip (neither is decoded); otherwise (empty or other binary body) it is a blank placeholder, which
 // answers a load for any type with a blank asset of that type (a TextAsset cannot be made up: null).
 // The manifest is kept simple: asking a text bundle for "AssetBundleManifest" gives a manifest
 // listing one bundle name per non-empty line of the text (this is how the server stand-in serves
@@ -23,6 +23,7 @@ namespace UnityEngine
 		readonly string _assetName;
 		readonly byte[] _text;       // UTF-8 text of a text bundle, null for art
 		readonly bool _image;        // a PNG image: the asset is a texture
+		readonly bool _sound;        // a WAV sound: the asset is an audio clip
 		Object _asset;
 		AssetBundleManifest _manifest;
 		readonly List<Object> _loaded = new List<Object>();
@@ -34,6 +35,7 @@ namespace UnityEngine
 			_assetName = name.ToLowerInvariant();
 			if (bytes != null && bytes.Length > 0 && IsText(bytes)) _text = bytes;
 			_image = bytes != null && bytes.Length > 4 && bytes[0] == 0x89 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G';
+			_sound = bytes != null && bytes.Length > 12 && Encoding.ASCII.GetString(bytes, 0, 4) == "RIFF" && Encoding.ASCII.GetString(bytes, 8, 4) == "WAVE";
 		}
 
 		static bool IsText(byte[] bytes)
@@ -93,7 +95,8 @@ namespace UnityEngine
 			{
 				_asset = _text != null
 					? (Object)new TextAsset(BlankAssets.FileName(this.name, true), _text)
-					: _image ? BlankAssets.Make(typeof(Texture2D), BlankAssets.FileName(this.name, true)) : BlankAssets.Prefab(this.name);
+					: _image || _sound ? BlankAssets.Make(_image ? typeof(Texture2D) : typeof(AudioClip), BlankAssets.FileName(this.name, true))
+					: BlankAssets.Prefab(this.name);
 				_loaded.Add(_asset);
 			}
 			if (type.IsInstanceOfType(_asset)) return _asset;
