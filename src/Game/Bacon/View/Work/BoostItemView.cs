@@ -40,11 +40,11 @@ namespace Game.Bacon.View.Work
 				{
 					continue;
 				}
-				// The first button without a model is made invisible, and the loop stops there.
+				// Buttons without a model are made invisible.
 				if (i >= _models.Count)
 				{
 					button.alpha = 0f;
-					return;
+					continue;
 				}
 				BoostItemModel model = _models[i];
 				button.SetModel(model);
