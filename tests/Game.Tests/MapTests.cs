@@ -122,6 +122,7 @@ namespace Game.Tests
 			Assert.Equal("50%", Route("2").Find("1/percentageLabel").GetComponent<UILabel>().text);
 			TouchRing(300f);   // the lower right side turns the ring to the next route
 			Assert.Equal("早瀬　春人", Text("_routeTitleLabel"));
+			Assert.Equal(1f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love is full
 			TouchRing(-300f);
 			ToEpisodeMap("2");
 			Assert.Equal(1, ((MapInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).chapterNo);

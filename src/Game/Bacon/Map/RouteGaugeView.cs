@@ -71,6 +71,9 @@ namespace Game.Bacon.Map {
       int max = threshold[threshold.Count - 1]; // 分岐先がない量
       int back = srcGauge.width;
       srcGauge.transform.localScale = Vector3.one;
+      if(null != srcDiff) {
+        srcDiff.transform.localScale = Vector3.one;
+      }
       srcLabel.color = label_color;
       // EXPカラー
       srcGauge.color = before_color;
