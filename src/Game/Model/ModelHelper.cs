@@ -113,8 +113,8 @@ namespace Game.Model
 						"エラー",
 						"ストーリーの読み込みに失敗しました",
 						delegate () {
-							// Returns to the Home scene that sits beside the current scene.
-							SceneId scene = new SceneId(SceneMediator.GetInstance().currentSceneId.Parent.path + "/Home");
+							// Returns to the Home scene (also from the episode map, one level deeper).
+							SceneId scene = new SceneId("/Game/Home");
 							SceneMediator.GetInstance().Goto(scene);
 						}
 					);
@@ -155,7 +155,7 @@ namespace Game.Model
 						"エラー",
 						"ストーリーの読み込みに失敗しました",
 						delegate() {
-							SceneId scene = new SceneId(SceneMediator.GetInstance().currentSceneId.Parent.path + "/Home");
+							SceneId scene = new SceneId("/Game/Home");
 							SceneMediator.GetInstance().Goto(scene);
 						}
 					);
