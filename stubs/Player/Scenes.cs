@@ -48,8 +48,11 @@ namespace StandIn.Player
 					Type root = PrefabRoot(path);
 					prefab = PrefabData.Build(path) ?? (root != null ? Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root) : null);
 					if (prefab == null) return null;
-					if (root != null && typeof(SceneSuite.SceneObject).IsAssignableFrom(root))   // a screen: its objects are on the layer "UI"
+					if (root != null && typeof(SceneSuite.SceneObject).IsAssignableFrom(root))   // a screen: its objects are on the layer "UI",
+					{                                                                          // its scene path is set (SceneObject.Awake reads it)
 						foreach (var t in prefab.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = LayerMask.NameToLayer("UI");
+						((SceneSuite.SceneObject)prefab.GetComponent(root)).scenePath = "/Game/" + Array.Find(screens, e => e.Value == root).Key;
+					}
 					prefabs[path] = prefab;
 				}
 				return prefab;
