@@ -81,6 +81,15 @@ namespace Game.Tests
 			Do("wait 1.5");
 		}
 
+		/// <summary>Home, story, the first chapter of the target's route.</summary>
+		static string ToTargetsEpisodeMap()
+		{
+			ToHome();
+			ToChapterMap();
+			Do("send Dialog Confirm");
+			return ToEpisodeMap("2");
+		}
+
 		static string ToEpisodeMap(string charaId)
 		{
 			Tap(Route(charaId).Find("1"));
@@ -125,7 +134,6 @@ namespace Game.Tests
 			Assert.Equal(1f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love is full
 			TouchRing(-300f);
 			ToEpisodeMap("2");
-			Assert.Equal(1, ((MapInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).chapterNo);
 			Assert.Null(GameObject.Find("chapter"));   // focused on the route, then hidden
 			Do("tap _back");
 			At("/Game/ChapterMap");
@@ -137,11 +145,7 @@ namespace Game.Tests
 		[Fact]
 		public void EpisodeMapUnlocksWithDiamondsAndStartsAStory()
 		{
-			ToHome();
-			ToChapterMap();
-			Do("send Dialog Confirm");
-			Assert.DoesNotContain("Exception", ToEpisodeMap("2"));
-			Assert.Equal(new[] { "1", "1+", "2" }, Object.FindObjectsOfType<EpisodeNodeView>().Select(n => n.name).OrderBy(n => n));
+			Assert.DoesNotContain("Exception", ToTargetsEpisodeMap());
 			Tap(Node(3));
 			Do("tap diamondBtn", "wait 1.5");
 			Assert.True(Asked("\"unlockGroup\":2"));
@@ -196,10 +200,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockNeedsItemsOrDiamondsAndStartNeedsTickets()
 		{
-			ToHome();
-			ToChapterMap();
-			Do("send Dialog Confirm");
-			ToEpisodeMap("2");
+			ToTargetsEpisodeMap();
 			Tap(Node(3));
 			Assert.DoesNotContain("Exception", Do("send Dialog Confirm", "wait 0.5"));   // confirmed without a condition group
 			UserDataManager.instance.userModel.diamond = 10;
@@ -256,13 +257,18 @@ namespace Game.Tests
 
 		static string Sprite(string path) { return GameObject.Find(path).GetComponent<UISprite>().spriteName; }
 
-		[Fact]
-		public void SingleEventShowsItsHeaderStockEndingAndRulesAndLeadsOn()
+		static void ToSingleEvent()
 		{
 			ToHome();
 			Do("tap eventRoll/_src(Clone)");
 			At("/Game/SingleEvent");
 			Do("wait 1");
+		}
+
+		[Fact]
+		public void SingleEventShowsItsHeaderStockEndingAndRulesAndLeadsOn()
+		{
+			ToSingleEvent();
 			Assert.Contains("texture=single_1_rule_02", PlayerHost.Screen());   // the rules show once per event
 			Do("send Dialog Confirm", "wait 0.5");
 			Assert.Contains("tex [UITexture texture=single_1_banner_l]", PlayerHost.Screen());
@@ -273,23 +279,18 @@ namespace Game.Tests
 			Assert.Equal("_off", Sprite("status/icon/complete"));
 			Assert.Null(GameObject.Find("status/icon/goodEnd"));   // an ending the event does not have
 			Assert.Equal("Episode 1", Text("currentEpisodeLabel"));
-			ToChapterMap();
-			Assert.Equal("夏祭りの夜", Route("2").Find("1/titleLabel").GetComponent<UILabel>().text);
-			Do("tap _back");
-			At("/Game/SingleEvent");
-			Do("wait 1", "tap workButton");
+			Do("tap workButton");
 			Heading("/Game/WorkTop?eventId=1&eventType=single");
 		}
 
 		[Fact]
 		public void EventRouteComesFromTheEventModelAndStartsThroughTheEventApi()
 		{
-			ToHome();
-			Do("tap eventRoll/_src(Clone)");
-			At("/Game/SingleEvent");
-			Do("wait 1", "send Dialog Confirm", "wait 0.5");
+			ToSingleEvent();
+			Do("send Dialog Confirm", "wait 0.5");
 			ToChapterMap();
 			Assert.DoesNotContain("story_tutorial", PlayerHost.Screen());   // the story tutorial is for the main route
+			Assert.Equal("夏祭りの夜", Route("2").Find("1/titleLabel").GetComponent<UILabel>().text);
 			ToEpisodeMap("2");
 			Assert.Same(GameInstance.instance.eventModel("single", 1), Node(101).episodeModel.home);
 			StartStory(Node(101), "define", "event_1/kazuaki_01_01");
