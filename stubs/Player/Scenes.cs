@@ -59,20 +59,25 @@ namespace StandIn.Player
 				if (!prefabs.TryGetValue(path, out prefab) || prefab == null)
 				{
 					Type[] root = PrefabRoot(path);
-					if (root == null) return null;
-					prefabs[path] = prefab = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root);
-					if (root[0] == typeof(WorkTopView)) WorkPrefabs.AddBoostItemButtons(prefab);
-					if (root[0] == typeof(ItemShopView)) JoinItemShop(prefab.GetComponent<ItemShopView>());
-					foreach (var screen in screens)
-						if (screen.Value == root[0]) prefab.GetComponent<SceneSuite.SceneObject>().scenePath = "/Game/" + screen.Key;
-					if (root[0] == typeof(StoryView)) NovelPrefabs.Assign(prefab.GetComponent<StoryView>());
+					prefab = PrefabData.Build(path) ?? (root != null ? Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), root) : null);
+					if (prefab == null) return null;
+					if (root != null && typeof(SceneSuite.SceneObject).IsAssignableFrom(root[0]))   // a screen: its objects are on the layer "UI",
+					{                                                                                // its scene path is set (SceneObject.Awake reads it)
+						foreach (var t in prefab.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = LayerMask.NameToLayer("UI");
+						((SceneSuite.SceneObject)prefab.GetComponent(root[0])).scenePath = "/Game/" + Array.Find(screens, e => e.Value == root[0]).Key;
+						if (root[0] == typeof(WorkTopView)) WorkPrefabs.AddBoostItemButtons(prefab);
+						if (root[0] == typeof(ItemShopView)) JoinItemShop(prefab.GetComponent<ItemShopView>());
+						if (root[0] == typeof(StoryView)) NovelPrefabs.Assign(prefab.GetComponent<StoryView>());
+					}
+					prefabs[path] = prefab;
 				}
 				return prefab;
 			};
 		}
 
 		/// <summary>The scene "Game": GameMain (its Awake boots the game), the UI cameras on the layers "UI" and
-		/// "DialogUI", the overlays, RootView at /Game and a SceneObjectProxy for each screen.</summary>
+		/// "DialogUI", the overlays, RootView at /Game and a SceneObjectProxy for each screen, all beside each other
+		/// under /Game (a proxy hides itself on waking, so one placed under another would never wake).</summary>
 		static void BuildGame()
 		{
 			Runtime.BuildObject("/GameMain", typeof(GameMain));

@@ -4,7 +4,7 @@
 // transfer are kept in the user record; story start, suspend and result keep the story a user is
 // reading (the home index and the resume answer it). Asset paths are served from the folders under Data/: Scenario/
 // files (404 when missing), Bundle/ and Raw/ files (a blank body when missing: art is a blank
-// placeholder; a sound bundle, by the name patterns of Bundle/blank_types.txt, a NUL and its type name) and exclude/list_dir.php (the scenario folders, or with ?dir= the files of one, a line each).
+// placeholder; a sound bundle, by the name patterns of Bundle/blank_bodies.txt, a silent WAV) and exclude/list_dir.php (the scenario folders, or with ?dir= the files of one, a line each).
 // To add an endpoint's answer, edit or add its data file and its line in the table.
 using System;
 using System.IO;
@@ -315,13 +315,13 @@ namespace StandIn.Server
 			string path = Path.Combine(GameServer.dataPath, r.path);
 			if (System.IO.File.Exists(path)) return new Reply { body = System.IO.File.ReadAllBytes(path) };
 			if (!blankWhenMissing) return new Reply { http = 404 };
-			// A blank bundle of a name Bundle/blank_types.txt gives a type (sounds) holds a blank asset of that type.
+			// A bundle of a name Bundle/blank_bodies.txt matches (sounds) gets the blank body it names (a silent WAV).
 			string name = Path.GetFileName(r.path);
-			foreach (var line in System.IO.File.ReadAllLines(Path.Combine(GameServer.dataPath, "Bundle", "blank_types.txt")))
+			foreach (var line in System.IO.File.ReadAllLines(Path.Combine(GameServer.dataPath, "Bundle", "blank_bodies.txt")))
 			{
 				string[] rule = line.Split(' ');
 				if (r.path.StartsWith("Bundle/", StringComparison.Ordinal) && Regex.IsMatch(name, "^" + rule[0] + "$"))
-					return new Reply { body = Encoding.ASCII.GetBytes("\0" + rule[1]) };
+					return new Reply { body = System.IO.File.ReadAllBytes(Path.Combine(GameServer.dataPath, "Bundle", rule[1])) };
 			}
 			return new Reply();
 		}
