@@ -1,55 +1,26 @@
 // Stand-in for the UniWebView plugin (an in-game web view, global namespace): there is no web view
-// here. Load fetches the page over HTTP only to learn whether it loads, reports that through
-// OnLoadComplete on a later frame, and Show/Hide log the page that would be shown. The
+// here: Load, Show and Hide log the page that would be shown. The
 // UniWebViewOrientation enum is declared by the game itself (src/UniWebViewOrientation.cs).
 //
 // A page talks to the game by navigating to "uniwebview://path?key=value"; here the player or a
 // test delivers such a link with ReceiveMessageFromPage(rawMessage), which raises OnReceivedMessage.
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Threading.Tasks;
 using UnityEngine;
 
 public class UniWebView : MonoBehaviour
 {
-	public delegate void LoadCompleteDelegate(UniWebView webView, bool success, string errorMessage);
 	public delegate void ReceivedMessageDelegate(UniWebView webView, UniWebViewMessage message);
 
-	public event LoadCompleteDelegate OnLoadComplete;
 	public event ReceivedMessageDelegate OnReceivedMessage;
 
 	/// <summary>The page to load.</summary>
 	public string url;
 
-	private static HttpClient _http;
-	private Task<HttpResponseMessage> _loading;
-	private string _loadingUrl;
-
-	public void Load()
-	{
-		Load(url);
-	}
-
 	public void Load(string aUrl)
 	{
 		url = aUrl;
 		Debug.Log("[UniWebView stand-in] Load " + aUrl);
-		if (_http == null)
-		{
-			_http = new HttpClient();
-			_http.Timeout = TimeSpan.FromSeconds(10);
-		}
-		_loadingUrl = aUrl;
-		try
-		{
-			_loading = _http.GetAsync(aUrl);
-		}
-		catch (Exception e)
-		{
-			_loading = null;
-			FinishLoad(false, e.Message);
-		}
 	}
 
 	public void Show()
@@ -70,34 +41,6 @@ public class UniWebView : MonoBehaviour
 		Debug.Log("[UniWebView stand-in] message from page: " + rawMessage);
 		ReceivedMessageDelegate h = OnReceivedMessage;
 		if (h != null) h(this, message);
-	}
-
-	void Update()
-	{
-		if (_loading == null || !_loading.IsCompleted) return;
-		Task<HttpResponseMessage> done = _loading;
-		_loading = null;
-		if (done.Status == TaskStatus.RanToCompletion)
-		{
-			HttpResponseMessage response = done.Result;
-			bool ok = response.IsSuccessStatusCode;
-			Debug.Log("[UniWebView stand-in] page " + _loadingUrl + " answered " + (int)response.StatusCode);
-			response.Dispose();
-			FinishLoad(ok, ok ? null : "HTTP " + (int)response.StatusCode);
-		}
-		else
-		{
-			Exception e = done.Exception != null ? done.Exception.GetBaseException() : null;
-			FinishLoad(false, e != null ? e.Message : "request canceled");
-		}
-	}
-
-	private void FinishLoad(bool success, string error)
-	{
-		if (!success)
-			Debug.LogWarning("[UniWebView stand-in] could not load " + _loadingUrl + ": " + error);
-		LoadCompleteDelegate h = OnLoadComplete;
-		if (h != null) h(this, success, error);
 	}
 }
 
