@@ -14,7 +14,8 @@ namespace Game.Model
 	public static class ModelHelper
 	{
 		/// <summary>
-		/// Image kind codes sent as strings in PresentModel.image.type ("1" skill, "2" item).
+		/// Image kind codes sent as strings in PresentModel.image.type ("1" skill, "2" item): the
+		/// server's codes as this project has them (stubs/Server/Data).
 		/// </summary>
 		public enum StorageImageDataType
 		{
