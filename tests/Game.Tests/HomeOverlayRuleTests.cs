@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The rules the overlay and shop jobs rest on: stamina and ticket recovery, present counts, item pack
-	/// availability and limits, hero name checks.</summary>
+	/// availability and limits, hero name checks, a promotion shown once.</summary>
 	public class HomeOverlayRuleTests
 	{
 		static void Title()
@@ -38,6 +38,19 @@ namespace Game.Tests
 
 			UserDataManager.instance.UpdateUserModel(new UserModel { id = "1", maxTicket = 5, ticketUpdateTime = "13:00:00" });
 			Assert.Contains("_time [UILabel text=\"PM1時に全回復\"]", PlayerHost.Screen());
+		}
+
+		[Fact]
+		public void APromotionShowsOnceAndNotAgainOnComingBackHome()
+		{
+			HomeOverlayTests.Start();
+			var mediator = SceneSuite.SceneMediator.GetInstance();
+			PlayerHost.Execute("tap shopButton");
+			ServerJobTests.Arrive(mediator, "/Game/ItemShop");
+			PlayerHost.Execute("tap Footer/_home");
+			ServerJobTests.Arrive(mediator, "/Game/Home");
+			Runtime.RunFor(1f);
+			Assert.Null(DialogStack.instance.Peek());
 		}
 
 		static UserPresentIndexModel Box(int count)

@@ -477,6 +477,8 @@ namespace Game.Bacon.View
             foreach (string subView in GameInstance.instance.homeModel.promotion.Keys)
             {
                 DebugUtils.Log("RecommendModel Key: " + subView);
+                if (UserDataManager.instance.IsPromotionRead(subView)) continue;
+                UserDataManager.instance.SetPromotionRead(subView);
                 Game.Model.HomeIndexModel.PromotionModel model = GameInstance.instance.homeModel.promotion[subView];
                 Game.Bacon.View.Home.PromotionView view = SingletonBehaviour<PromotionManager>.instance.Add(model);
 
