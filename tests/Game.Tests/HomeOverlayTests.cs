@@ -221,7 +221,7 @@ namespace Game.Tests
 		static void Open(string dialog) { DialogStack.instance.Push(dialog).OnConfirmPop(); }
 
 		[Fact]
-		public void SoundAndTextSettingsAreSavedOnConfirmAndTheVolumesRestoredAtTheNextStart()
+		public void SoundAndTextSettingsAreSavedOnConfirmAndRestoredAtTheNextStart()
 		{
 			Title();
 			Do("tap Footer/_setting");
@@ -245,6 +245,9 @@ namespace Game.Tests
 			Assert.Equal(0.25f, Find<UISlider>("bgmVolumeSlider").value);
 			Do("tap _restoreDefaults");
 			Assert.Equal(new[] { 1f, 1f }, new[] { audio.masterBGMVolume, Find<UISlider>("bgmVolumeSlider").value });
+			Open("TextSettings");
+			Ok();   // confirmed untouched: the saved speeds stay
+			Assert.Equal(new[] { 60f, 3f }, new[] { UnityEngine.PlayerPrefs.GetInt("displayCPS"), UnityEngine.PlayerPrefs.GetFloat("autoDelay") });
 		}
 
 		[Fact]

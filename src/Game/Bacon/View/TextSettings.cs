@@ -35,6 +35,8 @@ namespace Game.Bacon.View
 
          EventDelegate.Add(_textSpeedSlider.onChange, AdjustTextSpeed);
          EventDelegate.Add(_autoSpeedSlider.onChange, AdjustAutoSpeed);
+         AdjustTextSpeed();
+         AdjustAutoSpeed();
 
          dialog.OnConfirmEvent(SavePreferences);
 
