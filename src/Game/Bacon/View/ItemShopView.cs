@@ -412,10 +412,6 @@ namespace Game.Bacon.View {
 			Singleton<GameInstance>.instance.SetHomeModel(null);
 		}
 
-		private void OnDestroy() {
-			Singleton<GameInstance>.instance.assetPool.Unload("bg_074_256");
-		}
-
 		private void CheckKey() {
 			if(Input.GetKeyDown(KeyCode.LeftArrow)) {
 				_itemPackSnapping.CenterOn(GetLeftSiblingOfCentered());
