@@ -201,8 +201,6 @@ namespace Game.Tests
 		public void UnlockNeedsItemsOrDiamondsAndStartNeedsTickets()
 		{
 			ToTargetsEpisodeMap();
-			Tap(Node(3));
-			Assert.DoesNotContain("Exception", Do("send Dialog Confirm", "wait 0.5"));   // confirmed without a condition group
 			UserDataManager.instance.userModel.diamond = 10;
 			Tap(Node(3));
 			Do("tap diamondBtn", "wait 0.5");

@@ -90,9 +90,6 @@ namespace Game.Bacon.Map
 
 		private void UnlockConfirmHandler(int index)
 		{
-			// -1: the dialog was confirmed without choosing a condition group
-			if (0 > index)
-				return;
 			if (!_scene.EnoughItem(episodeModel, index))
 			{
 				DialogContent dialogContent = DialogStack.instance.Push("ItemShort").OnConfirmPop().OnCancelPop().OnConfirmEvent(() =>

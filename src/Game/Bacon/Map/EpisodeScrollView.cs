@@ -120,8 +120,8 @@ namespace Game.Bacon.Map
 
         public IEnumerator ReleaseTransition(List<EpisodeNodeView> list)
         {
-				if(null == list)
-					yield break;
+			if(null == list)
+				yield break;
 			// Unlock animations play one after another, and each one waits until the last has
 			// stopped. The total time grows with the number of nodes.
 			foreach(EpisodeRouteView routeView in this._routeList)

@@ -34,18 +34,18 @@ namespace Game.Bacon.View
         /// <summary>
         /// 白フェードアウト
         /// </summary>
-        public static void WhiteOut(Action callback = null, Single duration = 0.25f)
+        public static void WhiteOut(Action oncomplete = null, Single duration = 0.25f)
         {
             // The grey tint is set before fading out and keeps the current alpha so there is no
             // visible jump.
             instance._tex.color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, instance._tex.alpha);
-            ContentFade.FadeOut(callback, duration);
+            ContentFade.FadeOut(oncomplete, duration);
         }
 
         /// <summary>
         /// フェードアウト
         /// </summary>
-        public static void FadeOut(Action callback = null, Single duration = 0.25f)
+        public static void FadeOut(Action oncomplete = null, Single duration = 0.25f)
         {
             instance._outCompleted = false;
 
@@ -53,7 +53,7 @@ namespace Game.Bacon.View
             // caller is still notified once it ends.
             if (instance._outTweener != null && !instance._outTweener.IsComplete())
             {
-                instance._onOutCompleted += callback;
+                instance._onOutCompleted += oncomplete;
                 return;
             }
 
@@ -64,9 +64,9 @@ namespace Game.Bacon.View
                 instance._inTweener.Complete();
             }
 
-            instance._onOutCompleted = callback;
+            instance._onOutCompleted = oncomplete;
             // The empty handler keeps the delegate non-null, so invoking it is valid even when
-            // callback is null.
+            // oncomplete is null.
             instance._onOutCompleted += () => { };
 
             // The collider blocks taps on the content while it is covered or fading.
@@ -102,7 +102,7 @@ namespace Game.Bacon.View
         /// <summary>
         /// フェードイン
         /// </summary>
-        public static void FadeIn(Action callback = null, Single duration = 0.25f)
+        public static void FadeIn(Action oncomplete = null, Single duration = 0.25f)
         {
             // Cleared before the early return so FadeCompleted reports false even while joining a
             // running fade-in.
@@ -110,7 +110,7 @@ namespace Game.Bacon.View
 
             if (instance._inTweener != null && !instance._inTweener.IsComplete())
             {
-                instance._onInCompleted += callback;
+                instance._onInCompleted += oncomplete;
                 return;
             }
 
@@ -119,7 +119,7 @@ namespace Game.Bacon.View
                 instance._outTweener.Complete();
             }
 
-            instance._onInCompleted = callback;
+            instance._onInCompleted = oncomplete;
             instance._onInCompleted += () => { };
 
             if (0.0f < duration)

@@ -193,7 +193,7 @@ namespace Game.Bacon.View
 		/// </summary>
 		public override IEnumerator OnGoto()
 		{
-			ContentFade.FadeOut(callback: null);
+			ContentFade.FadeOut(oncomplete: null);
 			while (ContentFade.FadeCompleted() == false) 
 			{
 				yield return null;
@@ -318,7 +318,7 @@ namespace Game.Bacon.View
 				yield return null;
 			}
 
-			ContentFade.FadeIn(callback: null);
+			ContentFade.FadeIn(oncomplete: null);
 
 			while (ContentFade.FadeCompleted() == false)
 			{

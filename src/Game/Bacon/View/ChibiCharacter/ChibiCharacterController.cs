@@ -96,7 +96,7 @@ namespace Game.Bacon.View.ChibiCharacter
 			_type = type;
 			
 			//< 前処理
-			GameObject character = CharacterModelExtension.CreateChibiAsset(charaId, (int)_type);
+			GameObject character = charaId.CreateChibiAsset((int)_type);
 			if (character == null)
 			{
 				return;
