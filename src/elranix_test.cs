@@ -29,6 +29,7 @@ public class elranix_test : MonoBehaviour {
   {
     TypeFactory.AddTypes("testclass",typeof(testclass));
 
+    ip.onError += Debug.Log;
     ip.Init();
     ip.LoadText(text.text);
     ip.Run();
