@@ -10,12 +10,10 @@ namespace Prime31
 		public enum GooglePurchaseState { Purchased, Canceled, Refunded }
 
 		public string orderId;
-		public string packageName;
 		public string productId;
 		/// <summary>Milliseconds since 1970-01-01 UTC.</summary>
 		public long purchaseTime;
 		public GooglePurchaseState purchaseState;
-		public string purchaseToken;
 		/// <summary>The purchase data as JSON, as Google signs it.</summary>
 		public string originalJson;
 		public string signature;
@@ -25,11 +23,9 @@ namespace Prime31
 		{
 			var sb = new StringBuilder("{");
 			sb.Append("\"orderId\":").Append(Quote(orderId));
-			sb.Append(",\"packageName\":").Append(Quote(packageName));
 			sb.Append(",\"productId\":").Append(Quote(productId));
 			sb.Append(",\"purchaseTime\":").Append(purchaseTime.ToString(CultureInfo.InvariantCulture));
 			sb.Append(",\"purchaseState\":").Append(((int)purchaseState).ToString(CultureInfo.InvariantCulture));
-			sb.Append(",\"purchaseToken\":").Append(Quote(purchaseToken));
 			sb.Append("}");
 			return sb.ToString();
 		}
