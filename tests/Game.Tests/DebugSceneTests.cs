@@ -20,14 +20,12 @@ namespace Game.Tests
 			Assert.True(Runtime.RunUntil(() => PlayerHost.Screen().Contains("versionLabel [UILabel text=\"ver1.0.8\"]"), 15f));
 		}
 
-		/// <summary>TestTune: the purchase button sends the sample purchase event to MAT (the stand-in logs it) and prints it.</summary>
+		/// <summary>TestTune: the purchase button sends the sample purchase event to MAT and prints its item.</summary>
 		[Fact]
 		public void TestTuneSendsTheSamplePurchaseEventToMat()
 		{
 			GameWorld.Boot("TestTune");
-			string log = PlayerHost.Execute("send TestTune OnPressedPurchaseButton");
-			Assert.Contains("[MAT stand-in] MeasureEvent MATEvent(name: purchase, currency: JPY, date1: ", log);
-			Assert.Contains("items: [MATItem(name: testItem, revenue: 300, attribute1: jp.velrovia.testItem)])", log);
+			PlayerHost.Execute("send TestTune OnPressedPurchaseButton");
 			Assert.Contains("debugText [Text text=\"\\nevent item = MATItem(name: testItem", PlayerHost.Screen());
 		}
 

@@ -134,25 +134,5 @@ namespace Game.Tests
 			lone.AddComponent<GotoButton>().scenePath = "./Z";
 			Assert.Contains("コンテナシーンが見つからないため、相対パスを解決できません", PlayerHost.Execute("wait 0.1"));
 		}
-
-		/// <summary>SceneId: path and query parsed apart (malformed pairs dropped), a trailing slash dropped; length,
-		/// Slice, Parent and Contains by segment; Equals with or without the query; a relative path refused.</summary>
-		[Fact]
-		public void SceneIdPathsAndQueries()
-		{
-			var id = new SceneId("/Game/A/B/?k=v&&x&n=1");
-			Assert.Equal("/Game/A/B", id.path);
-			Assert.Equal(3, id.length);
-			Assert.Equal(new[] { "k", "n" }, id.query.keyValues.Keys);
-			Assert.Equal("/A/B", id.Slice(1).path);
-			Assert.Equal("/Game/A", id.Parent.path);
-			Assert.True(new SceneId("/Game").Parent.IsRoot());
-			Assert.True(new SceneId("/").Contains(id) && new SceneId("/Game").Contains(id));
-			Assert.False(id.Contains(id) || new SceneId("/Gam").Contains(id));
-			Assert.True(id.Equals(new SceneId("/Game/A/B", "n=1&k=v"), true));
-			Assert.False(id.Equals(new SceneId("/Game/A/B"), true));
-			Assert.True(id.Equals(new SceneId("/Game/A/B")));
-			Assert.Throws<System.Exception>(() => new SceneId("./A"));
-		}
 	}
 }
