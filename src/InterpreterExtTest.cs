@@ -16,7 +16,6 @@ public class InterpreterExtTest : Elranix.Interpreter
    AddCommand("hogea",(process,args)=>{ UnityEngine.Debug.Log( args.RawString(0)); });
    AddCommand("hogeb",(process,args)=>{ UnityEngine.Debug.Log( args.RawString(0)); });
    AddCommand("hogec",(process,args)=>{ UnityEngine.Debug.Log( args.RawString(0)); });
-   onError += UnityEngine.Debug.Log;
  }
 
  #region EXAMPLE
