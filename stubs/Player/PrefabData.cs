@@ -2,7 +2,10 @@
 // (see PLAN.md and Scenes.PrefabRoot): a dialog whose content class is not named after the prefab, a prefab whose
 // game code relies on a serialized reference being left empty (a blank placeholder would fill it), a screen whose
 // code relies on where an object sits (a blank placeholder sits right below its owner), and a list the code
-// indexes (a blank list is empty).
+// indexes (a blank list is empty); and the buttons of the two settings menus, which open their dialogs.
+using System.Collections.Generic;
+using System.Reflection;
+using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Bacon.Map;
 using Game.Bacon.Novel;
 using Game.Bacon.View;
@@ -42,9 +45,55 @@ namespace StandIn.Player
 					var background = Runtime.Placeholder("background").transform;   // the prologue skip removes _bg's parent
 					background.SetParent(map.transform, false);
 					map.transform.Find("_bg").SetParent(background, false);
+					Field<Component>(map.GetComponent<EpisodeMapView>(), "_skipBtn").gameObject.SetActive(false);   // OnLoad shows it to a user with no target
 					return map;
+				case "Prefabs/Dialog/Setting":
+				case "Prefabs/Dialog/SettingTitle":
+					var menu = Runtime.BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), typeof(DialogContent));
+					foreach (var name in path.EndsWith("Title") ? new[] { "SoundSettings", "TextSettings", "DataTransfer" } : new[] { "SoundSettings", "TextSettings", "UserInfo", "DataTransfer" })
+					{
+						var button = Runtime.BuildPrefab(name + "Button", typeof(UIButton));
+						button.transform.SetParent(menu.transform, false);
+						button.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => OpenSetting(name)));
+					}
+					return menu;
+				case "Prefabs/Dialog/AddTicketMulti":
+					var multi = Runtime.BuildPrefab("AddTicketMulti", typeof(DialogContent));
+					Runtime.BuildPrefab("cell", typeof(AddTicketCell)).transform.SetParent(multi.transform, false);   // the cell the game copies
+					return multi;
 			}
 			return null;
+		}
+
+		/// <summary>A settings menu's button: its dialog pushed, closed by its OK and cancel (DataTransfer's OK checks the
+		/// code instead).</summary>
+		static void OpenSetting(string name)
+		{
+			var dialog = DialogStack.instance.Push(name).OnCancelPop();
+			if (name != "DataTransfer") dialog.OnConfirmPop();
+		}
+
+		/// <summary>The header's stamina and ticket views: a sprite a point, as many as the server's maximum (5).</summary>
+		internal static void AddHeaderSprites(HeaderView header)
+		{
+			foreach (Component view in new Component[] { header.staminaView, header.ticketView })
+				for (int i = 1; i <= 5; i++)
+				{
+					var sprite = Runtime.Placeholder("sprite" + i);
+					sprite.transform.SetParent(view.transform, false);
+					Field<List<UISprite>>(view, "_sprites").Add(sprite.GetComponent<UISprite>());
+				}
+		}
+
+		/// <summary>A route gauge's label sits in its line template `src`, so each line copied from it has its label.</summary>
+		internal static void JoinGauge(RouteGaugeView gauge)
+		{
+			Field<UILabel>(gauge, "srcLabel").transform.SetParent(Field<GameObject>(gauge, "src").transform, false);
+		}
+
+		static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 	}
 }

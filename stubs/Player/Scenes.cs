@@ -52,6 +52,18 @@ namespace StandIn.Player
 			Runtime.scenes["elranix_test"] = () => Runtime.BuildObject("/elranix_test", go => go.GetComponent<elranix_test>().text =
 				new TextAsset("elranix_test", Encoding.UTF8.GetBytes("test\ncoroutine_test\nhogea\ta\nhogeb\tb\nhogec\tc\nend\n")),
 				typeof(elranix_test), typeof(InterpreterExtTest));
+			// SceneSuite's scene buttons: nested scenes /Example, /Example/A and /Example/A/B, each of the first two holding
+			// a GotoButton to the next (Enter, Next), and a Back, Foward and Parent button.
+			Runtime.scenes["SceneButtons"] = () =>
+			{
+				foreach (var path in new[] { "/Example", "/Example/A", "/Example/A/B" })
+					Runtime.BuildObject(path, go => go.GetComponent<SceneSuite.SceneObject>().scenePath = path, typeof(SceneSuite.SceneObject));
+				Runtime.BuildObject("/Example/Enter", go => go.GetComponent<SceneSuite.GUI.GotoButton>().scenePath = "./A", typeof(SceneSuite.GUI.GotoButton));
+				Runtime.BuildObject("/Example/A/Next", go => go.GetComponent<SceneSuite.GUI.GotoButton>().scenePath = "./B", typeof(SceneSuite.GUI.GotoButton));
+				Runtime.BuildObject("/Back", typeof(SceneSuite.GUI.BackButton));
+				Runtime.BuildObject("/Foward", typeof(SceneSuite.GUI.FowardButton));
+				Runtime.BuildObject("/Parent", typeof(SceneSuite.GUI.ParentButton));
+			};
 			var prefabs = new Dictionary<string, GameObject>();
 			Runtime.prefabProvider = path =>
 			{
@@ -68,7 +80,9 @@ namespace StandIn.Player
 						if (root[0] == typeof(WorkTopView)) WorkPrefabs.AddBoostItemButtons(prefab);
 						if (root[0] == typeof(ItemShopView)) JoinItemShop(prefab.GetComponent<ItemShopView>());
 						if (root[0] == typeof(StoryView)) NovelPrefabs.Assign(prefab.GetComponent<StoryView>());
+						if (root[0] == typeof(ExtraMiniEpisodeView)) NovelPrefabs.Assign(prefab.GetComponent<ExtraMiniEpisodeView>());
 					}
+					foreach (var gauge in prefab.GetComponentsInChildren<Game.Bacon.Map.RouteGaugeView>(true)) PrefabData.JoinGauge(gauge);
 					prefabs[path] = prefab;
 				}
 				return prefab;
@@ -81,11 +95,12 @@ namespace StandIn.Player
 		static void BuildGame()
 		{
 			Runtime.BuildObject("/GameMain", typeof(GameMain));
+			Runtime.BuildObject("/MobileAppTracker", typeof(MobileAppTracker));
 			Runtime.BuildObject("/UI Root", typeof(UIRoot), typeof(UIResolution));
 			Camera("/UI Root/Camera", "UI");
 			Camera("/UI Root/DialogCamera", "DialogUI");
 			Runtime.BuildObject("/UI Root/Background", typeof(BackgroundView));
-			Runtime.BuildObject("/UI Root/Header", typeof(HeaderView));
+			Runtime.BuildObject("/UI Root/Header", go => PrefabData.AddHeaderSprites(go.GetComponent<HeaderView>()), typeof(HeaderView));
 			Runtime.BuildObject("/UI Root/Footer", typeof(FooterView));
 			Runtime.BuildObject("/UI Root/Loading", typeof(LoadingView));
 			Runtime.BuildObject("/UI Root/ContentFade", typeof(ContentFade));
@@ -134,6 +149,7 @@ namespace StandIn.Player
 			{ DialogContentType.Information, new[] { typeof(DialogContent), typeof(InformationView) } },
 			{ DialogContentType.AddDiamond, new[] { typeof(DialogContent), typeof(ShopListView) } },
 			{ DialogContentType.StoryUpdateLileDialogContent, new[] { typeof(Game.Bacon.Novel.StoryUpdateLikeDialogContent) } },   // the prefab is named so
+			{ "EventList", new[] { typeof(Game.Bacon.View.Home.EventListContent), typeof(InclusionWidgetSize) } },
 		};
 
 		/// <summary>The components at the root of a prefab the game loads from Resources: a screen's view, the dialog

@@ -40,7 +40,7 @@ namespace Game.Tests
 		/// <summary>The OK button of the top dialog.</summary>
 		static void Ok() { DialogStack.instance.Confirm(); }
 
-		static string Do(string command) { return PlayerHost.Execute(command); }
+		static string Do(params string[] commands) { return string.Concat(commands.Select(PlayerHost.Execute)); }
 
 		[Fact]
 		public void LoginBonusStampsTodayAndThePopupLeadsHome()
@@ -74,8 +74,10 @@ namespace Game.Tests
 			Assert.Equal("AddTicketMulti(Clone)", TopName());
 			DialogStack.instance.Peek().Cancel();
 			Assert.Null(DialogStack.instance.Peek());
-			Do("tap ticketView");
-			Do("send HeaderView OnTicketConfirm 2");
+			Do("tap ticketView", "wait 0.1");
+			var cells = DialogStack.instance.Peek().content.GetComponentsInChildren<AddTicketCell>();
+			Assert.Equal(new[] { 5, 10, 15 }, cells.Select(c => c.cost));
+			cells[1].recoverButton.SendMessage("OnClick");   // a tap on the second cell's button
 			Until(() => TopName() == "AddTicketSuccess(Clone)");
 			Assert.Equal(35, UserDataManager.instance.userModel.diamond);
 		}
@@ -211,14 +213,25 @@ namespace Game.Tests
 			Assert.Null(DialogStack.instance.Peek());
 		}
 
+		[Fact]
+		public void EventListBannerLeadsToTheEvent()
+		{
+			Start();
+			Do("tap eventButton");
+			Do("tap EventList(Clone)/_src(Clone)");
+			Until(() => At("/Game/SingleEvent"));
+			Assert.Equal("1", mediator.destinedSceneId.query.GetValue("id"));
+			Assert.Null(UnityEngine.GameObject.Find("EventList(Clone)"));
+		}
+
 		static void Title(bool keepUser = false)
 		{
 			GameWorld.Boot("Game", keepUser);
 			Until(() => At("/Game/Title"), 15f);
 		}
 
-		/// <summary>Opens a settings dialog as the settings menu's row does.</summary>
-		static void Open(string dialog) { DialogStack.instance.Push(dialog).OnConfirmPop(); }
+		/// <summary>Opens a settings dialog with its button on the settings menu.</summary>
+		static void Open(string dialog) { Do("tap " + dialog + "Button"); }
 
 		[Fact]
 		public void SoundAndTextSettingsAreSavedOnConfirmAndTheVolumesRestoredAtTheNextStart()
@@ -241,6 +254,7 @@ namespace Game.Tests
 			Title(true);
 			var audio = Engine.Sound.AudioManagerHolder.instance.audioManager;
 			Assert.Equal(new[] { 0.25f, 0.5f }, new[] { audio.masterBGMVolume, audio.masterVoiceVolume });
+			Do("tap Footer/_setting");
 			Open("SoundSettings");
 			Assert.Equal(0.25f, Find<UISlider>("bgmVolumeSlider").value);
 			Do("tap _restoreDefaults");
@@ -282,7 +296,7 @@ namespace Game.Tests
 			UnityEngine.PlayerPrefs.DeleteAll();
 			Title(true);
 			Do("tap Footer/_setting");
-			DialogStack.instance.Push("DataTransfer").OnCancelPop();
+			Open("DataTransfer");
 			Find<UIInput>("_codeInput").value = " " + old.transferCode;
 			Do("send DataTransfer OnChangeTransferCode");
 			Ok();

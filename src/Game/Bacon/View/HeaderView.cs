@@ -309,10 +309,17 @@ namespace Game.Bacon.View {
 
 			if (UserDataManager.instance.userModel.currentTicket < UserDataManager.instance.userModel.maxTicket) {
                 // チケット追加ダイアログ
-				DialogStack.instance.Push(DialogContentType.AddTicketMulti)
+				var cell = DialogStack.instance.Push(DialogContentType.AddTicketMulti)
                     .OnConfirmPop()
                     .OnCancelEvent(OnDialogCancel)
-                ;
+                .content.GetComponentInChildren<AddTicketCell>();
+				// 足りない枚数までのセル（プレハブのセルを複製）
+				for (int i = 1; i <= UserDataManager.instance.userModel.maxTicket - UserDataManager.instance.userModel.currentTicket; i++) {
+					var c = NGUITools.AddChild(cell.transform.parent.gameObject, cell.gameObject).GetComponent<AddTicketCell>();
+					c.SetValue(i, Constants.ticketAddCost);
+					c.recoverAction = a => OnTicketConfirm(a.ticket);
+				}
+				Destroy(cell.gameObject);
 
 			} else {
                 // チケット追加ダイアログ(満タン時)

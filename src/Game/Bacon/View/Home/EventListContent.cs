@@ -67,8 +67,6 @@ namespace Game.Bacon.View.Home {
 
 				// Scene change waits for onAfterDismiss, so the dialog is fully gone before
 				// leaving.
-				dialog.Confirm( null );
-
 				dialog.onAfterDismiss += ( sender, e ) => { 
 
 					var id = new SceneSuite.SceneId( SceneSuite.SceneMediator.GetInstance().currentSceneId.Parent.path + "/SingleEvent" );
@@ -76,6 +74,8 @@ namespace Game.Bacon.View.Home {
 					id.query.keyValues.Add("id", ev.id);
 					SceneSuite.SceneMediator.GetInstance().Goto( id, false );
 				};
+
+				dialog.Confirm( null );
 			};
 		}
 	}
