@@ -59,7 +59,9 @@ namespace StandIn.Player
 					return menu;
 				case "Prefabs/Dialog/AddTicketMulti":
 					var multi = Runtime.BuildPrefab("AddTicketMulti", typeof(DialogContent));
-					Runtime.BuildPrefab("cell", typeof(AddTicketCell)).transform.SetParent(multi.transform, false);   // the cell the game copies
+					var cell = Runtime.BuildPrefab("cell", typeof(AddTicketCell)).GetComponent<AddTicketCell>();   // the cell the game copies
+					cell.transform.SetParent(multi.transform, false);
+					cell.titleLabel.text = cell.overviewLabel.text = "{0}";   // the formats SetValue fills: ticket count, cost
 					return multi;
 			}
 			return null;
