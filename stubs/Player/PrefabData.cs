@@ -2,7 +2,8 @@
 // (see PLAN.md and Scenes.PrefabRoot): a dialog whose content class is not named after the prefab, a prefab whose
 // game code relies on a serialized reference being left empty (a blank placeholder would fill it), a screen whose
 // code relies on where an object sits (a blank placeholder sits right below its owner), and a list the code
-// indexes (a blank list is empty); and the buttons of the two settings menus, which open their dialogs.
+// indexes (a blank list is empty); and the buttons of the two settings menus, which open their dialogs, and the
+// cell of AddTicketMulti, which the game copies.
 using System.Collections.Generic;
 using System.Reflection;
 using Engine.Platform.Unity.NGUI.Dialog;
