@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Bacon.Map;
@@ -97,26 +96,19 @@ namespace Game.Tests
 			return Do("wait 1");
 		}
 
-		/// <summary>Confirms the start of an episode and waits for the story scene. The scenario files come with the
-		/// story player (issue 5): a one-line stand-in is served for any that is not there yet.</summary>
-		static void StartStory(EpisodeNodeView node, params string[] scenario)
+		/// <summary>Confirms the start of an episode and waits for the story scene.</summary>
+		static void StartStory(EpisodeNodeView node)
 		{
-			var written = scenario.Select(n => Path.Combine(AppContext.BaseDirectory, "ServerData", "Scenario", n + ".txt")).Where(f => !File.Exists(f)).ToArray();
-			try
-			{
-				foreach (var file in written)
-				{
-					Directory.CreateDirectory(Path.GetDirectoryName(file));
-					File.WriteAllText(file, "# stand-in\n");
-				}
-				Tap(node);
-				Do("send Dialog Confirm");
-				Heading("/Game/Story");
-			}
-			finally
-			{
-				foreach (var file in written) File.Delete(file);
-			}
+			Tap(node);
+			Do("send Dialog Confirm");
+			Heading("/Game/Story");
+		}
+
+		/// <summary>Reads the story as a user: taps the choice item or the speakers' message windows until done (by
+		/// default: until a dialog opens).</summary>
+		static void Read(Func<bool> done, string choice, params string[] speakers)
+		{
+			StoryFlowTests.TapUntil(done, speakers.Select(n => "_textContainer/セリフ：" + n).Prepend(choice).ToArray());
 		}
 
 		[Fact]
@@ -153,7 +145,7 @@ namespace Game.Tests
 			Tap(Node(2));
 			Assert.Equal("チケット1を消費してストーリーを開始しますか？", DialogStack.instance.Peek().messageLabel.text);
 			Do("send Dialog Cancel", "wait 0.5");
-			StartStory(Node(2), "define", "main/kazuaki_01_01");
+			StartStory(Node(2));
 			Assert.True(Asked("/api/story/start"));
 			Assert.Equal("s1", ((StoryInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).sessionId);
 		}
@@ -195,6 +187,28 @@ namespace Game.Tests
 			Do("tap _btn", "wait 0.5", "send Dialog Confirm", "wait 0.5", "send Dialog Confirm");
 			At("/Game/Home");
 			Assert.True(Asked("\"charaId\":2"));
+		}
+
+		[Fact]
+		public void ProloguePlaysThroughToTheTargetSelection()
+		{
+			ToHome();
+			ToChapterMap();
+			Do("send Dialog Confirm");
+			ToEpisodeMap("0");   // the prologue route, parked beside the ring
+			StartStory(Node(1));
+			Read(() => GameObject.Find("SelectTarget(Clone)") != null, "うん、平気", "春人", "一秋", "：");
+			Assert.True(Asked("/api/story/result") && Asked("\"choiceIndex\":0,"));
+			Assert.Equal("佐倉　一秋", Text("SelectTarget(Clone)/_nameJp"));
+		}
+
+		[Fact]
+		public void MiniEpisodeFromTheEpisodeMapPlaysToItsResult()
+		{
+			ToTargetsEpisodeMap();
+			StartStory(Object.FindObjectsOfType<EpisodeNodeView>().First(n => n.name == "1+"));
+			Read(null, "甘いもの？", "一秋");
+			Assert.True(Asked("GET /Scenario/mini/kazuaki_001.txt") && Asked("\"choiceIndex\":0,"));
 		}
 
 		[Fact]
@@ -293,8 +307,10 @@ namespace Game.Tests
 			Assert.Equal("夏祭りの夜", Route("2").Find("1/titleLabel").GetComponent<UILabel>().text);
 			ToEpisodeMap("2");
 			Assert.Same(GameInstance.instance.eventModel("single", 1), Node(101).episodeModel.home);
-			StartStory(Node(101), "define", "event_1/kazuaki_01_01");
+			StartStory(Node(101));
 			Assert.True(Asked("/api/event/single/1/story/start"));
+			Read(null, "一緒に見る", "一秋", "：");
+			Assert.True(Asked("/api/event/single/1/story/result") && Asked("\"choiceIndex\":0,"));
 		}
 	}
 }

@@ -166,6 +166,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DefineGivesTheStoryKindsAsFunctions()
+		{
+			BootToTitle();
+			var errors = new List<string>();
+			var novel = Prepare(typeof(LineInterpreter), Scenario("define"), "initialize_normal\ninitialize_line\ninitialize_romance\nend\tok");
+			novel.onError += errors.Add;
+			novel.onFinish += finished.Add;
+			novel.Run();
+			Assert.True(Runtime.RunUntil(() => finished.Count > 0, 5f));
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void ExpressionCommandsReportShortArgumentsAndMesShowsInItsWindow()
 		{
 			BootToTitle();
