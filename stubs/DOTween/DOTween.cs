@@ -1,8 +1,8 @@
 // Stand-in for DOTween's DOTween class (DOTween is not available here): creates tweens and sequences and
 // keeps the list of top-level tweens, which a hidden "[DOTween]" object (DontDestroyOnLoad) updates in
 // its Update with Time.deltaTime, or Time.unscaledDeltaTime for SetUpdate(true). A tween whose target
-// has been destroyed is dropped quietly; an exception in a tween (setter or callback) is logged and
-// kills that tween only.
+// has been destroyed is dropped quietly; one whose setter fails (what it sets was destroyed) is killed with a
+// warning, as DOTween's safe mode does; an exception in a callback is logged and kills that tween only.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;

@@ -206,7 +206,12 @@ namespace DG.Tweening
 		internal override void Render(float position)
 		{
 			float progress = _duration > 0f ? position / _duration : 1f;
-			_apply(Eases.Evaluate(ease, progress));
+			try { _apply(Eases.Evaluate(ease, progress)); }
+			catch (Exception e)   // safe mode: what it sets is gone (destroyed with its scene), so the tween is killed
+			{
+				UnityEngine.Debug.LogWarning("DOTween: target or field is missing/null, the tween was killed: " + e.Message);
+				killed = true;
+			}
 		}
 
 		internal override void RenderStart()

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's input device and screen (Unity is not available here): boots a scene
-// and carries out the commands `send TYPE METHOD [ARG]`, `tap NAME`, `gui LABEL`, `wait SECONDS`, `screen`, `quit`.
+// and carries out the commands `send TYPE METHOD [ARG]`, `tap NAME [X,Y]`, `gui LABEL`, `wait SECONDS`, `screen`,
+// `answer PATH STATUS [MESSAGE]`, `versions`, `quit`.
 // Used by Program and by the tests. Each boot starts a fresh server stand-in (stubs/Server) on a free
 // loopback port and points Game.Constants.productionURL and assetURL at it (that is the setting).
 using System;
@@ -87,9 +88,24 @@ namespace StandIn.Player
 					else Runtime.RunFor(seconds);
 					break;
 				case "screen": Console.Write(Screen()); break;
+				case "answer": Answer(rest); break;
+				case "versions":
+					server.masterVersion = (int.Parse(server.masterVersion) + 1).ToString();
+					server.resourceVersion = (int.Parse(server.resourceVersion) + 1).ToString();
+					Console.WriteLine("versions: master " + server.masterVersion + ", resource " + server.resourceVersion);
+					break;
 				case "quit": quitRequested = true; break;
 				default: Console.WriteLine("unknown command: " + line); break;
 			}
+		}
+
+		/// <summary>`answer PATH STATUS [MESSAGE]`: the server stand-in answers the next request of that api path so.</summary>
+		static void Answer(string args)
+		{
+			var parts = args.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			int status;
+			if (parts.Length < 2 || !int.TryParse(parts[1], out status)) { Console.WriteLine("usage: answer PATH STATUS [MESSAGE]"); return; }
+			server.AnswerNext(parts[0].TrimStart('/'), status, parts.Length > 2 ? parts[2] : null);
 		}
 
 		// ---- send ----
@@ -123,33 +139,75 @@ namespace StandIn.Player
 			if (routine != null && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine(routine);
 		}
 
-		/// <summary>A touch on the active object of that name (or path): OnPress(true), OnPress(false) and OnClick, as
-		/// NGUI's UICamera sends them to the object under the finger.</summary>
-		static void Tap(string name)
+		/// <summary>A touch on the active object of that name (or path; NAME#k the k-th of them, as `screen` numbers them),
+		/// at its centre or at X,Y of its own plane: the touch position is set there, then OnPress(true), OnPress(false)
+		/// and OnClick, as NGUI's UICamera sends them to the object under the finger.</summary>
+		static void Tap(string args)
 		{
-			var go = GameObject.Find(name);
-			if (go == null) { Console.WriteLine("tap: no active object named " + name); return; }
+			int space = args.LastIndexOf(' ');
+			Vector2 point = Vector2.zero;
+			string error = null;
+			object at = space > 0 ? Convert(args.Substring(space + 1), typeof(Vector2), out error) : null;
+			if (at != null && error == null) { point = (Vector2)at; args = args.Substring(0, space).TrimEnd(); }
+			var go = Pick(Matches(args, (o, name) => o.name == name || PathEndsWith(o.transform, name)), o => o, args, GameObject.Find);
+			if (go == null) { Console.WriteLine("tap: no active object named " + args); return; }
+			var eye = Engine.Platform.Unity.CameraSet.Fetch(go.layer);
+			if (eye != null) Device.mousePosition = eye.WorldToScreenPoint(go.transform.TransformPoint(new Vector3(point.x, point.y, 0f)));
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>The first active and enabled component whose type (or else a base type) has that simple name.</summary>
+		/// <summary>The active and enabled component whose type (or else a base type) has that simple name: TYPE#k the
+		/// k-th of them, as `screen` numbers them; else the first in the top dialog, else the first.</summary>
 		static Component FindComponent(string typeName)
 		{
 			for (int pass = 0; pass < 2; pass++)
-				foreach (var go in Runtime.AllGameObjects())
-				{
-					if (!go.activeInHierarchy) continue;
+			{
+				var found = new List<Component>();
+				foreach (var go in Matches(typeName, (o, name) => true))
 					foreach (var c in go.GetComponents<Component>())
 					{
 						var b = c as Behaviour;
 						if (b != null && !b.enabled) continue;
 						for (var t = c.GetType(); t != null; t = pass == 0 ? null : t.BaseType)
-							if (t.Name == typeName) return c;
+							if (t.Name == typeName.Split('#')[0]) { found.Add(c); break; }
 					}
-				}
+				var c0 = Pick(found, c => c.gameObject, typeName, n => null);
+				if (c0 != null || found.Count > 0) return c0;
+			}
 			return null;
+		}
+
+		/// <summary>The active objects that match NAME (of NAME#k), in hierarchy order.</summary>
+		static List<GameObject> Matches(string name, Func<GameObject, string, bool> match)
+		{
+			name = name.Split('#')[0];
+			var found = new List<GameObject>();
+			foreach (var go in Runtime.AllGameObjects())
+				if (go.activeInHierarchy && match(go, name)) found.Add(go);
+			return found;
+		}
+
+		/// <summary>NAME#k: the k-th found; NAME: the first found in the top dialog of the stack, else `plain` of NAME.</summary>
+		static T Pick<T>(List<T> found, Func<T, GameObject> objectOf, string name, Func<string, T> plain) where T : class
+		{
+			int hash = name.LastIndexOf('#'), k;
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out k)) return 0 < k && k <= found.Count ? found[k - 1] : null;
+			var top = Engine.Common.Singleton<Engine.Platform.Unity.NGUI.Dialog.DialogStack>.instance.Peek();
+			if (top != null)
+				foreach (var f in found)
+					if (objectOf(f).transform.IsChildOf(top.transform)) return f;
+			return plain(name) ?? (found.Count > 0 ? found[0] : null);
+		}
+
+		static bool PathEndsWith(Transform t, string path)
+		{
+			var parts = path.TrimStart('/').Split('/');
+			if (parts.Length < 2) return false;
+			for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+				if (t == null || t.name != parts[i]) return false;
+			return true;
 		}
 
 		static MethodInfo FindMethod(Type type, string name, bool hasArg)
@@ -175,6 +233,11 @@ namespace StandIn.Player
 				if (type == typeof(string) || type == typeof(object)) return arg;
 				if (type == typeof(bool)) return bool.Parse(arg);
 				if (type.IsEnum) return Enum.Parse(type, arg, true);
+				if (type == typeof(Vector2))
+				{
+					var xy = arg.Split(',');
+					return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+				}
 				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 				{
 					var go = GameObject.Find(arg);
@@ -196,11 +259,14 @@ namespace StandIn.Player
 		// ---- screen ----
 
 		/// <summary>The active objects in hierarchy order, indented by depth, with their components and the
-		/// texts, sprite names and texture names they show; then the IMGUI buttons of the last frame.</summary>
+		/// texts, sprite names and texture names they show, an audio source's clip and whether it plays; then the
+		/// IMGUI buttons of the last frame. The k-th (k > 1) active object of a name gets "#k" at the end of its line, the
+		/// k-th enabled game component of a type "TYPE#k", as `tap` and `send` take them.</summary>
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
-			foreach (var root in Runtime.RootObjects()) Describe(root, 0, sb);
+			var seen = new Dictionary<string, int>();
+			foreach (var root in Runtime.RootObjects()) Describe(root, 0, sb, seen);
 			var buttons = Runtime.GuiButtons();
 			if (buttons.Count > 0)
 			{
@@ -211,10 +277,11 @@ namespace StandIn.Player
 			return sb.ToString();
 		}
 
-		static void Describe(GameObject go, int depth, StringBuilder sb)
+		static void Describe(GameObject go, int depth, StringBuilder sb, Dictionary<string, int> seen)
 		{
 			if (!go.activeSelf) return;
 			sb.Append(' ', depth * 2).Append(go.name);
+			string k = Count(seen, "/" + go.name);
 			var parts = new List<string>();
 			foreach (var c in go.GetComponents<Component>())
 			{
@@ -222,12 +289,21 @@ namespace StandIn.Player
 				var s = new StringBuilder(c.GetType().Name);
 				var b = c as Behaviour;
 				if (b != null && !b.enabled) s.Append(" (off)");
+				else if (c.GetType().Assembly != typeof(Component).Assembly) s.Append(Count(seen, c.GetType().Name));
 				AppendShown(c, s);
 				parts.Add(s.ToString());
 			}
 			if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts.ToArray())).Append(']');
-			sb.Append('\n');
-			foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
+			sb.Append(k == "" ? "" : " " + k).Append('\n');
+			foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb, seen);
+		}
+
+		static string Count(Dictionary<string, int> seen, string key)
+		{
+			int k;
+			seen.TryGetValue(key, out k);
+			seen[key] = ++k;
+			return k > 1 ? "#" + k : "";
 		}
 
 		static void AppendShown(Component c, StringBuilder s)
@@ -238,6 +314,8 @@ namespace StandIn.Player
 			if (sprite is string && (string)sprite != "") s.Append(" sprite=").Append(sprite);
 			var texture = Read(c, "mainTexture") as Object;
 			if (texture != null && texture.name != "") s.Append(" texture=").Append(texture.name);
+			var audio = c as AudioSource;
+			if (audio != null && audio.clip != null) s.Append(" clip=").Append(audio.clip.name).Append(audio.isPlaying ? " playing" : "");
 		}
 
 		static object Read(object target, string property)

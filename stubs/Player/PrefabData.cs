@@ -30,6 +30,11 @@ namespace StandIn.Player
 			}
 			switch (path)
 			{
+				case "Prefabs/Dialog/Dialog":   // the frame: its buttons confirm and cancel it
+					var frame = Runtime.BuildPrefab("Dialog", typeof(Engine.Platform.Unity.NGUI.Dialog.Dialog)).GetComponent<Engine.Platform.Unity.NGUI.Dialog.Dialog>();
+					frame.confirmButton.onClick.Add(new EventDelegate(frame, "Confirm"));
+					frame.cancelButton.onClick.Add(new EventDelegate(frame, "Cancel"));
+					return frame.gameObject;
 				case "Prefabs/Dialog/ItemShort":
 					return Runtime.BuildPrefab("ItemShort", typeof(LessUnlockItemDialogContent));
 				case "Prefabs/Map/EpisodeNode":

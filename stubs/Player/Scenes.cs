@@ -99,6 +99,7 @@ namespace StandIn.Player
 					var proxy = go.GetComponent<SceneObjectProxy>();
 					proxy.scenePath = path;
 					proxy.prefabPath = "Scenes/" + screen.Key.Substring(screen.Key.LastIndexOf('/') + 1);
+					proxy.autoDestroy = true;   // a screen is destroyed when left and built fresh on the next visit
 				}, typeof(SceneObjectProxy));
 			}
 		}

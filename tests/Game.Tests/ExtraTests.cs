@@ -23,7 +23,7 @@ namespace Game.Tests
 			Do("wait 1", "tap _albumBtn");
 			At("/Game/Extra/Album");
 			Do("wait 1");
-			Assert.Contains("_src(Clone) [BoxCollider, InteractionView, UILabel text=\"本編\", UISprite sprite=extra_button_line]", PlayerHost.Screen());
+			Assert.Matches("_src\\(Clone\\) \\[BoxCollider, InteractionView#\\d+, UILabel text=\"本編\", UISprite sprite=extra_button_line]", PlayerHost.Screen());
 			Assert.Contains("_tex [UITexture texture=cg_02_01_256", PlayerHost.Screen());
 			Do("tap _cgSrc(Clone)", "wait 1");   // the full CG in landscape
 			Assert.Contains("_cgTex [UITexture texture=cg_02_01]", PlayerHost.Screen());

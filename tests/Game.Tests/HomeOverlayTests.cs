@@ -38,7 +38,7 @@ namespace Game.Tests
 		static string TopName() { return DialogStack.instance.Peek().content.name; }
 
 		/// <summary>The OK button of the top dialog.</summary>
-		static void Ok() { DialogStack.instance.Confirm(); }
+		static void Ok() { Do("tap confirmButton"); }
 
 		static string Do(string command) { return PlayerHost.Execute(command); }
 

@@ -23,9 +23,9 @@ namespace Game.Tests
 		{
 			GameWorld.Boot("Game");
 			At("/Game/Title", 15f);
-			Do("send TitleView TapStart", "wait 1", "send Dialog Confirm");
+			Do("send TitleView TapStart", "wait 1", "tap confirmButton");
 			At("/Game/Home", 20f);
-			Do("wait 1", "send Dialog Confirm", "wait 0.5");
+			Do("wait 1", "tap confirmButton", "wait 0.5");
 		}
 
 		/// <summary>Runs player commands; returns what they printed.</summary>
@@ -67,12 +67,7 @@ namespace Game.Tests
 		static EpisodeNodeView Node(int episodeId) { return Object.FindObjectsOfType<EpisodeNodeView>().First(n => n.id == episodeId); }
 
 		/// <summary>A touch on the route ring at (x, -x) of its own plane.</summary>
-		static void TouchRing(float x)
-		{
-			var ring = GameObject.Find("chapter");
-			Device.mousePosition = Engine.Platform.Unity.CameraSet.Fetch(ring.layer).WorldToScreenPoint(ring.transform.TransformPoint(new Vector3(x, -x, 0f)));
-			Tap(ring.transform);
-		}
+		static void TouchRing(int x) { Do("tap chapter " + x + "," + -x); }
 
 		static void ToChapterMap(string button = "storyButton")
 		{
@@ -129,10 +124,10 @@ namespace Game.Tests
 			Assert.Equal("佐倉　一秋", Text("_routeTitleLabel"));
 			Assert.Equal(2, Object.FindObjectsOfType<ChapterRouteBg>().Length);   // the prologue route leaves the ring
 			Assert.Equal("50%", Route("2").Find("1/percentageLabel").GetComponent<UILabel>().text);
-			TouchRing(300f);   // the lower right side turns the ring to the next route
+			TouchRing(300);   // the lower right side turns the ring to the next route
 			Assert.Equal("早瀬　春人", Text("_routeTitleLabel"));
 			Assert.Equal(1f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love is full
-			TouchRing(-300f);
+			TouchRing(-300);
 			ToEpisodeMap("2");
 			Assert.Null(GameObject.Find("chapter"));   // focused on the route, then hidden
 			Do("tap _back");
@@ -140,6 +135,26 @@ namespace Game.Tests
 			Do("wait 1");
 			Assert.NotNull(GameObject.Find("chapter"));
 			Assert.DoesNotContain("story_tutorial", PlayerHost.Screen());   // the tutorial shows once
+		}
+
+		/// <summary>A screen is built afresh on each visit: the chapter map and an episode map entered again hold their routes once.</summary>
+		[Fact]
+		public void ScreensComeFreshOnEachVisit()
+		{
+			ToHome();
+			ToChapterMap();
+			Do("tap confirmButton");   // the tutorial
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.Equal(3, Object.FindObjectsOfType<ChapterRouteView>().Length);
+				ToEpisodeMap("2");
+				Assert.Single(Object.FindObjectsOfType<EpisodeRouteView>());
+				Do("tap _back");
+				At("/Game/ChapterMap");
+				Do("tap _back");
+				At("/Game/Home");
+				ToChapterMap();
+			}
 		}
 
 		[Fact]
@@ -244,7 +259,7 @@ namespace Game.Tests
 			Do("send Dialog Cancel", "tap _back");
 			At("/Game/ChapterMap");
 			Do("wait 1");
-			TouchRing(300f);
+			TouchRing(300);
 			ToEpisodeMap("3");
 			Tap(Node(4));   // another character's route asks to change the target first
 			Assert.Equal("TargetChange(Clone)", TopDialog());

@@ -73,7 +73,7 @@ namespace Game.Tests
 			Assert.Equal(2, Count("/api/present/index"));
 			DialogStack.instance.Confirm();
 
-			server.masterVersion = "2";
+			PlayerHost.Execute("versions");
 			PlayerHost.Execute("send HomeView ShowInformation");
 			Shown(d => d.titleLabel.text == "データ更新");
 			DialogStack.instance.Confirm();

@@ -70,13 +70,13 @@ namespace Game.Tests
 
 		internal static BlockController Block(int x, int y) { return BlockFactory.instance.GetBlock(x, y); }
 
-		/// <summary>A finger on a block: pressed, dragged by (dx, dy) unless that is zero, lifted.</summary>
-		internal static void Touch(BlockController block, float dx, float dy)
+		/// <summary>A finger on a block, from the player: pressed, dragged by (dx, dy) unless that is zero, lifted.</summary>
+		internal static void Touch(BlockController block, int dx, int dy)
 		{
-			var go = block.view.gameObject;
-			go.SendMessage("OnPress", true);
-			if (dx != 0 || dy != 0) go.SendMessage("OnDrag", new Vector2(dx, dy));
-			go.SendMessage("OnPress", false);
+			string view = "send BlockView#" + (System.Array.IndexOf(Object.FindObjectsOfType<Game.Bacon.Puzzle.View.BlockView>(), block.view) + 1);
+			StandIn.Player.PlayerHost.Execute(view + " OnPress true");
+			if (dx != 0 || dy != 0) StandIn.Player.PlayerHost.Execute(view + " OnDrag " + dx + "," + dy);
+			StandIn.Player.PlayerHost.Execute(view + " OnPress false");
 		}
 
 		/// <summary>The match log as "scoreId:remove:combo:score" entries.</summary>

@@ -88,7 +88,7 @@ namespace Game.Tests
 			Assert.Contains("currentEpisodeLabel [UILabel text=\"Episode 2\"]", screen);
 			Assert.Matches("staminaRecoveryLabel \\[UILabel text=\"0[12]:[0-5][0-9]\"\\]", screen);
 			Assert.Contains("presentCountLabel [UILabel text=\"3\"]", screen);
-			Assert.Contains("[BoxCollider, InteractionView, UITexture texture=single_1_banner_m]", screen);
+			Assert.Matches("\\[BoxCollider, InteractionView#\\d+, UITexture texture=single_1_banner_m]", screen);
 			Assert.IsType<SlideShowDialogContent>(DialogStack.instance.Peek().content);
 			Assert.True(GameObject.Find("shopButton").GetComponent<AlertButton>().showAlert);
 
@@ -105,7 +105,7 @@ namespace Game.Tests
 		public void MaintenanceShowsItsMessageAndReturnsToTheTitle()
 		{
 			var mediator = Title();
-			PlayerHost.server.AnswerNext("api/master", 20000, "ただいまメンテナンス中です。");
+			PlayerHost.Execute("answer api/master 20000 ただいまメンテナンス中です。");
 			Agree();
 			Assert.True(Runtime.RunUntil(() => DialogStack.instance.Peek() != null && DialogStack.instance.Peek().titleLabel.text == "メンテナンス", 10f));
 			Assert.Equal("ただいまメンテナンス中です。", DialogStack.instance.Peek().messageLabel.text);
