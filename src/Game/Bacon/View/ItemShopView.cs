@@ -136,7 +136,6 @@ namespace Game.Bacon.View {
 				}
 				SingletonBehaviour<FooterView>.instance.HideHome();
 				SingletonBehaviour<FooterView>.instance.HidePrevious();
-				Singleton<GameInstance>.instance.assetPool.Unload("bg_074_256");
 			}
 		}
 
@@ -410,6 +409,10 @@ namespace Game.Bacon.View {
 
 			// The cached home model is cleared after every attempt, even a failed one.
 			Singleton<GameInstance>.instance.SetHomeModel(null);
+		}
+
+		private void OnDestroy() {
+			Singleton<GameInstance>.instance.assetPool.Unload("bg_074_256");
 		}
 
 		private void CheckKey() {
