@@ -3,10 +3,10 @@
 // shape ModelSuite reads ({"status", "content", "user", "message"} with the X_RESOURCE_VERSION and
 // X_MASTER_VERSION headers, SET-COOKIE on login) and serves the asset folders, all by the routing
 // table and the data files of Routes.cs. It keeps no game rules beyond what lets the client's code
-// run: users (by uuid, kept in a file when one is given), sessions, the story each user is reading
-// (in memory) and the data files.
+// run: users (by uuid, kept in a file when one is given) and sessions, and the data files.
 // Hook for tests: AnswerNext makes the next answer to a path a given status or a time-out.
-// The users' own state (counters, presents, item packs bought) lives in their records (see Routes.cs).
+// The users' own state (counters, stock, presents, story progress, the story in reading) lives in their
+// records (see Routes.cs); each api answer with a user counts its stamina first and saves the users after.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -41,7 +41,6 @@ namespace StandIn.Server
 		readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();  // sid -> uuid
 		readonly Dictionary<string, string> _tokens = new Dictionary<string, string>();    // uuid -> one-time token
 		readonly HashSet<string> _asked = new HashSet<string>();                            // sid + path
-		readonly Dictionary<string, JsonObject> _readings = new Dictionary<string, JsonObject>();  // uuid -> story in reading
 		readonly Dictionary<string, KeyValuePair<int, string>> _next = new Dictionary<string, KeyValuePair<int, string>>();
 		readonly List<HttpListenerContext> _held = new List<HttpListenerContext>();
 		readonly List<string> _log = new List<string>();
@@ -111,20 +110,25 @@ namespace StandIn.Server
 				Route route = Routes.Find(request);
 				if (route == null) { Send(response, 404, "text/plain", new byte[0]); return; }
 				if (route.method != null && route.method != request.method) { Send(response, 405, "text/plain", new byte[0]); return; }
-				Reply reply = isForced && forced.Key / 10000 != 1 ? Reply.Status(forced.Key, forced.Value)
-					: route.api && route.needsUser && request.user == null ? Reply.Status(40000, "ログインしていません。")
-					: route.handler(request);
+				if (!route.api) { var file = route.handler(request); Send(response, file.http, "application/octet-stream", file.body); return; }
+				Reply reply;
+				var json = new JsonObject();
+				lock (_lock)
+				{
+					if (request.user != null) Routes.CountStamina(request.user);
+					reply = isForced && forced.Key / 10000 != 1 ? Reply.Status(forced.Key, forced.Value)
+						: route.needsUser && request.user == null ? Reply.Status(40000, "ログインしていません。")
+						: route.handler(request);
+					if (request.user != null) { Routes.CountStamina(request.user); Save(); }
+					json["user"] = request.user == null ? null : UserModel(request.user);
+				}
 				if (isForced) reply.status = forced.Key;
-				if (!route.api) { Send(response, reply.http, "application/octet-stream", reply.body); return; }
 
-				Echo(reply.content as JsonObject, request.param);
 				response.Headers["X_RESOURCE_VERSION"] = resourceVersion;
 				response.Headers["X_MASTER_VERSION"] = masterVersion;
 				if (reply.session != null) response.Headers["Set-Cookie"] = "sid=" + reply.session + "; Path=/; HttpOnly";
-				var json = new JsonObject();
 				json["status"] = reply.status;
 				json["content"] = reply.content ?? new JsonObject();
-				json["user"] = request.user == null ? null : request.user.DeepClone();
 				if (reply.message != null) json["message"] = reply.message;
 				Send(response, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(json.ToJsonString()));
 			}
@@ -170,17 +174,12 @@ namespace StandIn.Server
 			return request;
 		}
 
-		/// <summary>Fields the reply names that the request carries (non-null, same JSON kind) take the request's value.</summary>
-		static void Echo(JsonObject content, JsonObject param)
+		/// <summary>The fields of the user record that Data/api/user.json names (the client's UserModel).</summary>
+		static JsonObject UserModel(JsonObject user)
 		{
-			if (content == null) return;
-			foreach (var pair in param)
-			{
-				JsonNode mine;
-				if (pair.Value != null && content.TryGetPropertyValue(pair.Key, out mine) && mine != null
-					&& mine.GetValueKind() == pair.Value.GetValueKind())
-					content[pair.Key] = pair.Value.DeepClone();
-			}
+			var model = new JsonObject();
+			foreach (var field in ReadData("user").AsObject()) model[field.Key] = user[field.Key]?.DeepClone();
+			return model;
 		}
 
 		// ---- users and sessions ----
@@ -229,21 +228,6 @@ namespace StandIn.Server
 		internal bool FirstOfSession(string session, string path)
 		{
 			lock (_lock) return _asked.Add(session + " " + path);
-		}
-
-		/// <summary>The user's story in reading (episode, and once suspended its tap and choices), or null.</summary>
-		internal JsonObject Reading(string uuid)
-		{
-			JsonObject reading;
-			lock (_lock) return uuid != null && _readings.TryGetValue(uuid, out reading) ? reading : null;
-		}
-
-		/// <summary>Opens (or with null closes) the user's reading.</summary>
-		internal void SetReading(string uuid, JsonObject reading)
-		{
-			lock (_lock)
-				if (reading != null) _readings[uuid] = reading;
-				else _readings.Remove(uuid);
 		}
 
 		internal string IssueToken(string uuid)

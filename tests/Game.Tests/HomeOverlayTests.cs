@@ -20,16 +20,10 @@ namespace Game.Tests
 
 		static void Until(System.Func<bool> done, float seconds = 10f) { Assert.True(Runtime.RunUntil(done, seconds)); }
 
-		/// <summary>Boots and starts; homeStatus other than 10000 is the status of the first home index.</summary>
-		internal static void Start(int homeStatus = 10000)
+		/// <summary>Home as a new user (ServerJobTests.Home), its promotion closed.</summary>
+		internal static void Start()
 		{
-			GameWorld.Boot("Game");
-			Until(() => At("/Game/Title"), 15f);
-			if (homeStatus != 10000) PlayerHost.server.AnswerNext("api/home/index", homeStatus);
-			Do("send TitleView TapStart");
-			Ok();
-			if (homeStatus != 10000) return;
-			Until(() => At("/Game/Home"), 30f);
+			ServerJobTests.Home();
 			Until(() => DialogStack.instance.Peek() != null);
 			Ok();
 			Runtime.RunFor(0.5f);
@@ -42,17 +36,35 @@ namespace Game.Tests
 
 		static string Do(string command) { return PlayerHost.Execute(command); }
 
-		[Fact]
-		public void LoginBonusStampsTodayAndThePopupLeadsHome()
+		/// <summary>The login bonus of a new user's first start: its stamp (the client counts from 0) and reward.</summary>
+		static void LoginBonus(int stamp, string reward)
 		{
-			Start(10100);
+			Do("send TitleView TapStart");
+			if (stamp == 0) Ok();
 			Until(() => At("/Game/LoginBonus"), 30f);
-			Runtime.RunFor(2f);
-			string screen = PlayerHost.Screen();
-			Assert.Contains("day [UILabel text=\"1\"]", screen);
-			Assert.Contains("getItemLabel [UILabel text=\"ダイヤ\"]", screen);
+			Assert.Equal(stamp, UserDataManager.instance.loginBonusModel.stampCount);
+			Assert.Contains("getItemLabel [UILabel text=\"" + reward + "\"]", PlayerHost.Screen());
 			Do("tap getItemPopup");
 			Until(() => At("/Game/Home"));
+		}
+
+		[Fact]
+		public void TheDaysFirstHomeIndexStampsTheLoginBonusAndGivesItsRewardOnceADay()
+		{
+			Title();
+			LoginBonus(0, "チケット");
+			Assert.Equal(6, UserDataManager.instance.userModel.currentTicket);
+
+			Title(true);   // the same day: straight Home
+			Do("send TitleView TapStart");
+			Until(() => At("/Game/Home"), 30f);
+			Assert.Equal(6, UserDataManager.instance.userModel.currentTicket);
+
+			string yesterday = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");   // the next day
+			System.IO.File.WriteAllText(PlayerHost.usersFile, System.IO.File.ReadAllText(PlayerHost.usersFile).Replace(System.DateTime.Now.ToString("yyyy-MM-dd"), yesterday));
+			Title(true);
+			LoginBonus(1, "ダイヤ");
+			Assert.Equal(55, UserDataManager.instance.userModel.diamond);
 		}
 
 		[Fact]

@@ -18,13 +18,10 @@ namespace Game.Tests
 	/// <summary>The chapter map, episode map and single event jobs (issue 8), from the start command as a new user.</summary>
 	public class MapTests
 	{
-		/// <summary>Boot, tap start, agree, wait through the initial load to Home and close its promotion.</summary>
+		/// <summary>Home as a new user (ServerJobTests.Home) and its promotion closed.</summary>
 		internal static void ToHome()
 		{
-			GameWorld.Boot("Game");
-			At("/Game/Title", 15f);
-			Do("send TitleView TapStart", "wait 1", "send Dialog Confirm");
-			At("/Game/Home", 20f);
+			ServerJobTests.Home();
 			Do("wait 1", "send Dialog Confirm", "wait 0.5");
 		}
 
@@ -131,7 +128,7 @@ namespace Game.Tests
 			Assert.Equal("50%", Route("2").Find("1/percentageLabel").GetComponent<UILabel>().text);
 			TouchRing(300f);   // the lower right side turns the ring to the next route
 			Assert.Equal("早瀬　春人", Text("_routeTitleLabel"));
-			Assert.Equal(1f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love is full
+			Assert.Equal(0.5f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love, 90: half into its last segment
 			TouchRing(-300f);
 			ToEpisodeMap("2");
 			Assert.Null(GameObject.Find("chapter"));   // focused on the route, then hidden

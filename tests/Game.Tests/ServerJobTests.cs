@@ -22,9 +22,9 @@ namespace Game.Tests
 			return mediator;
 		}
 
-		internal static void Arrive(SceneMediator mediator, string path)
+		internal static void Arrive(SceneMediator mediator, string path, float seconds = 20f)
 		{
-			Assert.True(Runtime.RunUntil(() => mediator.currentSceneId.path == path && !mediator.isProcessing, 20f), mediator.currentSceneId.path);
+			Assert.True(Runtime.RunUntil(() => mediator.currentSceneId.path == path && !mediator.isProcessing, seconds), mediator.currentSceneId.path);
 		}
 
 		/// <summary>A new user taps start and agrees to the terms.</summary>
@@ -35,10 +35,14 @@ namespace Game.Tests
 			DialogStack.instance.Confirm();
 		}
 
+		/// <summary>The way Home of a new user (every test's): start, agree, the initial load, and the login bonus that the
+		/// day's first home index brings, its popup tapped. Home's promotion is then on top.</summary>
 		internal static SceneMediator Home()
 		{
 			var mediator = Title();
 			Agree();
+			Arrive(mediator, "/Game/LoginBonus", 30f);
+			PlayerHost.Execute("tap getItemPopup");
 			Arrive(mediator, "/Game/Home");
 			return mediator;
 		}
@@ -68,7 +72,7 @@ namespace Game.Tests
 			var mediator = Title();
 			UserDataManager.instance.heroFirstName = "葵";
 			Agree();
-			Arrive(mediator, "/Game/Home");
+			Arrive(mediator, "/Game/LoginBonus", 30f);   // the first screen after the initial load on a new user's first day
 			var master = GameInstance.instance.masterModel;
 			Assert.Equal("Kazuaki", master.character["2"].charaName.firstNameEn);
 			Assert.Equal("葵", master.character["1"].charaName.firstName);
