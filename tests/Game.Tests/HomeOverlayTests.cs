@@ -68,6 +68,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StaminaRecoversOnTheServerWhileTheGameIsAway()
+		{
+			Start();
+			var users = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(PlayerHost.usersFile));
+			foreach (var user in users.AsObject()) user.Value["staminaCountedAt"] = user.Value["staminaCountedAt"].GetValue<long>() - 135;   // 135 s ago
+			System.IO.File.WriteAllText(PlayerHost.usersFile, users.ToJsonString());
+			Title(true);
+			Do("send TitleView TapStart");
+			Until(() => At("/Game/Home"), 30f);
+			Assert.Equal(4, UserDataManager.instance.userModel.currentStamina);   // one 125 s after the count, the next 300 s on
+			Assert.Matches("staminaRecoveryLabel \\[UILabel text=\"04:[45][0-9]\"\\]", PlayerHost.Screen());
+		}
+
+		[Fact]
 		public void HeaderCountsAndSellsStaminaAndTicketsForDiamonds()
 		{
 			Start();
@@ -187,6 +201,7 @@ namespace Game.Tests
 			Ok();
 			Until(() => UnityEngine.GameObject.Find("cell_3") != null);
 			Assert.Contains("presentCountLabel [UILabel text=\"2\"]", PlayerHost.Screen());
+			Assert.Equal(60, UserDataManager.instance.userModel.diamond);
 
 			Do("tap button");
 			Assert.Equal("2件のプレゼントを受け取りました。", Popup("プレゼント開封確認").messageLabel.text);
@@ -195,6 +210,7 @@ namespace Game.Tests
 			Assert.Equal("PresentBox(Clone)", TopName());
 			Assert.Equal(0, GameInstance.instance.presentCount);
 			Assert.DoesNotContain("presentCountLabel", PlayerHost.Screen());
+			Assert.Equal(new[] { 7, 2 }, new[] { UserDataManager.instance.userModel.currentTicket, GameInstance.instance.homeModel.boostItem["1"].num });
 		}
 
 		[Fact]

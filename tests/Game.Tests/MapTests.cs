@@ -146,12 +146,14 @@ namespace Game.Tests
 			Tap(Node(3));
 			Do("tap diamondBtn", "wait 1.5");
 			Assert.True(Asked("\"unlockGroup\":2"));
+			Assert.Equal(20, UserDataManager.instance.userModel.diamond);
 			Assert.False(Node(3).transform.Find("lock").GetComponent<UISprite>().enabled);
 			Tap(Node(2));
 			Assert.Equal("チケット1を消費してストーリーを開始しますか？", DialogStack.instance.Peek().messageLabel.text);
 			Do("send Dialog Cancel", "wait 0.5");
 			StartStory(Node(2), "define", "main/kazuaki_01_01");
 			Assert.True(Asked("/api/story/start"));
+			Assert.Equal(5, UserDataManager.instance.userModel.currentTicket);   // 5 and the login bonus's 1, less the replay's 1
 			Assert.Equal("s1", ((StoryInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).sessionId);
 		}
 

@@ -15,7 +15,7 @@ namespace Game.Tests
 {
 	/// <summary>The story jobs through the player and the server stand-in: an episode started from the episode map runs in
 	/// the Story screen, posts its result, shows the result and like dialogs and returns to the map; a suspended one is
-	/// resumed from Home.</summary>
+	/// resumed from Home after the program starts again.</summary>
 	public class StoryFlowTests
 	{
 		/// <summary>A new user at Home opens the episode map of Haruto's first chapter (as the chapter map's GotoEpisode
@@ -80,6 +80,9 @@ namespace Game.Tests
 			DialogStack.instance.Peek().Cancel();
 			ServerJobTests.Arrive(mediator, "/Game/ChapterMap/EpisodeMap");
 			Assert.Contains("\"currentLike\":3", Request("story/update_like"));
+			var route = GameInstance.instance.homeModel.route["3"];
+			var episodes = route.chapters["3"].episodes["main"];
+			Assert.Equal(new object[] { "clear", 3, "unlock", 95 }, new object[] { episodes["4"].status, episodes["4"].lastLike, episodes["5"].status, route.love });
 		}
 
 		[Fact]
@@ -92,7 +95,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SuspendSavesTheTapAndChoiceAndHomeResumesThere()
+		public void SuspendSavesTheTapAndChoiceAndHomeResumesThereAfterARestart()
 		{
 			var mediator = StartEpisode("4");
 			var novel = UnityEngine.Object.FindObjectOfType<NovelBaseInterpreter>();
@@ -104,6 +107,10 @@ namespace Game.Tests
 			ServerJobTests.Arrive(mediator, "/Game/Home");
 			Assert.Contains("{\"taps\":" + taps + ",\"episodeSessionId\":\"s1\",\"choiceIndexs\":[1]", Request("story/suspend"));
 
+			mediator = ServerJobTests.Title(keepUser: true);   // the program started again
+			PlayerHost.Execute("send TitleView TapStart");
+			ServerJobTests.Arrive(mediator, "/Game/Home");
+			DialogStack.instance.Confirm();   // the promotion
 			PlayerHost.Execute("tap storyButton");
 			Assert.Equal("StoryResumption(Clone)", Content<DialogContent>().name);
 			DialogStack.instance.Confirm();

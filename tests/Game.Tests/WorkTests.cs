@@ -57,6 +57,7 @@ namespace Game.Tests
 			Assert.True(Runtime.RunUntil(() => DialogStack.instance.Peek() != null && DialogStack.instance.Peek().messageLabel.text == "アイテム配置を購入しました。", 5f));
 			DialogStack.instance.Confirm();
 			Assert.Contains("{\"buyItems\":[{\"id\":\"3\",\"count\":1,\"unitPrice\":10}]}", Request("/api/shop/boost_item"));
+			Assert.Equal(40, UserDataManager.instance.userModel.diamond);
 			PlayerHost.Execute("tap boostItem3");
 			Assert.Equal("ON 所持数:0", Text("boostItem3/stateLabel") + " " + Text("boostItem3/countLabel"));
 
@@ -72,6 +73,7 @@ namespace Game.Tests
 			ServerJobTests.Arrive(mediator, "/Game/Work");
 			Assert.Contains("{\"boostItems\":[\"3\"]}", Request("/api/puzzle/start"));
 			Assert.Equal(2, BlockFactory.instance.GetBlocksWithType(BlockType.Item).Count);
+			Assert.Equal(2, UserDataManager.instance.userModel.currentStamina);   // the server's 3, less the stage's one
 
 			// Pause and retire: back to the work top with a fresh home index.
 			int homeIndexes = PlayerHost.server.log.Count(line => line.Contains("/api/home/index"));
@@ -79,6 +81,8 @@ namespace Game.Tests
 			Confirm("WorkRetire");
 			ServerJobTests.Arrive(mediator, "/Game/WorkTop");
 			Assert.Equal(homeIndexes + 1, PlayerHost.server.log.Count(line => line.Contains("/api/home/index")));
+			Assert.Equal(new[] { 2, 40, 0 }, new[] { UserDataManager.instance.userModel.currentStamina, UserDataManager.instance.userModel.diamond,
+				GameInstance.instance.homeModel.boostItem["3"].num });   // the boost item bought went into the stage
 		}
 
 		[Fact]
