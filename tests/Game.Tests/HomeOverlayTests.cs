@@ -20,16 +20,10 @@ namespace Game.Tests
 
 		static void Until(System.Func<bool> done, float seconds = 10f) { Assert.True(Runtime.RunUntil(done, seconds)); }
 
-		/// <summary>Boots and starts; homeStatus other than 10000 is the status of the first home index.</summary>
-		internal static void Start(int homeStatus = 10000)
+		/// <summary>Home as a new user (ServerJobTests.Home), its promotion closed.</summary>
+		internal static void Start()
 		{
-			GameWorld.Boot("Game");
-			Until(() => At("/Game/Title"), 15f);
-			if (homeStatus != 10000) PlayerHost.server.AnswerNext("api/home/index", homeStatus);
-			Do("send TitleView TapStart");
-			Ok();
-			if (homeStatus != 10000) return;
-			Until(() => At("/Game/Home"), 30f);
+			ServerJobTests.Home();
 			Until(() => DialogStack.instance.Peek() != null);
 			Ok();
 			Runtime.RunFor(0.5f);
@@ -42,17 +36,49 @@ namespace Game.Tests
 
 		static string Do(params string[] commands) { return string.Concat(commands.Select(PlayerHost.Execute)); }
 
-		[Fact]
-		public void LoginBonusStampsTodayAndThePopupLeadsHome()
+		/// <summary>The login bonus of a new user's first start: its stamp (the client counts from 0) and reward.</summary>
+		static void LoginBonus(int stamp, string reward)
 		{
-			Start(10100);
+			Do("send TitleView TapStart");
+			if (stamp == 0) Ok();
 			Until(() => At("/Game/LoginBonus"), 30f);
-			Runtime.RunFor(2f);
-			string screen = PlayerHost.Screen();
-			Assert.Contains("day [UILabel text=\"1\"]", screen);
-			Assert.Contains("getItemLabel [UILabel text=\"ダイヤ\"]", screen);
+			Assert.Equal(stamp, UserDataManager.instance.loginBonusModel.stampCount);
+			Assert.Contains("getItemLabel [UILabel text=\"" + reward + "\"]", PlayerHost.Screen());
 			Do("tap getItemPopup");
 			Until(() => At("/Game/Home"));
+		}
+
+		[Fact]
+		public void TheDaysFirstHomeIndexStampsTheLoginBonusAndGivesItsRewardOnceADay()
+		{
+			Title();
+			LoginBonus(0, "チケット");
+			Assert.Equal(6, UserDataManager.instance.userModel.currentTicket);
+
+			Title(true);   // the same day: straight Home
+			Do("send TitleView TapStart");
+			Until(() => At("/Game/Home"), 30f);
+			Assert.Equal(6, UserDataManager.instance.userModel.currentTicket);
+
+			string yesterday = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");   // the next day
+			System.IO.File.WriteAllText(PlayerHost.usersFile, System.IO.File.ReadAllText(PlayerHost.usersFile).Replace(System.DateTime.Now.ToString("yyyy-MM-dd"), yesterday));
+			Title(true);
+			LoginBonus(1, "ダイヤ");
+			Assert.Equal(55, UserDataManager.instance.userModel.diamond);
+		}
+
+		[Fact]
+		public void StaminaRecoversOnTheServerWhileTheGameIsAway()
+		{
+			Start();
+			var users = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(PlayerHost.usersFile));
+			foreach (var user in users.AsObject()) user.Value["staminaCountedAt"] = user.Value["staminaCountedAt"].GetValue<long>() - 135;   // 135 s ago
+			System.IO.File.WriteAllText(PlayerHost.usersFile, users.ToJsonString());
+			Title(true);
+			Do("send TitleView TapStart");
+			Until(() => At("/Game/Home"), 30f);
+			Assert.Equal(4, UserDataManager.instance.userModel.currentStamina);   // one 125 s after the count, the next 300 s on
+			Assert.Matches("staminaRecoveryLabel \\[UILabel text=\"04:[45][0-9]\"\\]", PlayerHost.Screen());
 		}
 
 		[Fact]
@@ -177,6 +203,7 @@ namespace Game.Tests
 			Ok();
 			Until(() => UnityEngine.GameObject.Find("cell_3") != null);
 			Assert.Contains("presentCountLabel [UILabel text=\"2\"]", PlayerHost.Screen());
+			Assert.Equal(60, UserDataManager.instance.userModel.diamond);
 
 			Do("tap button");
 			Assert.Equal("2件のプレゼントを受け取りました。", Popup("プレゼント開封確認").messageLabel.text);
@@ -185,6 +212,7 @@ namespace Game.Tests
 			Assert.Equal("PresentBox(Clone)", TopName());
 			Assert.Equal(0, GameInstance.instance.presentCount);
 			Assert.DoesNotContain("presentCountLabel", PlayerHost.Screen());
+			Assert.Equal(new[] { 7, 2 }, new[] { UserDataManager.instance.userModel.currentTicket, GameInstance.instance.homeModel.boostItem["1"].num });
 		}
 
 		[Fact]

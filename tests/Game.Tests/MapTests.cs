@@ -17,13 +17,10 @@ namespace Game.Tests
 	/// <summary>The chapter map, episode map and single event jobs (issue 8), from the start command as a new user.</summary>
 	public class MapTests
 	{
-		/// <summary>Boot, tap start, agree, wait through the initial load to Home and close its promotion.</summary>
+		/// <summary>Home as a new user (ServerJobTests.Home) and its promotion closed.</summary>
 		internal static void ToHome()
 		{
-			GameWorld.Boot("Game");
-			At("/Game/Title", 15f);
-			Do("send TitleView TapStart", "wait 1", "tap confirmButton");
-			At("/Game/Home", 20f);
+			ServerJobTests.Home();
 			Do("wait 1", "tap confirmButton", "wait 0.5");
 		}
 
@@ -118,7 +115,7 @@ namespace Game.Tests
 			Assert.Equal("50%", Route("2").Find("1/percentageLabel").GetComponent<UILabel>().text);
 			TouchRing(300);   // the lower right side turns the ring to the next route
 			Assert.Equal("早瀬　春人", Text("_routeTitleLabel"));
-			Assert.Equal(1f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love is full
+			Assert.Equal(0.5f, GameObject.Find("srcDiff").transform.localScale.x);   // this route's love, 90: half into its last segment
 			TouchRing(-300);
 			ToEpisodeMap("2");
 			Assert.Null(GameObject.Find("chapter"));   // focused on the route, then hidden
@@ -156,12 +153,14 @@ namespace Game.Tests
 			Tap(Node(3));
 			Do("tap diamondBtn", "wait 1.5");
 			Assert.True(Asked("\"unlockGroup\":2"));
+			Assert.Equal(20, UserDataManager.instance.userModel.diamond);
 			Assert.False(Node(3).transform.Find("lock").GetComponent<UISprite>().enabled);
 			Tap(Node(2));
 			Assert.Equal("チケット1を消費してストーリーを開始しますか？", DialogStack.instance.Peek().messageLabel.text);
 			Do("send Dialog Cancel", "wait 0.5");
 			StartStory(Node(2));
 			Assert.True(Asked("/api/story/start"));
+			Assert.Equal(5, UserDataManager.instance.userModel.currentTicket);   // 5 and the login bonus's 1, less the replay's 1
 			Assert.Equal("s1", ((StoryInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).sessionId);
 		}
 
