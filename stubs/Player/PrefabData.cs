@@ -2,7 +2,7 @@
 // (see PLAN.md and Scenes.PrefabRoot): a dialog whose content class is not named after the prefab, a prefab whose
 // game code relies on a serialized reference being left empty (a blank placeholder would fill it), a screen whose
 // code relies on where an object sits (a blank placeholder sits right below its owner), and a list the code
-// indexes (a blank list is empty); and the buttons of the two settings menus, which open their dialogs, and the
+// indexes (a blank list is empty), a dialog whose content has its own buttons; and the buttons of the two settings menus, which open their dialogs, and the
 // cell of AddTicketMulti, which the game copies.
 using System.Collections.Generic;
 using System.Reflection;
@@ -39,6 +39,10 @@ namespace StandIn.Player
 					frame.confirmButton.onClick.Add(new EventDelegate(frame, "Confirm"));
 					frame.cancelButton.onClick.Add(new EventDelegate(frame, "Cancel"));
 					return frame.gameObject;
+				case "Prefabs/Dialog/StoryUnlock":   // its own buttons choose the unlock: the frame shows none
+					var unlock = Runtime.BuildPrefab("StoryUnlock", typeof(StoryUnlockDialogContent));
+					unlock.GetComponent<StoryUnlockDialogContent>().confirmStyle = ConfirmStyle.None;
+					return unlock;
 				case "Prefabs/Dialog/ItemShort":
 					return Runtime.BuildPrefab("ItemShort", typeof(LessUnlockItemDialogContent));
 				case "Prefabs/Map/EpisodeNode":
