@@ -175,9 +175,9 @@ namespace DG.Tweening
 				{
 					t.GotoElapsed(t.elapsed + (t.independentUpdate ? unscaledDeltaTime : deltaTime));
 				}
-				catch (Exception e)
+				catch (Exception e)   // safe mode: an error in a callback or a setter is a warning
 				{
-					UnityEngine.Debug.LogError("DOTween: a tween failed and was killed: " + e);
+					UnityEngine.Debug.LogWarning("DOTween: a tween failed and was killed: " + e);
 					t.killed = true;
 				}
 			}

@@ -2,13 +2,14 @@
 // (see PLAN.md and Scenes.PrefabRoot): a dialog whose content class is not named after the prefab, a prefab whose
 // game code relies on a serialized reference being left empty (a blank placeholder would fill it), a screen whose
 // code relies on where an object sits (a blank placeholder sits right below its owner), and a list the code
-// indexes (a blank list is empty), a dialog whose content has its own buttons; and the buttons of the two settings menus, which open their dialogs, and the
-// cell of AddTicketMulti, which the game copies.
+// indexes (a blank list is empty), a dialog whose content has its own buttons; and the buttons of the two settings menus, which open their dialogs, the
+// cell of AddTicketMulti, which the game copies, and the buttons of Home (present, news) and of the work stage (pause).
 using System.Collections.Generic;
 using System.Reflection;
 using Engine.Platform.Unity.NGUI.Dialog;
 using Game.Bacon.Map;
 using Game.Bacon.Novel;
+using Game.Bacon.Puzzle;
 using Game.Bacon.View;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -39,6 +40,15 @@ namespace StandIn.Player
 					frame.confirmButton.onClick.Add(new EventDelegate(frame, "Confirm"));
 					frame.cancelButton.onClick.Add(new EventDelegate(frame, "Cancel"));
 					return frame.gameObject;
+				case "Scenes/Home":   // the present and news buttons open their dialogs
+					var home = Runtime.BuildPrefab("Home", typeof(HomeView)).GetComponent<HomeView>();
+					Field<GameObject>(home, "presentButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(home, "ShowPresentBox"));
+					Field<GameObject>(home, "newsButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(home, "ShowInformation"));
+					return home.gameObject;
+				case "Scenes/Work":   // the stage's pause button pauses it
+					var stage = Runtime.BuildPrefab("Work", typeof(WorkPlayView), typeof(MainController)).GetComponent<MainController>();
+					stage.mainViewController.mainView.pauseButton.onClick.Add(new EventDelegate(stage, "Pause"));
+					return stage.gameObject;
 				case "Prefabs/Dialog/StoryUnlock":   // its own buttons choose the unlock: the frame shows none
 					var unlock = Runtime.BuildPrefab("StoryUnlock", typeof(StoryUnlockDialogContent));
 					unlock.GetComponent<StoryUnlockDialogContent>().confirmStyle = ConfirmStyle.None;

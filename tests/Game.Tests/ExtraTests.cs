@@ -39,8 +39,9 @@ namespace Game.Tests
 			Assert.Equal(1f, stand.alpha);   // the pooled stand keeps its alpha; the copy fades in
 			Assert.Equal(1f, GameObject.Find("stand_02(Clone)").GetComponentInChildren<UITexture>().alpha);
 			Assert.Contains(Object.FindObjectOfType<UnityAudioManager>().GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name.StartsWith("voice_02_profile_"));
-			Do("send ProfileCharacterSelectView Next", "wait 0.5");
+			Do("send ProfileCharacterSelectView Next", "wait 1.5");
 			Assert.Equal("早瀬　春人", Text("_nameJp"));
+			Assert.DoesNotContain("profile_caption_02", PlayerHost.Screen());   // the previous caption hides and goes
 			Do("tap _back");
 
 			At("/Game/Extra");

@@ -154,7 +154,9 @@ namespace Game.Tests
 
 			PlayerHost.Execute("send WorkResultView Retry");
 			ServerJobTests.Arrive(mediator, "/Game/WorkTop");
-			Result(mediator, 0);
+			Result(mediator, 3000);   // rank S has its voice
+			Assert.True(Runtime.RunUntil(() => PuzzleManager<VoiceManager>.instance.currentVoiceName == "hhpz011", 10f));
+			Assert.Equal("S", Object.FindObjectOfType<WorkResultView>().rankLabel.text);
 			PlayerHost.Execute("send WorkResultView Close");
 			ServerJobTests.Arrive(mediator, "/Game/Home");
 		}

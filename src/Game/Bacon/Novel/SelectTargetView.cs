@@ -305,7 +305,7 @@ namespace Game.Bacon.Novel
 					// Destroys the caption after its "caption_hide" animation completes.
 					new AnimatorObserver( target.GetComponentInChildren<Animator>(), "caption_hide", () => {
 						Destroy( target );
-					});
+					}).Play();
 				};
 		}
 	}

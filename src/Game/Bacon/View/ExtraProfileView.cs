@@ -321,7 +321,7 @@ namespace Game.Bacon.View{
 				// is done.
 				new Engine.Platform.Unity.AnimatorObserver(target.GetComponentInChildren<Animator>(), "caption_hide", () => {
 					UnityEngine.Object.Destroy(target);
-				});
+				}).Play();
 			};
 		}
 	}
