@@ -27,6 +27,7 @@ namespace Elranix
         protected MODE _mode;
         protected SequenceSource _source;
         Dictionary<string, System.Collections.IEnumerator> _routineDict;
+        Dictionary<string, Process> _processDict;
         Dictionary<string, int> _functionPtrDict;
         Dictionary<string, int> _labelPtrDict;
         private Dictionary<string, BaseCommand> _commandDict;
@@ -103,6 +104,7 @@ namespace Elranix
             _functionPtrDict = new Dictionary<string, int>();
             _labelPtrDict = new Dictionary<string, int>();
             _routineDict = new Dictionary<string, System.Collections.IEnumerator>();
+            _processDict = new Dictionary<string, Process>();
             _defaultRegisterDict = new Dictionary<string, Token>();
             _commandDict = new Dictionary<string, BaseCommand>();
             _rootHeap = new Heap();
@@ -247,6 +249,7 @@ namespace Elranix
                 _routineDict.Remove(proc.name);
             }
             _routineDict.Add(proc.name, process);
+            _processDict[proc.name] = proc;
             StartCoroutine(process);
         }
 
@@ -257,6 +260,8 @@ namespace Elranix
                 return;
             }
             StopCoroutine(_routineDict[procces_name]);
+            _routineDict.Remove(procces_name);
+            _processDict.Remove(procces_name);
         }
 
         /// <summary>
@@ -284,7 +289,11 @@ namespace Elranix
                 }
                 process.ptr++;
             }
-            RemoveProcess(process.name);
+            Process current;
+            if (_processDict.TryGetValue(process.name, out current) && current == process)
+            {
+                RemoveProcess(process.name);
+            }
             yield break;
         }
 

@@ -1,8 +1,8 @@
 namespace Elranix.Command {
 
 	/// <summary>
-	/// Marks the process killed and removes it before calling Finish with the optional first
-	/// argument, empty by default.
+	/// Marks the process killed, so its loop ends and removes it, and calls Finish with the
+	/// optional first argument, empty by default.
 	/// </summary>
 	public class End : BaseCommand {
 		
@@ -10,7 +10,6 @@ namespace Elranix.Command {
 
 		public override void Execute(Process process, ArgsStack args) {
 			process.kill = true;
-			pi.RemoveProcess(process.name);
 			pi.Finish(args.String(0, string.Empty));
 		}
 

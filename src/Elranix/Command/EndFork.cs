@@ -1,7 +1,8 @@
 namespace Elranix.Command {
 
 	/// <summary>
-	/// Ends a forked process: kills and removes it by name without finishing the interpreter.
+	/// Ends a forked process: kills it, so its loop ends and removes it, without finishing the
+	/// interpreter.
 	/// </summary>
 	public class EndFork : BaseCommand {
 
@@ -9,7 +10,6 @@ namespace Elranix.Command {
 
 		public override void Execute(Process process, ArgsStack args) {
 			process.kill = true;
-			pi.RemoveProcess(process.name);
 		}
 
 		public override void Fast(Process process, ArgsStack args) {
