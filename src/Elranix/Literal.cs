@@ -26,7 +26,7 @@ namespace Elranix
                 var instance = System.Activator.CreateInstance(TypeFactory.Get(key));
                 return new RegisterLiteral(heap, instance);
             }
-            if (float.TryParse(obj.ToString(), out float result))
+            if (float.TryParse(obj.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float result))
             {
                 return new NumberLiteral(result);
             }
@@ -100,7 +100,7 @@ namespace Elranix
             }
             if (!heap.Defined(obj.ToString()))
             {
-                heap.Set(obj.ToString(), new Literal(obj));
+                heap.Set(obj.ToString(), new Literal() { obj = obj });
             }
         }
 
@@ -139,7 +139,12 @@ namespace Elranix
         /// </summary>
         public override Token Index(Heap heap, Token token)
         {
-            return new RegisterLiteral(heap, obj + "_" + token.Solve(heap).obj);
+            var index = token.Solve(heap);
+            if (index is RegisterLiteral)
+            {
+                index = index.Solve(heap);
+            }
+            return new RegisterLiteral(heap, obj + "_" + index.obj);
         }
 
         /// <summary>
@@ -190,9 +195,14 @@ namespace Elranix
 
         public override float Value(Heap heap)
         {
+            if (typeinfo == null)
+            {
+                Debug.LogWarning("null type : " + parent.GetType().ToString() + "." + obj);
+                return base.Value(heap);
+            }
             var result = typeinfo.GetValue(parent);
             Debug.Log(result);
-            if (float.TryParse(result.ToString(), out float f))
+            if (result != null && float.TryParse(result.ToString(), out float f))
             {
                 return f;
             }
@@ -205,6 +215,11 @@ namespace Elranix
         /// </summary>
         public override Token Solve(Heap heap)
         {
+            if (typeinfo == null)
+            {
+                Debug.LogWarning("null type : " + parent.GetType().ToString() + "." + obj);
+                return new Token();
+            }
             var result = typeinfo.GetValue(parent);
             if (result is string)
             {
@@ -225,6 +240,11 @@ namespace Elranix
                 return new Token();
             }
             var result = typeinfo.GetValue(parent);
+            if (result == null)
+            {
+                Debug.LogWarning("null property : " + parent + "." + obj);
+                return new Token();
+            }
             return new FieldLiteral(token.obj, result);
         }
 

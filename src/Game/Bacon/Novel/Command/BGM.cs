@@ -20,7 +20,7 @@ namespace Game.Bacon.Novel.Command {
         return;
       }
       var name = wo.resourceDict[label];
-      wo.audioManager.PlayBGM(name, float.Parse(args.RawString(1, "1")));
+      wo.audioManager.PlayBGM(name, float.Parse(args.RawString(1, "1"), System.Globalization.CultureInfo.InvariantCulture));
     }
   }
 }

@@ -11,7 +11,7 @@ namespace Game.Bacon.Novel.Command {
 
     public override void Execute(Process process, ArgsStack args) {
       // Optional arg 0 is parsed as a float and defaults to "0".
-      wo.audioManager.StopJingle(float.Parse(args.RawString(0, "0")));
+      wo.audioManager.StopJingle(float.Parse(args.RawString(0, "0"), System.Globalization.CultureInfo.InvariantCulture));
     }
   }
 }

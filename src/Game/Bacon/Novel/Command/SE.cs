@@ -14,7 +14,7 @@ namespace Game.Bacon.Novel.Command
 		/// </summary>
 		public override void Execute( Process process , ArgsStack args )
 		{
-			wo.audioManager.PlaySE( args.RawString( 0 ) , float.Parse( args.RawString( 1 , "1" ) ) , 1 , false , float.Parse( args.RawString( 2 , "0" ) ) );
+			wo.audioManager.PlaySE( args.RawString( 0 ) , float.Parse( args.RawString( 1 , "1" ), System.Globalization.CultureInfo.InvariantCulture ) , 1 , false , float.Parse( args.RawString( 2 , "0" ), System.Globalization.CultureInfo.InvariantCulture ) );
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 	    case "":
 		return 0;
 	    }
-	    return float.Parse(key);
+	    return float.Parse(key, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	protected TextureEntity AddTextureEntity(EntityParam param) {
