@@ -43,13 +43,12 @@ namespace Elranix
             string[] lines = textAsset.Split('\n');
             foreach (string line in lines)
             {
-                string line_trimed = line.TrimStart('\t', ' ');
+                string line_trimed = line.TrimStart('\t', ' ').TrimEnd('\r');
                 if (line_trimed.Length < 1)
                 {
                     continue;
                 }
-                // Never true after the split on '\n'; a line that is just "\r" is not dropped by
-                // it.
+                // Never true after the split on '\n'.
                 if (line_trimed[0] == '\n')
                 {
                     continue;
@@ -103,9 +102,9 @@ namespace Elranix
                     record.Add(ParsePlane(text, ref i));
                 }
 
-                // A record ending exactly at the last character gains an empty trailing field
+                // A record ending with a comma at the last character gains an empty trailing field
                 // before it is flushed.
-                if (i + 1 == text.Length)
+                if (i + 1 == text.Length && text[i] == ',')
                 {
                     record.Add(string.Empty);
                     i++;
