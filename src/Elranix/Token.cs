@@ -57,7 +57,7 @@ namespace Elranix
 	    public override string ToString()
         {
             // Throws if obj is null.
-            return string.Format("[Token] " + this.obj.ToString(), new object[0]);
+            return string.Format("[Token] {0}", this.obj.ToString());
         }
 
 
