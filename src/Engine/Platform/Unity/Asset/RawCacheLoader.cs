@@ -54,7 +54,18 @@ namespace Engine.Platform.Unity.Asset
 				{
 					// The cache file is written before OnFinish, so handlers and later Load calls
 					// can already find it on disk.
-					File.WriteAllBytes(this._cachePath, this._www.bytes);
+					try
+					{
+						Directory.CreateDirectory(Path.GetDirectoryName(this._cachePath));
+						File.WriteAllBytes(this._cachePath, this._www.bytes);
+					}
+					catch (Exception ex)
+					{
+						this._finished = true;
+						this._www.Dispose();
+						this.OnFinish(new NullAsset(this._path, "write failed : " + this._cachePath + " : " + ex.Message));
+						return;
+					}
 					this.OnFinish(new CachedAsset(this._cachePath, null));
 					this._finished = true;
 					this._www.Dispose();
