@@ -22,16 +22,14 @@ namespace Engine.Platform.Unity {
             Common.Singleton<CameraSet>.instance._dict.Clear();
 
             foreach (var c in Object.FindObjectsOfType<Camera>()) {
-                // Dictionary.Add throws if two cameras in the scene share a layer, so each layer
-                // must hold at most one camera when this runs.
-                Common.Singleton<CameraSet>.instance._dict.Add(LayerMask.LayerToName(c.gameObject.layer), c);
+                // If two cameras in the scene share a layer, the later one replaces the earlier one.
+                Common.Singleton<CameraSet>.instance._dict[LayerMask.LayerToName(c.gameObject.layer)] = c;
             }
         }
 
         // カメラの関連つけを行う.
         public static void Attach(Camera cam) {
-            // Unlike Rebind, a second camera on an existing layer overwrites the entry instead of
-            // throwing.
+            // As in Rebind, a second camera on an existing layer overwrites the entry.
             string layer = LayerMask.LayerToName(cam.gameObject.layer);
             if (Common.Singleton<CameraSet>.instance._dict.ContainsKey(layer)) {
                 Common.Singleton<CameraSet>.instance._dict[layer] = cam;
@@ -42,10 +40,10 @@ namespace Engine.Platform.Unity {
 
         // カメラの関連つけを解除する.
         public static void Detouch(Camera cam) {
-            // Removes whatever camera is stored for this layer, even if it is a different camera
-            // from the one passed in.
+            // Removes the entry for this layer only if it still holds the camera passed in.
             string layer = LayerMask.LayerToName(cam.gameObject.layer);
-            if (Common.Singleton<CameraSet>.instance._dict.ContainsKey(layer)) {
+            Camera stored;
+            if (Common.Singleton<CameraSet>.instance._dict.TryGetValue(layer, out stored) && ReferenceEquals(stored, cam)) {
                 Common.Singleton<CameraSet>.instance._dict.Remove(layer);
             }
         }
