@@ -106,15 +106,14 @@ namespace Engine.Platform.Unity.NGUI.Balloon
                     return bbcode;
                 }
 
-                // Handles [b], [i], [u], [s] and [-]; a '[' near the end of the text can index
-                // past its length here.
-                if (rule.Contains(_text[_animIndex + 1].ToString()) && _text[_animIndex + 2] == ']')
+                // Handles [b], [i], [u], [s] and [-].
+                if (_animIndex + 2 < _text.Length && rule.Contains(_text[_animIndex + 1].ToString()) && _text[_animIndex + 2] == ']')
                 {
                     return "[" + _text[_animIndex + 1] + "]"; 
                 }
-                if (_text[_animIndex + 1] == '/')
+                if (_animIndex + 1 < _text.Length && _text[_animIndex + 1] == '/')
                 {
-                    if (rule.Contains(_text[_animIndex + 2].ToString()) && _text[_animIndex + 3] == ']')
+                    if (_animIndex + 3 < _text.Length && rule.Contains(_text[_animIndex + 2].ToString()) && _text[_animIndex + 3] == ']')
                     {
                         return "[/" + _text[_animIndex + 2] + "]"; 
                     }
