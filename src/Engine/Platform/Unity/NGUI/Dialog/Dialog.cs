@@ -193,7 +193,7 @@ namespace Engine.Platform.Unity.NGUI.Dialog {
 
             // Reparented without keeping world position, and scale reset, so content matches the
             // panel's scale.
-            go.transform.parent = contentPanel.transform;
+            go.transform.SetParent(contentPanel.transform, false);
             go.transform.localScale = Vector3.one;
         }
 
