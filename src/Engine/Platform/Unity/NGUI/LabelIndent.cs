@@ -44,8 +44,8 @@ namespace Engine.Platform.Unity.NGUI {
 						label.text		+= indent;
 						
 						// Continuation lines lose as many characters as the indent takes up. If
-						// the indent reaches the line length, splitLine drops to zero or below.
-						splitLine	= line - indent.Length;
+						// the indent reaches the line length, splitLine is kept at one character.
+						splitLine	= Mathf.Max(1, line - indent.Length);
 						if ( text.Length < i + splitLine ) {
 							label.text		= label.text + text.Substring(i) + "\n";
 						} else {
