@@ -349,14 +349,14 @@ namespace Engine.Platform.Unity.NGUI.ListView {
 			var	row			= index / _columnCount;
 
 			var	centerY		= 0.0f;
-			if ( index == 0 ) {
-				// The first cell is anchored to origin and the panel's top edge. Because index is
-				// 0 here, row is 0 as well.
+			if ( row == 0 ) {
+				// Cells in the first row are anchored to origin and the panel's top edge. Row is 0
+				// here.
 				centerY		= origin.y + row * -CellSize(index).y + row * -margin.y   + height / 2 - CellSize(index).y / 2 + _contentPanel.baseClipRegion.y;
 			} else {
-				// Each later cell stacks below the one before it, using that cell's own height.
-				// This handles variable heights, but it recurses back to index 0 on every call.
-				centerY		= CellPosition(index -1).y - CellSize(index -1).y / 2 - CellSize(index).y / 2 - margin.y;
+				// Each later cell stacks below the cell above it, using that cell's own height.
+				// This handles variable heights, but it recurses back to the first row on every call.
+				centerY		= CellPosition(index - _columnCount).y - CellSize(index - _columnCount).y / 2 - CellSize(index).y / 2 - margin.y;
 			}
 
 			var	pos			= new Vector3(
