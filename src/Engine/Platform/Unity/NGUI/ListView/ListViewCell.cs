@@ -57,6 +57,10 @@ namespace Engine.Platform.Unity.NGUI.ListView {
 			_rect				= new Rect();
 			
 			if ( _widget == null ) {
+				_widget		= gameObject.GetComponent<UIWidget>();
+			}
+			
+			if ( _widget == null ) {
 				_widget		= gameObject.AddComponent<UIWidget>();
 				// Lets the collider follow the widget size, so the cell stays touchable after a
 				// resize.
@@ -66,6 +70,10 @@ namespace Engine.Platform.Unity.NGUI.ListView {
 			if ( _collider == null ) {
 				_collider					= gameObject.AddComponent<BoxCollider>();
 				_collider.isTrigger			= true;
+			}
+			
+			if ( _dragScrollView == null ) {
+				_dragScrollView				= gameObject.GetComponent<UIDragScrollView>();
 			}
 			
 			if ( _dragScrollView == null ) {
