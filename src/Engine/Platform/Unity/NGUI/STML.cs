@@ -47,9 +47,9 @@ namespace Engine.Platform.Unity.NGUI {
 
 					while (!www.isDone) { yield return null; }
 
-					// The dictionary is keyed by URL, so the same image URL on two lines throws
-					// here.
-					texDict.Add(url, www.texture);
+					// The dictionary is keyed by URL, so the same image URL on two lines shares
+					// one entry.
+					texDict[url] = www.texture;
 					www.Dispose();
 				}
 				else if (src[i].StartsWith("¥l") || src[i].StartsWith("_l")) {
@@ -63,7 +63,7 @@ namespace Engine.Platform.Unity.NGUI {
 
 						while(!www.isDone) { yield return null; }
 
-						texDict.Add(url, www.texture);
+						texDict[url] = www.texture;
 						www.Dispose();
 					}
 				}
