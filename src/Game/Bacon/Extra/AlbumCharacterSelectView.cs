@@ -81,9 +81,9 @@ namespace Game.Bacon.Extra
 				}
 				var panel = UnityEngine.Object.Instantiate<UIPanel>(this._src);
 				panel.transform.ResetTo(gameObject);
-			// The position wraps by _max. With more than four portraits, the index would run past
+			// The position wraps by _max. With more than four portraits, Slot maps the index onto
 			// the four entries of _pos.
-			panel.transform.localPosition += this._pos[i % this._max];
+			panel.transform.localPosition += this._pos[this.Slot(i % this._max)];
 				panel.alpha = 0.33f;
 				panel.GetComponentInChildren<UISprite>().color = Constants.characterLabelColorList[int.Parse(key)] * 0.5f;
 				this._panelList.Add(panel);
@@ -123,6 +123,19 @@ namespace Game.Bacon.Extra
 			}
 			i = i % this._max;
 			return i;
+		}
+
+		/// <summary>
+		/// Maps a wrapped index onto a slot of _pos. With more panels than slots, the right and
+		/// left neighbours keep their slots and the rest wait behind the centre.
+		/// </summary>
+		private int Slot(int move)
+		{
+			if(this._max <= this._pos.Length || 0 == move || 1 == move)
+			{
+				return move;
+			}
+			return (this._max - 1 == move) ? 3 : 2;
 		}
 
 		public override void OnTapped()
@@ -182,7 +195,7 @@ namespace Game.Bacon.Extra
 		{
 			for(var i = 0; i < this._max; i++)
 			{
-				var move = this.Index(i - index);
+				var move = this.Slot(this.Index(i - index));
 				this._panelList[i].transform.DOLocalMove(this._pos[move], 0.25f);
 				this._panelList[i].depth = 2500;
 				if(null != this._panelList [i].GetComponent<TweenAlpha>())
