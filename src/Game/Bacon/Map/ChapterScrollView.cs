@@ -215,7 +215,7 @@ namespace Game.Bacon.Map
             _container.transform.localPosition = new Vector3(800f, 800f, 0f);
             if (0 < _routeList.Count)
             {
-                if (current != null && 0 < current.charaId)
+                if (current != null && 0 < current.charaId && 0 <= _currentIndex)
                 {
                     // Scrolls so the peek position is in view, stepping 251 per peek and adding
                     // 3000, the same offset the focus and close transitions shift back and forth.
@@ -276,6 +276,7 @@ namespace Game.Bacon.Map
             string text = _routeList[index].characterId;
             string eventType = _routeList[index].eventType;
             bool flag = !string.IsNullOrEmpty(eventType);
+            _needGauge = false;
             MasterModel.CharacterModel characterModel = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[text];
             if (!characterModel.isTargetType)
             {
