@@ -33,11 +33,11 @@ namespace Game.Bacon.Map {
 
     /// <summary>
     /// label and threshold are edited in place, so the caller's lists shrink. threshold holds
-    /// cumulative totals in ascending order, one per label. The debug line reads indices 0..2
-    /// before any filtering, so fewer than three thresholds throws.
+    /// cumulative totals in ascending order, one per label. The debug line logs every threshold
+    /// before any filtering.
     /// </summary>
     public void Init(List<string> label, List<int> threshold, int before_value, int after_value, Color before_color, Color after_color, Color label_color) {
-      Debug.Log(string.Format("Initting story results. Thresholds: {0}, {1}, {2}", threshold[0], threshold[1], threshold[2]));
+      Debug.Log(string.Format("Initting story results. Thresholds: {0}", string.Join(", ", threshold.ConvertAll(t => t.ToString()).ToArray())));
       // 再生成
       if(null != segmentList) {
         foreach(var segment in segmentList) {
