@@ -53,8 +53,8 @@ namespace Game.Bacon.Map {
      */
     public void ScrollTo(float pos, float duration) {
       if(0f < duration) {
-        // This tween is not kept in scrollTween, so a later press cannot kill it.
-        DOTween.To(pNewValue => {
+        // This tween is kept in scrollTween, so a later press can kill it.
+        scrollTween = DOTween.To(pNewValue => {
             // The x and y axes move together, keeping the container on the diagonal.
             var nv = new Vector3(1f, 1f, 0f) * pNewValue;
             this.container.localPosition = nv;
