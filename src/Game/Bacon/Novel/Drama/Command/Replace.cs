@@ -32,6 +32,10 @@ namespace Game.Bacon.Novel.Drama.Command {
             } else if ( typeof(ActorEntity) == entity1.GetType() ) {
                 entity2 = AddActorEntity(param);
             }
+            if( entity2 == null ) {
+                _intep.currentPane.entityDict[paneName] = entity1;
+                return;
+            }
             // When skipping, the duration is zero, so the swap happens in the same frame.
             entity1.fader.ColorFadeOut(defaultFadeDuration * (skipping ? 0 : 1), OnReplace(entity1));
             var rplclr = bkclr;
