@@ -44,7 +44,7 @@ namespace Game.Bacon.Novel.Drama {
         /// <summary>
         /// Default is textAutoDefault / textAutoMax unless the player stored a value.
         /// </summary>
-        private float _autoScrollDelay = PlayerPrefs.GetFloat("autoDelay", Constants.textAutoDefault / Constants.textAutoMax);
+        private float _autoScrollDelay;
         public string targetInstanceName;
 
         private bool _isTerminal;
@@ -83,6 +83,7 @@ namespace Game.Bacon.Novel.Drama {
             // Kept as a single instance so the same delegate can be both added to and removed from
             // onFinished.
             autoFinishAction = new EventDelegate(AutoFinishAction);
+            _autoScrollDelay = PlayerPrefs.GetFloat("autoDelay", Constants.textAutoDefault / Constants.textAutoMax);
             col = Color.white;
             
             base.Awake();
