@@ -133,6 +133,12 @@ namespace Game.Bacon.Novel.Line
 		public void Remove(MessageView view)
 		{
 			_totalHeight -= view.height;
+			int idx = _list.IndexOf(view);
+			for(int i = idx+1; 0<i && i<_list.Count; i++)
+			{
+				_list[i].transform.localPosition += Vector3.up*view.height;
+			}
+			_list.Remove(view);
 			DOTween.To(Scroll(_totalHeight-20.0f), 0.0f, 1.0f, _defaultFadeDuration)
 				.OnComplete(()=>Destroy(view.gameObject));
 		}
