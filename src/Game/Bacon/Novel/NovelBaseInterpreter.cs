@@ -113,10 +113,10 @@ namespace Game.Bacon.Novel
 			// The "onload" trigger is inserted by Run after all load commands, so the suspend
 			// button becomes active only once loading has finished.
 			onTrigger += ( args, process ) => {
-				// _suspendButton is used here and in onFinish without the null check made above.
+				// _suspendButton is checked for null here and in onFinish, as above.
 				if( "onload" == args.String( 0 ) )
 				{
-					_suspendButton.Active();
+					if( null != _suspendButton ) _suspendButton.Active();
 				}
 				else if( "fadein" == args.String( 0 ) )
 				{
@@ -126,7 +126,7 @@ namespace Game.Bacon.Novel
 			
 			// Stop all audio with a 0.15 second fade when the script ends.
 			onFinish += ( name ) => {
-				_suspendButton.Inactive();
+				if( null != _suspendButton ) _suspendButton.Inactive();
 				AudioManagerHolder.instance.audioManager.StopSE( 0.15f );
 				AudioManagerHolder.instance.audioManager.StopJingle( 0.15f );
 				AudioManagerHolder.instance.audioManager.StopBGM( 0.15f );
