@@ -262,6 +262,8 @@ namespace Game.Bacon.Puzzle.Common
 				for(int j = 0; j < blockNumX; j ++)
 				{
 					BlockController block = GetBlock(j, i);
+					if(block == null)
+						continue;
 					if(block.color == color)
 					{
 						blocks.Add(block);
@@ -283,6 +285,8 @@ namespace Game.Bacon.Puzzle.Common
 				for(int j = 0; j < blockNumX; j ++)
 				{
 					BlockController block = GetBlock(j, i);
+					if(block == null)
+						continue;
 					if(block.type == type)
 					{
 						blocks.Add(block);
@@ -303,6 +307,8 @@ namespace Game.Bacon.Puzzle.Common
 			for(int i = 0; i < blockNumX; i ++)
 			{
 				BlockController block = GetBlock(i, 0);
+				if(block == null)
+					continue;
 				if(block.type == type)
 				{
 					blocks.Add(block);
@@ -324,6 +330,8 @@ namespace Game.Bacon.Puzzle.Common
 				for(int j = 0; j < blockNumX; j ++)
 				{
 					BlockController block = GetBlock(j, i);
+					if(block == null)
+						continue;
 					for(int k = 0; k < types.Length; k ++)
 					{
 						BlockType type = types[k];
@@ -350,6 +358,8 @@ namespace Game.Bacon.Puzzle.Common
 				for(int j = 0; j < blockNumX; j ++)
 				{
 					BlockController block = GetBlock(j, i);
+					if(block == null)
+						continue;
 					bool isContinue = false;
 					for(int k = 0; k < types.Length; k ++)
 					{
@@ -443,7 +453,7 @@ namespace Game.Bacon.Puzzle.Common
 				{
 					BlockController block = GetBlock(j, i);
 
-					if (block.type == type && block.state == state)
+					if (block != null && block.type == type && block.state == state)
 					{
 						result.Add(block);
 					}
