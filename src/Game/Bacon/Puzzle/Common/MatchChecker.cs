@@ -143,6 +143,7 @@ namespace Game.Bacon.Puzzle.Common
 						var blocks = new List<BlockController> ();
 						var block = BlockFactory.instance.GetBlock (x, y);
 						BlockController neighbor = null;
+						if (block == null) return blocks;
 						blocks.Add (block);
 						// Runs grow one cell at a time from (x, y); blocks.Count is both the run
 						// length and the offset of the next neighbor.
@@ -218,6 +219,7 @@ namespace Game.Bacon.Puzzle.Common
 				for (int y = 0; y < blockNumY; ++y) {
 										var direction = BlockWillMatch (x, y, matchTest);
 										var block = PuzzleManager<BlockFactory>.instance.GetBlock (x, y);
+										if (block == null) continue;
 										block.matchableDirection = direction;
 										// Any of the four direction bits means a swap that way
 										// would make a match.
