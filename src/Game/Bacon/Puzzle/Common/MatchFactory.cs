@@ -47,6 +47,7 @@ namespace Game.Bacon.Puzzle.Common
 					var blocks = BlockFactory.instance.GetBlocksWithNearest(tmpBlock.x, tmpBlock.y, 1);
 					blocks.RemoveBlocksWithType(BlockType.Drink);
 					blocks.RemoveBlocksWithType(BlockType.Character);
+					blocks.RemoveBlocksExceptState(BlockState.Wait);
 					model.AddBlocks(blocks);
 				}
 			}
