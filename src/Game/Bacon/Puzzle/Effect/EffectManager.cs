@@ -102,9 +102,12 @@ namespace Game.Bacon.Puzzle.Effect
                 effect = LoadEffect<T>(prefabPath);
             }
 
-            // Pooled instances are inactive, so they are switched back on before use. Throws if
+            // Pooled instances are inactive, so they are switched back on before use. Skipped if
             // loading failed and the effect is null.
-            effect.gameObject.SetActive(true);
+            if (effect != null)
+            {
+                effect.gameObject.SetActive(true);
+            }
 
             return effect;
         }
