@@ -9,7 +9,7 @@ namespace Game.Bacon.Puzzle.Model
 	{
 
 		/// <summary>
-		/// Filled by callers; the constructor that takes a rarity does not store it.
+		/// Filled by callers or by the constructor that takes a rarity.
 		/// </summary>
 		public ItemRarity rarity;
 
@@ -19,6 +19,7 @@ namespace Game.Bacon.Puzzle.Model
 
 		public ItemModel (ItemRarity rarity)
 		{
+			this.rarity = rarity;
 		}
 	}
 }
