@@ -92,9 +92,9 @@ namespace Game.Bacon.Puzzle.View
             // Two 180 degree half-turns make one full turn every 4 seconds. Targets are local Z
             // rotations, 180 then 360, or the negatives of both when reversed.
             sequence.Append(widget.transform
-                .DOLocalRotate(new Vector3(0, 0, rotate), 2f, RotateMode.Fast).SetEase(Ease.Linear));    
+                .DOLocalRotate(new Vector3(0, 0, rotate), 2f, RotateMode.FastBeyond360).SetEase(Ease.Linear));    
             sequence.Append(widget.transform
-                .DOLocalRotate(new Vector3(0, 0, rotate * 2), 2f, RotateMode.Fast).SetEase(Ease.Linear));
+                .DOLocalRotate(new Vector3(0, 0, rotate * 2), 2f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
             sequence.SetLoops(-1);
             _tween = sequence;
             return sequence;
