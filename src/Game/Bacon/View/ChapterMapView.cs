@@ -93,7 +93,7 @@ namespace Game.Bacon.View
 				StartCoroutine(chapter.OpenAllRouteTransition(true));
 				
 				// 画面への遷移なら...
-				if (initializer.routeCharacterId != "0")
+				if (initializer != null && initializer.routeCharacterId != "0")
 				{
 					StartCoroutine(chapter.FocusCurrentRouteTransition(true));
 				}
@@ -147,7 +147,7 @@ namespace Game.Bacon.View
 			{
 				chapter.gameObject.SetActive(true);
 				
-				if (initializer.routeCharacterId != "0")
+				if (initializer != null && initializer.routeCharacterId != "0")
 				{
 					yield return StartCoroutine(chapter.BlurCurrentRouteTransition());
 				}
