@@ -194,10 +194,10 @@ namespace Game.Bacon.View
 				Color gitaiColor = Constants.characterColorList[int.Parse(_id)];
 				if( gitaiTransparent ) gitaiColor.a = 0.5f;
 				view.SetGitaiColor(gitaiColor);
+				// This uses Add, so the same id cannot be cached twice. Nothing is stored when the
+				// prefab has no ChapterPortraitView.
+				Loaded.Add(_id, view);
 			}
-			// This uses Add, so the same id cannot be cached twice. A null view is stored when the
-			// prefab has no ChapterPortraitView.
-			Loaded.Add(_id, view);
 		}
 		
 		private void OutroAllLoaded(UIWidget.Pivot outroDirection)
