@@ -65,9 +65,9 @@ namespace Game.Bacon.View.Home {
 		private IEnumerator Story(HomeIndexModel.PromotionModel model) {
 			UICameraSet.EnableUI(false);
 
-			// With two or more args, args[0] and args[1] fill the intro popup and args[2] is the
+			// With three or more args, args[0] and args[1] fill the intro popup and args[2] is the
 			// story file, so an intro needs three args.
-			if (1 < model.args.Length) {
+			if (2 < model.args.Length) {
 				// 説明
 				Singleton<DialogStack>.instance.PushCommonPopup(model.args[0], model.args[1], () => _finished = true);
 
@@ -87,7 +87,7 @@ namespace Game.Bacon.View.Home {
 
 			Singleton<AudioManagerHolder>.instance.audioManager.StopBGM();
 
-			var filename = 1 < model.args.Length ? model.args[2] : model.args[0];
+			var filename = 2 < model.args.Length ? model.args[2] : model.args[0];
 			// A failed load also sets the flag, so the teardown below still runs; _novel may then
 			// be null at the Destroy.
 			StoryLoader.Load(this, filename, StoryLoadFinish, onerror: obj => {
@@ -111,7 +111,9 @@ namespace Game.Bacon.View.Home {
 				yield return null;
 			}
 
-			Destroy(_novel.gameObject);
+			if (_novel != null) {
+				Destroy(_novel.gameObject);
+			}
 			SingletonBehaviour<HeaderView>.instance.Show();
 			SingletonBehaviour<FooterView>.instance.Show();
 			SingletonBehaviour<FooterView>.instance.NormalMode();
