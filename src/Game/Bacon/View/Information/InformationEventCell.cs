@@ -122,9 +122,8 @@ namespace Game.Bacon.View.Information
 
             if (dateLabel != null)
             {
-                // The label is hidden only when both dates are empty. If just one is empty,
-                // DateTime.Parse throws.
-                if (string.IsNullOrEmpty(_model.startDate) && string.IsNullOrEmpty(_model.endDate))
+                // The label is hidden when either date is empty.
+                if (string.IsNullOrEmpty(_model.startDate) || string.IsNullOrEmpty(_model.endDate))
                 {
                     dateLabel.gameObject.SetActive(false);
                 }
