@@ -167,17 +167,13 @@ namespace Game.Bacon.View {
 		}
 		
 		/// <summary>
-		/// On error the entry is dropped and the same file is requested again, with no limit on
-		/// retries. _max is lowered first so the retry does not count it twice.
+		/// On error the load is marked as failed in assetLoadSuccess and counted as finished, so
+		/// Flush does not wait on it.
 		/// </summary>
 		private void RequestAssetFinish(IAsset asset) {
 			if (!String.IsNullOrEmpty(asset.error)) {
 				_stateDict[asset.assetName].OnProgress -= UpdateProgressHandler;
-				_stateDict[asset.assetName] = null;
-				_stateDict.Remove(asset.assetName);
-				_max--;
-				RequestAsset(asset.assetName);
-				return;
+				_assetLoadSuccess = false;
 			}
 			_asset++;
 		}
