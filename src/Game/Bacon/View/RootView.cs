@@ -84,7 +84,8 @@ namespace Game.Bacon.View
       androidVersionStr = androidVersionStr.Split('.')[0];
       string[] stringSplits = androidVersionStr.Split(' ');
       androidVersionStr = stringSplits[stringSplits.Length - 1];
-      int topVersionNum = int.Parse(androidVersionStr);
+      int topVersionNum;
+      int.TryParse(androidVersionStr, out topVersionNum);
       // On major version 5 or above, the theme is copied from streaming assets to the persistent
       // data path before the title loads.
       if (5 <= topVersionNum)
