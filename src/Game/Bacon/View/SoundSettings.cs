@@ -53,6 +53,8 @@ namespace Game.Bacon.View
          // SavePreferences.
          dialog.OnConfirmEvent(AudioManagerHolder.instance.audioManager.SavePreferences);
 
+         _muteButton.tappedAction += (a) => ToggleMute();
+
          _restoreDefaults.tappedAction += (a) =>
          {
             AudioManagerHolder.instance.audioManager.RestoreDefaults();
