@@ -296,6 +296,8 @@ namespace Game.Bacon.View
                 SingletonBehaviour<UIResolution>.instance.SetPortrait();
                 SceneId nextSceneId = new SceneId(SceneMediator.GetInstance().currentSceneId.Parent.path + "/Home");
                 SceneMediator.GetInstance().Goto(nextSceneId, false);
+            }else{
+                ContentFade.FadeIn();
             }
             yield break;
         }
