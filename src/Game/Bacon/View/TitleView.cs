@@ -89,7 +89,8 @@ namespace Game.Bacon.View
 			androidVersionStr = androidVersionStr.Split('.')[0];
 			string[] stringSplits = androidVersionStr.Split(' ');
 			androidVersionStr = stringSplits[stringSplits.Length - 1];
-			int topVersionNum = int.Parse(androidVersionStr);
+			int topVersionNum;
+			int.TryParse(androidVersionStr, out topVersionNum);
 			if (5 <= topVersionNum)
 			{
 				path = Application.persistentDataPath;
