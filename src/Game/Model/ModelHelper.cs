@@ -25,7 +25,7 @@ namespace Game.Model
 
 		/// <summary>
 		/// Disables UI input until the unlock finishes. A condition_index below zero sends unlock
-		/// group 0, but the index is still used to read unlockConditions.
+		/// group 0 and reduces no release items.
 		/// </summary>
 		public static void UnlockStory(MonoBehaviour view, HomeIndexModel updating_home, string event_type, string event_id, EpisodeNodeModel episode, int condition_index, System.Action oncomplete)
 		{
@@ -39,7 +39,7 @@ namespace Game.Model
 				unlock_model.unlockGroup = int.Parse(episode.master().unlockConditions[condition_index].id);
 			}
 
-			view.StartCoroutine(UnlockStoryProcess(unlock_model, updating_home, episode.master().unlockConditions[condition_index], view, oncomplete));
+			view.StartCoroutine(UnlockStoryProcess(unlock_model, updating_home, (0 <= condition_index) ? episode.master().unlockConditions[condition_index] : null, view, oncomplete));
 		}
 
 		private static IEnumerator UnlockStoryProcess(StoryUnlockModel start_model, HomeIndexModel updating_home, UnlockConditionGroupModel unlock, MonoBehaviour view, System.Action oncomplete)
@@ -57,6 +57,7 @@ namespace Game.Model
 
 			// After the server confirms, owned release items are reduced on the local home model
 			// to match. Diamonds are not adjusted here.
+			if (null != unlock)
 			foreach (var cond in unlock.conditions)
 			{
 				if ("release_item" == cond.type)
@@ -187,9 +188,9 @@ namespace Game.Model
 			// 必要な情報の取得
 			yield return view.StartCoroutine(LoadStory(initializer, view, event_id, episode.master()));
 
-			// A failed load leaves define empty. The error popup has already navigated home, so
+			// A failed load leaves define or story empty. The error popup has already navigated home, so
 			// this only restores input.
-			if (string.IsNullOrEmpty(initializer.define))
+			if (string.IsNullOrEmpty(initializer.define) || string.IsNullOrEmpty(initializer.story))
 			{
 				UICameraSet.EnableUI(true);
 				yield break;
