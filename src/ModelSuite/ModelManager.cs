@@ -66,6 +66,7 @@ namespace ModelSuite {
         /// </summary>
         public static string ProductionPath {
             get {
+                Initialize();
                 return conf.productionPath;
             }
             set {
@@ -152,7 +153,7 @@ namespace ModelSuite {
             }
             var setting = conf.modelSettingList [modelName];
             if(setting.environment == Environment.NONE) {
-                setting.retry = conf.defaultRetry;
+                setting.environment = conf.defaultEnvironment;
             }
 			
 			if(setting.method == Method.NONE) {
