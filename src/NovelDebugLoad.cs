@@ -350,6 +350,7 @@ public class NovelDebugLoad : MonoBehaviour {
 			}
 		}
 		
+		Node lastNode = _currentNode;
 		_currentNode = null;
 		
 		
@@ -371,6 +372,7 @@ public class NovelDebugLoad : MonoBehaviour {
 			
 			StopCoroutine("Connecting");
 			loaded.text = "ぐえー";
+			_currentNode = lastNode;
 			yield break;
 		}
 		// ヘッダに200が含まれないものはエラー
@@ -382,6 +384,7 @@ public class NovelDebugLoad : MonoBehaviour {
 			
 			StopCoroutine("Connecting");
 			loaded.text = "ぐえー";
+			_currentNode = lastNode;
 			yield break;
 		}
 		
@@ -400,6 +403,7 @@ public class NovelDebugLoad : MonoBehaviour {
 			
 			StopCoroutine("Connecting");
 			loaded.text = "ぐえー";
+			_currentNode = lastNode;
 			yield break;
 		}
 		
@@ -410,8 +414,8 @@ public class NovelDebugLoad : MonoBehaviour {
 		
 		NovelBaseInterpreter novel = null;
 		// The script's initialize command picks the layout: normal and line use portrait 640x1136,
-		// romance uses landscape 1136x640. If none matches, novel stays null and the next line
-		// throws.
+		// romance uses landscape 1136x640. If none matches, novel stays null and loading stops
+		// with an error.
 		if( src.Contains("initialize_normal") ) {
 			GetComponentInParent<UIRoot>().manualWidth = 640;
 			GetComponentInParent<UIRoot>().manualHeight = 1136;
@@ -433,6 +437,13 @@ public class NovelDebugLoad : MonoBehaviour {
 			novel = GameObject.Instantiate(romanceSrc) as NovelBaseInterpreter;
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
 			CameraSet.Fetch("UI").backgroundColor = Color.black;
+		}
+		if( null == novel ) {
+			error.text += "\n" + scenario_file_name;
+			StopCoroutine("Connecting");
+			loaded.text = "ぐえー";
+			_currentNode = lastNode;
+			yield break;
 		}
 		novel.transform.parent = this.gameObject.transform.parent;
 		novel.transform.localScale = Vector3.one;
