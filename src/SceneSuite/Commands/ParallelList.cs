@@ -50,6 +50,10 @@ namespace SceneSuite.Commands
 
 			// execute all commands.
 			int length = _commands.Count;
+			if (length == 0) {
+				base._CompleteProgress ();
+				return;
+			}
 			while (_position < length) {
 				// An interrupted child counts as finished too.
 				_commands [_position].AddOnComplete (this.ChildComp);
