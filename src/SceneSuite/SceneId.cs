@@ -132,7 +132,8 @@ namespace SceneSuite
 		{
 			List<string> pathArray = new List<string>(_path.Split(new char[] { '/' }));
 			pathArray.RemoveAt(pathArray.Count-1);
-			return new SceneId(string.Join("/", pathArray.ToArray()));
+			string parentPath = string.Join("/", pathArray.ToArray());
+			return new SceneId(parentPath == string.Empty ? "/" : parentPath);
 		}
 		
 		public static bool IsRelativePath(string path)
