@@ -54,8 +54,12 @@ namespace SceneSuite
             {
                 useGoto = false;
 
-                IEnumerator gotoItr = GetSceneObjectBySceneId(_departedSceneId)._Goto();
-                while (gotoItr.MoveNext()) yield return gotoItr.Current;
+                SceneObject departedScene = GetSceneObjectBySceneId(_departedSceneId);
+                if (departedScene != null)
+                {
+                    IEnumerator gotoItr = departedScene._Goto();
+                    while (gotoItr.MoveNext()) yield return gotoItr.Current;
+                }
             }
 
             // Arrived: history is saved, Init runs, and only then does processing end.
@@ -286,8 +290,8 @@ namespace SceneSuite
             if (_isProcessing)
             {
                 // スタックされている作業を中止できるフローか調べる
-                if (s.ProcessState == ProcessState.Goto
-                    || s.ProcessState == ProcessState.Unload)
+                if (s != null && (s.ProcessState == ProcessState.Goto
+                    || s.ProcessState == ProcessState.Unload))
                     useOtherFlow = true;
 
                 // 作業中に目的地が変更された時のコールバック
