@@ -138,5 +138,29 @@ namespace Game.Tests
 			Assert.Equal(new[] { "skipped", "run" }, triggers);
 			Assert.Single(finished);
 		}
+
+		[Fact]
+		public void AnEndingForkLeavesTheNewerForkOfItsNameRunningAndBlankCrLfLinesAreDropped()
+		{
+			var triggers = new List<string>();
+			var finished = new List<string>();
+			var errors = new List<string>();
+			Start(string.Join("\r\n",
+				"fork\tside",
+				"wait\t0.2",
+				"trigger\told",
+				"endfork",
+				"",
+				"fork\tside",
+				"wait\t0.5",
+				"trigger\tnew",
+				"endfork",
+				"wait\t1",
+				"end\tdone"), triggers, finished, errors);
+
+			Assert.Empty(errors);
+			Assert.Equal(new[] { "old", "new" }, triggers);
+			Assert.Single(finished);
+		}
 	}
 }

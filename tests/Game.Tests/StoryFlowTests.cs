@@ -120,5 +120,20 @@ namespace Game.Tests
 			Assert.Equal(1f, novel.HeapValue("choicing_index_0"));
 			Assert.Null(UnityEngine.Object.FindObjectOfType<ChoiceItemView>());
 		}
+
+		[Fact]
+		public void ASuspendTheServerRefusesFadesTheStoryBackIn()
+		{
+			var mediator = StartEpisode("4");
+			Assert.True(Runtime.RunUntil(() => UnityEngine.Object.FindObjectOfType<WindowTextView>() != null, 10f));
+			PlayerHost.server.AnswerNext("api/story/suspend", 40010, "中断できませんでした");
+			PlayerHost.Execute("tap _suspendButton");
+			Assert.Equal("StorySuspend(Clone)", Content<DialogContent>().name);
+			DialogStack.instance.Confirm();
+			Assert.True(Runtime.RunUntil(() => DialogStack.instance.Peek() != null && DialogStack.instance.Peek().titleLabel.text == "Error", 10f));
+			DialogStack.instance.Confirm();
+			Assert.True(Runtime.RunUntil(() => ContentFade.FadeCompleted() && ContentFade.instance.GetComponent<UITexture>().alpha == 0f, 5f));
+			Assert.Equal("/Game/Story", mediator.currentSceneId.path);
+		}
 	}
 }
