@@ -11,7 +11,7 @@ using static Game.Tests.MapTests;
 
 namespace Game.Tests
 {
-	/// <summary>The extras job (issue 8): album, profile and mini episodes, from the start command as a new user.</summary>
+	/// <summary>The extras job: album, profile and mini episodes, from the start command as a new user.</summary>
 	public class ExtraTests
 	{
 		[Fact]

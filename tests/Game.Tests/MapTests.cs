@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>The chapter map, episode map and single event jobs (issue 8), from the start command as a new user.</summary>
+	/// <summary>The chapter map, episode map and single event jobs, from the start command as a new user.</summary>
 	public class MapTests
 	{
 		/// <summary>Home as a new user (ServerJobTests.Home) and its promotion closed.</summary>
