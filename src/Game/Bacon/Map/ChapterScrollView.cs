@@ -70,9 +70,9 @@ namespace Game.Bacon.Map
                 // Scroll offsets arrive in the unrotated frame, so they are turned by -45 degrees
                 // to match the tilted layout before being applied to each background.
                 v = Quaternion.Euler(0f, 0f, -45f) * v;
-                foreach (ChapterRouteView routeList in _routeList)
+                foreach (ChapterRouteView route in _routeList)
                 {
-                    routeList.bg.bgContainer.transform.localPosition = v;
+                    route.bg.bgContainer.transform.localPosition = v;
                 }
             };
             _rotateDict = new Dictionary<int, List<float>>();
@@ -91,13 +91,13 @@ namespace Game.Bacon.Map
         private Vector3 Position(int i)
         {
             i = Index(i);
-            Vector3 vector = new Vector3(0f, 0f, _distant);
+            Vector3 position = new Vector3(0f, 0f, _distant);
             // Throws if the route count has no entry in the table, i.e. zero routes or more than
             // five.
-            Quaternion quaternion = Quaternion.Euler(new Vector3(0f, _rotateDict[_routeList.Count][i], 0f));
-            vector = quaternion * vector;
-            Quaternion quaternion2 = Quaternion.Euler(new Vector3(0f, 0f, -45f));
-            return vector = quaternion2 * vector;
+            Quaternion yaw = Quaternion.Euler(new Vector3(0f, _rotateDict[_routeList.Count][i], 0f));
+            position = yaw * position;
+            Quaternion tilt = Quaternion.Euler(new Vector3(0f, 0f, -45f));
+            return tilt * position;
         }
 
         /// <summary>
@@ -123,65 +123,65 @@ namespace Game.Bacon.Map
             {
                 return;
             }
-            MasterModel.CharacterModel characterModel = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[target_character_id];
-            int num = 0;
-            ChapterRouteView chapterRouteView = null;
+            MasterModel.CharacterModel targetCharacter = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[target_character_id];
+            int routeCount = 0;
+            ChapterRouteView prologueRoute = null;
             foreach (string key in routes.Keys)
             {
                 if (routes[key] == null)
                 {
                     continue;
                 }
-                MasterModel.CharacterModel characterModel2 = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[key];
-                if (characterModel2 == null)
+                MasterModel.CharacterModel routeCharacter = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[key];
+                if (routeCharacter == null)
                 {
                     continue;
                 }
                 // When the target character is a prologue one, only prologue routes are kept.
-                if (characterModel.isPrologue && !characterModel2.isPrologue)
+                if (targetCharacter.isPrologue && !routeCharacter.isPrologue)
                 {
                     continue;
                 }
-                GameObject gameObject = Resources.Load("Prefabs/Map/Route") as GameObject;
-                GameObject gameObject2 = Object.Instantiate(gameObject);
-                gameObject2.transform.ResetTo(_container);
+                GameObject routePrefab = Resources.Load("Prefabs/Map/Route") as GameObject;
+                GameObject routeObject = Object.Instantiate(routePrefab);
+                routeObject.transform.ResetTo(_container);
                 // Counter-rotates the route by +45 degrees so it cancels the -45 degree tilt
                 // applied to positions.
-                gameObject2.transform.localRotation = Quaternion.Euler(0f, 0f, 45f);
-                ChapterRouteView component = gameObject2.GetComponent<ChapterRouteView>();
-                component.bg.transform.SetParent(_bgContainer);
-                _routeList.Add(component);
-                // num counts only non-prologue routes, so _currentIndex is their index in
+                routeObject.transform.localRotation = Quaternion.Euler(0f, 0f, 45f);
+                ChapterRouteView routeView = routeObject.GetComponent<ChapterRouteView>();
+                routeView.bg.transform.SetParent(_bgContainer);
+                _routeList.Add(routeView);
+                // routeCount counts only non-prologue routes, so _currentIndex is their index in
                 // _routeList after the prologue route is removed below.
-                if (!characterModel2.isPrologue)
+                if (!routeCharacter.isPrologue)
                 {
                     if (current != null && target_character_id == key)
                     {
-                        _currentIndex = num;
+                        _currentIndex = routeCount;
                     }
-                    num++;
+                    routeCount++;
                 }
                 else
                 {
-                    chapterRouteView = component;
+                    prologueRoute = routeView;
                     // The prologue route is parked at a fixed corner instead of a ring slot.
-                    gameObject2.transform.localPosition = new Vector3(-251f, -251f, 0f);
+                    routeObject.transform.localPosition = new Vector3(-251f, -251f, 0f);
                 }
-                gameObject2.GetComponent<ChapterRouteView>().Init(scene, key, routes[key], current, bg_transition_type);
+                routeView.Init(scene, key, routes[key], current, bg_transition_type);
             }
             // A prologue route alongside real routes is dropped from the carousel; if it is the
             // only route, it stays and is shown in prologue mode without the gauge.
-            if (null != chapterRouteView)
+            if (null != prologueRoute)
             {
-                if (0 < num)
+                if (0 < routeCount)
                 {
                     _leftArrow.enabled = true;
                     _rightArrow.enabled = true;
-                    UnityEngine.Object.Destroy(chapterRouteView.bg.gameObject);
-                    _routeList.Remove(chapterRouteView);
+                    UnityEngine.Object.Destroy(prologueRoute.bg.gameObject);
+                    _routeList.Remove(prologueRoute);
                     // If the current anchor belongs to the removed prologue route, every remaining
                     // route background is reset to its first panel.
-                    if (current != null && current.charaId.ToString() == chapterRouteView.characterId)
+                    if (current != null && current.charaId.ToString() == prologueRoute.characterId)
                     {
                         foreach (ChapterRouteView route in _routeList)
                         {
@@ -192,10 +192,10 @@ namespace Game.Bacon.Map
                 else
                 {
                     _gauge.gameObject.SetActive(false);
-                    chapterRouteView.bg.SetAsPrologue();
+                    prologueRoute.bg.SetAsPrologue();
                 }
             }
-            if (_currentIndex < 0 && 0 < num)
+            if (_currentIndex < 0 && 0 < routeCount)
             {
                 _currentIndex = 0;
             }
@@ -206,11 +206,11 @@ namespace Game.Bacon.Map
                 UpdateGauge(_currentIndex);
             }
             _slope.min = -251.02533f;
-            foreach (ChapterRouteView route2 in _routeList)
+            foreach (ChapterRouteView route in _routeList)
             {
                 // Route length times about the square root of two, the diagonal extent of the
                 // 45-degree tilted route.
-                _slope.max = Mathf.Max(_slope.max, (float)route2.length * 1.4142f);
+                _slope.max = Mathf.Max(_slope.max, route.length * 1.4142f);
             }
             _container.transform.localPosition = new Vector3(800f, 800f, 0f);
             if (0 < _routeList.Count)
@@ -219,7 +219,7 @@ namespace Game.Bacon.Map
                 {
                     // Scrolls so the peek position is in view, stepping 251 per peek and adding
                     // 3000, the same offset the focus and close transitions shift back and forth.
-                    _slope.ScrollTo(((float)_routeList[_currentIndex].peek - 1f) * -251f + 3000f, 0f);
+                    _slope.ScrollTo((_routeList[_currentIndex].peek - 1f) * -251f + 3000f, 0f);
                 }
                 else
                 {
@@ -247,55 +247,55 @@ namespace Game.Bacon.Map
             // index.
             for (int i = index + 1; i < index + _routeList.Count; i++)
             {
-                int num = Index(i);
-                _routeList[num].transform.DOLocalMove(Position(i - index), _duration).SetEase(Ease.Linear);
-                _routeList[num].bg.transform.DOLocalMove(Position(i - index) - new Vector3(0f, 0f, -1f), _duration).SetEase(Ease.Linear);
-                _routeList[num].alpha = 0.5f;
-                _routeList[num].bg.panel.alpha = 0.5f;
-                _routeList[num].depth = 2010;
-                _routeList[num].bg.panel.depth = 2005;
-                foreach (Collider collider2 in _routeList[num].GetComponentsInChildren<Collider>(true))
+                int routeIndex = Index(i);
+                _routeList[routeIndex].transform.DOLocalMove(Position(i - index), _duration).SetEase(Ease.Linear);
+                _routeList[routeIndex].bg.transform.DOLocalMove(Position(i - index) - new Vector3(0f, 0f, -1f), _duration).SetEase(Ease.Linear);
+                _routeList[routeIndex].alpha = 0.5f;
+                _routeList[routeIndex].bg.panel.alpha = 0.5f;
+                _routeList[routeIndex].depth = 2010;
+                _routeList[routeIndex].bg.panel.depth = 2005;
+                foreach (Collider collider in _routeList[routeIndex].GetComponentsInChildren<Collider>(true))
                 {
-                    collider2.enabled = false;
+                    collider.enabled = false;
                 }
             }
         }
 
         private void UpdateLabel(int index)
         {
-            string text = _routeList[index].characterId;
-            MasterModel.CharacterModel characterModel = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[text];
+            string characterId = _routeList[index].characterId;
+            MasterModel.CharacterModel characterModel = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[characterId];
             _routeTitleLabel.text = characterModel.FullNameJp();
             // The character id is parsed as an integer and used as an index into the color list;
             // it must be numeric and within range.
-            _routeTitleLabel.color = Constants.characterLabelColorList[int.Parse(text)];
+            _routeTitleLabel.color = Constants.characterLabelColorList[int.Parse(characterId)];
         }
 
         private void UpdateGauge(int index)
         {
-            string text = _routeList[index].characterId;
+            string characterId = _routeList[index].characterId;
             string eventType = _routeList[index].eventType;
-            bool flag = !string.IsNullOrEmpty(eventType);
+            bool isEvent = !string.IsNullOrEmpty(eventType);
             _needGauge = false;
-            MasterModel.CharacterModel characterModel = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[text];
+            MasterModel.CharacterModel characterModel = Engine.Common.Singleton<GameInstance>.instance.masterModel.character[characterId];
             if (!characterModel.isTargetType)
             {
                 _gauge.gameObject.SetActive(false);
                 return;
             }
             // A route whose loveMax is zero has no gauge.
-            if (_modelDict[text].loveMax == 0)
+            if (_modelDict[characterId].loveMax == 0)
             {
                 _gauge.gameObject.SetActive(false);
                 return;
             }
             _needGauge = true;
             _gauge.gameObject.SetActive(true);
-            RouteNodeModel routeNodeModel = _modelDict[text];
+            RouteNodeModel routeNodeModel = _modelDict[characterId];
             // Routes with an event type show a blank label in place of the lowest tier.
-            string[] list = flag ? new string[3] { " ", "Good", "True" } : new string[3] { "Sad", "Good", "True" };
-            Color color = Constants.characterLabelColorList[int.Parse(text)];
-            _gauge.Init(new List<string>(list), new List<int>(new int[3]
+            string[] labels = isEvent ? new string[3] { " ", "Good", "True" } : new string[3] { "Sad", "Good", "True" };
+            Color color = Constants.characterLabelColorList[int.Parse(characterId)];
+            _gauge.Init(new List<string>(labels), new List<int>(new int[3]
             {
                 routeNodeModel.loveNormalThreshold,
                 routeNodeModel.loveHappyThreshold,
@@ -307,11 +307,11 @@ namespace Game.Bacon.Map
         {
             if (!isDragging && 0 <= _currentIndex)
             {
-                Vector2 vector = CameraSet.TappedLocalPoint(base.gameObject);
+                Vector2 point = CameraSet.TappedLocalPoint(gameObject);
                 // The tap point is compared along the diagonal: y - x beyond 355/sqrt(2), about
                 // 251, selects the previous route, and x - y beyond it selects the next. Taps
                 // between the two do nothing.
-                if (355f / Mathf.Sqrt(2f) < vector.y - vector.x)
+                if (355f / Mathf.Sqrt(2f) < point.y - point.x)
                 {
                     // With a single route, stepping wraps back to itself, so no sound or update
                     // plays.
@@ -324,7 +324,7 @@ namespace Game.Bacon.Map
                         UpdateGauge(_currentIndex);
                     }
                 }
-                else if (355f / Mathf.Sqrt(2f) < vector.x - vector.y && _currentIndex != Index(_currentIndex + 1))
+                else if (355f / Mathf.Sqrt(2f) < point.x - point.y && _currentIndex != Index(_currentIndex + 1))
                 {
                     _currentIndex = Index(_currentIndex + 1);
                     Engine.Common.Singleton<AudioManagerHolder>.instance.audioManager.PlaySE(SE.ROUTE_CHANGE.alias());
