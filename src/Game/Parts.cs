@@ -291,7 +291,7 @@ public static class LoginConfig
             else if (str.ToLowerInvariant().Contains("secure")) newCookie.Secure = true;
             else
             {
-                var keyValue = str.Split('=');
+                var keyValue = str.Split(new[] { '=' }, 2);
                 var key = keyValue[0].Trim(); var value = keyValue[1].Trim();
             
                 switch (key)
@@ -413,9 +413,10 @@ namespace Game.Model {
         {
             base.BuildFromJson(jsonString);
 
-            // Returning here also skips SetHeroName.
+            // Without event info there is nothing to stamp; the hero names are still set.
             if(eventInfo == null)
             {
+                SetHeroName();
                 return;
             }
 

@@ -61,6 +61,22 @@ namespace Game.Tests
 			Assert.Equal("/Game/Extra", SceneSuite.SceneMediator.GetInstance().destinedSceneId.path);
 		}
 	
+		[Fact]
+		public void AMiniEpisodeThatFailsToLoadGivesTheListBack()
+		{
+			ToHome();
+			Game.GameInstance.instance.masterModel.episode["mini"]["201"].mini.serialNo = 99;   // a scenario the server does not have
+			Do("tap extraButton");
+			At("/Game/Extra");
+			Do("wait 1", "tap _miniEpisodeBtn");
+			At("/Game/Extra/MiniEpisode");
+			Do("wait 1", "tap cell_0", "send Dialog Confirm", "wait 2");
+			Assert.True(Asked("GET /Scenario/mini/kazuaki_099.txt"));
+			Assert.True(CameraSet.Fetch("UI").GetComponent<UICamera>().enabled);
+			Do("tap cell_0", "wait 0.5");   // the list takes taps again
+			Assert.Equal("好きな食べ物は？", DialogStack.instance.Peek().messageLabel.text);
+		}
+
 		static string[] Tabs()
 		{
 			return Object.FindObjectOfType<HorizontalButtonListView>().GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();

@@ -155,6 +155,7 @@ namespace Game.Tests
 			Assert.True(Asked("\"unlockGroup\":2"));
 			Assert.Equal(20, UserDataManager.instance.userModel.diamond);
 			Assert.False(Node(3).transform.Find("lock").GetComponent<UISprite>().enabled);
+			Assert.Contains(Object.FindObjectOfType<Engine.Platform.Unity.UnityAudioManager>().GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "se_system_scenario_unlock");
 			Tap(Node(2));
 			Assert.Equal("チケット1を消費してストーリーを開始しますか？", DialogStack.instance.Peek().messageLabel.text);
 			Do("send Dialog Cancel", "wait 0.5");
@@ -162,6 +163,21 @@ namespace Game.Tests
 			Assert.True(Asked("/api/story/start"));
 			Assert.Equal(5, UserDataManager.instance.userModel.currentTicket);   // 5 and the login bonus's 1, less the replay's 1
 			Assert.Equal("s1", ((StoryInitializer)SceneMediator.GetInstance().destinedSceneId.query.extraObject).sessionId);
+		}
+
+		[Fact]
+		public void ABranchEpisodeIsJoinedByAPathBentToItsSide()
+		{
+			ToHome();
+			GameInstance.instance.masterModel.episode["main"]["3"].branch = 1;   // episode 2 of the route, beside the centre line
+			ToChapterMap();
+			Do("send Dialog Confirm");
+			ToEpisodeMap("2");
+			var from = Node(2).transform;
+			var bend = from.GetComponent<PathView>().path.Single(group => group.Count == 2);
+			var corner = bend[1].transform.position - from.position;   // where the second leg starts
+			Assert.True(corner.x - corner.y < 0f, corner.ToString());   // on the left of the centre line, as the branch node is
+			Assert.True(Node(3).transform.localPosition.x - Node(3).transform.localPosition.y < 0f);
 		}
 
 		[Fact]

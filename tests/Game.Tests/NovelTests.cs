@@ -128,6 +128,32 @@ namespace Game.Tests
 			Runtime.RunFor(1.5f);
 			// "もちろん。" was given a negative time: its bubble goes after that time.
 			Assert.Equal(new[] { "春人:今どこ？", "知夏:家だよ。", "春人:", "知夏:明日会える？", "春人:また明日。" }, Bubbles());
+			var swapped = UnityEngine.Object.FindObjectsOfType<MessageView>().First(v => Text(v, "message") == "今どこ？");   // "…" swapped for its text
+			Assert.Equal(swapped.transform.Find("bg").GetComponent<UISprite>().height, swapped.GetComponent<BoxCollider>().size.y);
+		}
+
+		static ChoiceItemView ChoiceItem(string name) { return UnityEngine.Object.FindObjectsOfType<ChoiceItemView>().FirstOrDefault(c => c.name.StartsWith(name)); }
+
+		[Fact]
+		public void StampChoicesNestInTextChoicesAndKeepTheirStampWhenChosenBefore()
+		{
+			BootToTitle();
+			var novel = Prepare(typeof(LineInterpreter), Scenario("define"), "initialize_line\nuser\t春人\ticon_haruto\t左\nuser\t＠名前＠＠\ticon_hero\t右\n"
+				+ "stamp\t春人\tstamp_smile\nchoice\nchoice_item\tまたね\nmes\t春人\tうん\nchoice_item\tスタンプ\nstamp_choice\nchoice_item\tstamp_smile\n"
+				+ "endchoice\nmes\t春人\t後\nendchoice\nchoice\nchoice_item\tスタンプで返す\nstamp_choice\nchoice_item\tstamp_smile\nmes\t＠名前＠＠\tにこっ\n"
+				+ "endchoice\nchoice_item\tやめる\nendchoice\nmes\t春人\tおわり\nend");
+			novel.SetSelectedChoice(new[] { 0 });   // the first option of each choice was taken in an earlier reading
+			novel.onFinish += finished.Add;
+			novel.Run();
+			Assert.True(Runtime.RunUntil(() => ChoiceItem("[666666]またね") != null, 5f));
+			Assert.Equal(new[] { "[666666]またね", "スタンプ" }, UnityEngine.Object.FindObjectsOfType<ChoiceItemView>().Select(c => c.name));
+			TapUntil(() => ChoiceItem("[666666]またね"), () => ChoiceItem("[666666]スタンプで返す") != null);
+			Assert.Equal(new[] { "[666666]スタンプで返す", "やめる" }, UnityEngine.Object.FindObjectsOfType<ChoiceItemView>().Select(c => c.name));
+			TapUntil(() => ChoiceItem("[666666]スタンプで返す"), () => ChoiceItem("line_stamp_smile") != null);   // the stamp's texture
+			TapUntil(() => ChoiceItem("line_stamp_smile"), () => ChoiceItem("line_stamp_smile") == null);
+			TapUntil(TypingBar, () => finished.Count > 0);
+			Runtime.RunFor(0.5f);
+			Assert.Equal(new[] { "春人:", "春人:うん", "知夏:にこっ", "春人:おわり" }, Bubbles());
 		}
 
 		[Fact]
@@ -192,6 +218,21 @@ namespace Game.Tests
 			Assert.Equal("sub", Window().key);
 			Assert.Equal(5, errors.Count(e => e.EndsWith("引数が不足しています")));
 			TapUntil(Window, () => finished.Count > 0);
+		}
+
+		[Fact]
+		public void ANarratorsChoiceMarkerShowsTheChoiceAndAnEffectTakesItsScale()
+		{
+			BootToTitle();
+			var novel = Prepare(typeof(DramaInterpreter), "resource_define\tp_fx\tfx\n", "initialize_normal\npane_create\tmain\t0\npane_select\tmain\n"
+				+ "mes\t：\tどうする？$c\nchoice\nchoice_item\tはい\nchoice_item\tいいえ\nendchoice\neffect\tfx\t0\t0\t0\t2\nend\tok");
+			novel.onFinish += finished.Add;
+			novel.Run();
+			Assert.True(Runtime.RunUntil(() => ChoiceItem("いいえ") != null, 5f));   // shown with the narrator's line
+			TapUntil(() => ChoiceItem("いいえ"), () => ChoiceItem("いいえ") == null);
+			TapUntil(Window, () => finished.Count > 0);
+			Assert.Equal(1f, novel.HeapValue("choicing_index_0"));
+			Assert.Equal(2f, UnityEngine.Object.FindObjectOfType<EffectEntity>().transform.localScale.x);
 		}
 	}
 }

@@ -58,6 +58,7 @@ namespace Game.Tests
 			Home();
 			Assert.Equal(new[] { "/api/login", "/api/user/create", "/api/master" }, Requests().Take(3));
 			Assert.Equal("sid", LoginConfig.Cookie.Name);    // the master and home index need the session
+			Assert.Equal("YWI=", LoginConfig.ParseCookie("sid=YWI=; Path=/; HttpOnly").Value);   // base64 padding stays in the value
 			Assert.Equal("1001", UserDataManager.instance.userModel.id);
 
 			var mediator = Title(keepUser: true);
@@ -76,6 +77,9 @@ namespace Game.Tests
 			var master = GameInstance.instance.masterModel;
 			Assert.Equal("Kazuaki", master.character["2"].charaName.firstNameEn);
 			Assert.Equal("葵", master.character["1"].charaName.firstName);
+			var noEvents = new Game.Model.MasterModel();   // a master without event info names the hero as well
+			noEvents.BuildFromJson("{\"character\":{\"1\":{\"charaId\":\"1\",\"type\":1,\"charaName\":{\"firstName\":\"知夏\"}}}}");
+			Assert.Equal("葵", noEvents.character["1"].charaName.firstName);
 			Assert.Equal("single", master.eventInfo["single"].episode["main"]["101"].eventType);
 			var pool = GameInstance.instance.assetPool;
 			Assert.Contains("今日もがんばろう", ((TextAsset)pool.Fetch("chibi_theater").asset).text);

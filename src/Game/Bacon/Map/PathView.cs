@@ -93,7 +93,7 @@ namespace Game.Bacon.Map {
 					// and y are 100·cos45 ≈ 70.7.
 					npath.transform.localPosition = new Vector3(length / 2 * Mathf.Cos(Mathf.PI / 4), length / 2 * Mathf.Sin(Mathf.PI / 4), 0);
 					npath.transform.localRotation = Quaternion.Euler(0,0,45);
-				}else if(Math.Abs(length_id) < 0.1f && 0.1f < length_next){
+				}else if(Math.Abs(length_id) < 0.1f && length_next < -0.1f){
 					GameObject npath = (GameObject)Instantiate(map);
 					int index = AddPath(npath);
 					npath.transform.localPosition = new Vector3(-length / 2 * Mathf.Cos(Mathf.PI / 4), length / 2 * Mathf.Sin(Mathf.PI / 4), 0);
@@ -115,7 +115,7 @@ namespace Game.Bacon.Map {
 					// SetParent keeps the world position by default, so the elbow placement
 					// computed above survives the reparent.
 					rpath.transform.SetParent(rpath.transform.parent.parent);
-				}else if(Math.Abs(length_id) < 0.1f && length_next < -0.1f){
+				}else if(Math.Abs(length_id) < 0.1f && 0.1f < length_next){
 					GameObject npath = (GameObject)Instantiate(map);
 					int index = AddPath(npath);
 					npath.transform.localPosition = new Vector3(length / 2 * Mathf.Cos(Mathf.PI / 4), -length / 2 * Mathf.Sin(Mathf.PI / 4), 0);

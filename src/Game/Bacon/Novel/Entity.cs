@@ -36,7 +36,8 @@ namespace Game.Bacon.Novel {
             _orderBase = basement;
             // Example: order 3 with base 3000 gives render queue 3030 and z -30; orders step by
             // 10, so a base offset under 10 stays in its own slot.
-            _panel.startingRenderQueue = order * 10 + basement;
+            // An effect's entity is added by code and has no panel; its renderers take the order.
+            if(null != _panel) _panel.startingRenderQueue = order * 10 + basement;
 
             Vector3 pos = transform.localPosition;
             pos.z = -order * 10;

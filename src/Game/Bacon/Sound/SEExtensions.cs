@@ -20,8 +20,8 @@ namespace Game.Bacon.Sound {
             "se_system_popup_appear",
             "se_system_popup_close",
             "se_system_scenario_release",
-            "se_system_scenario_unlock_brave",
             "se_system_scenario_unlock",
+            "se_system_scenario_unlock_brave",
         };
 
         /// <summary>

@@ -3,8 +3,8 @@ using UnityEngine;
 
 namespace Game.Bacon.Type {
     /// <summary>
-    /// Character colours indexed by the CharacterType integer value. Any value outside the list
-    /// falls back to gray.
+    /// Character colours in CharacterType order, from Hero (1). Any value outside the list falls
+    /// back to gray.
     /// </summary>
     static class CharacterTypeExtension {
         static Color[] colorList = new Color[]{
@@ -14,12 +14,11 @@ namespace Game.Bacon.Type {
         };
 
         public static Color GetGitaiColor(this CharacterType type) {
-            // Also catches negative casts, so values such as -1 or 3 return gray instead of
-            // throwing.
-            if(colorList.Length <= (int)type || (int)type < 0) {
+            // Also catches other casts, so values such as 0 or 4 return gray instead of throwing.
+            if(colorList.Length < (int)type || (int)type < 1) {
                 return Color.gray;
             }
-            return colorList[(int)type];
+            return colorList[(int)type - 1];
         }
     }
 }

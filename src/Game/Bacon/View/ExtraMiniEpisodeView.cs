@@ -203,7 +203,7 @@ namespace Game.Bacon.View
 			// Loads the scenario first, then "define" in LoadDefine, then starts; both texts are
 			// needed before Run.
 			Game.Bacon.Novel.StoryLoader.Load(this, file_name, 
-				LoadDefine, (obj) => { Debug.LogWarning("scenarioロードしっぱい"); }
+				LoadDefine, (obj) => { Debug.LogWarning("scenarioロードしっぱい"); LoadFailed(); }
 			);
 		}
 
@@ -211,8 +211,16 @@ namespace Game.Bacon.View
 		{
 			_story = episode;
 			Game.Bacon.Novel.StoryLoader.Load(this, "define",
-				StartStory, (obj) => { Debug.LogWarning("defineロードしっぱい"); }
+				StartStory, (obj) => { Debug.LogWarning("defineロードしっぱい"); LoadFailed(); }
 			);
+		}
+
+		// A load that fails gives back the list that LoadEpisode faded out and locked.
+		void LoadFailed()
+		{
+			FooterView.instance.Show();
+			ContentFade.FadeIn(null, 0.25f);
+			UICameraSet.EnableUI(true);
 		}
 
 		void StartStory(string define)

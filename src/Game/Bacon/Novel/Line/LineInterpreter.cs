@@ -142,7 +142,7 @@ namespace Game.Bacon.Novel.Line
 				{
 					tap--;
 				}
-				else if("choice"==_source[ptr].Command())
+				else if("choice"==_source[ptr].Command()||"stamp_choice"==_source[ptr].Command())
 				{
 					// Skips ahead to the chc-th choice_item (counting from 0), so replay follows
 					// the branch that was picked before.
@@ -368,15 +368,16 @@ namespace Game.Bacon.Novel.Line
 			// n tracks nesting, so items that belong to inner choice blocks are skipped.
 			for (int index = process.ptr+1, n=1;0<n && index<_source.Length();index++)
 			{
-				if("choice"==_source[index].Command())
+				if("choice"==_source[index].Command()||"stamp_choice"==_source[index].Command())
 				{
 					n++;
 				}
 				if (1==n&&"choice_item"==_source[index].Command())
 				{
 					var tmp = ReplaceString(_source[index].args[0].RawStringValue(process.heap));
-					// Options chosen before are shown greyed out.
-					if(read.choice["__DEFAULT__"].Contains(items.Count))
+					// Text options chosen before are shown greyed out; a stamp option's text is its
+					// asset key, so it stays as it is.
+					if(!args.command.Contains("stamp")&&read.choice["__DEFAULT__"].Contains(items.Count))
 					{
 						tmp = "[666666]" + tmp;
 					}
@@ -474,7 +475,7 @@ namespace Game.Bacon.Novel.Line
 			int ptr = process.ptr;
 			for (var n = 1; 0 < n && ptr < _source.Length(); ptr++)
 			{
-				if ("choice" == _source[ptr].Command())
+				if ("choice" == _source[ptr].Command() || "stamp_choice" == _source[ptr].Command())
 				{
 					n++;
 				}

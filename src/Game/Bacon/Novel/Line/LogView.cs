@@ -145,13 +145,13 @@ namespace Game.Bacon.Novel.Line
 
 		private void OnSwapHandler(MessageView view, Vector2 before_scale, Vector2 after_scale)
 		{
-			// Takes out the height from before the swap and adds the new one; 24 is the vertical
-			// padding of the bubble.
+			// Takes out the height from before the swap and adds the new one; after_scale already
+			// holds the bubble's 24 of vertical padding.
 			_totalHeight -= view.recentHeight;
-			_totalHeight += after_scale.y+24.0f;
+			_totalHeight += after_scale.y;
 
-			view.GetComponent<BoxCollider>().center = new Vector3(0.0f, -(after_scale.y+24.0f)/2, 0.0f);
-			view.GetComponent<BoxCollider>().size = new Vector3(640,after_scale.y+24.0f,0);
+			view.GetComponent<BoxCollider>().center = new Vector3(0.0f, -after_scale.y/2, 0.0f);
+			view.GetComponent<BoxCollider>().size = new Vector3(640,after_scale.y,0);
 
 			DOTween.To(Scroll(_totalHeight-20.0f), 0.0f, 1.0f, _defaultFadeDuration);
 		}

@@ -49,6 +49,8 @@ namespace Game.Bacon.Puzzle.Effect {
 
 			_sprite.alpha = 1f;
 			_sprite.transform.localScale = Vector3.one;
+			// A pooled effect's sprite still sits where its last flight ended.
+			_sprite.transform.position = transform.position;
 
 			var seq = DOTween.Sequence();
 			var tween1 = _sprite.transform

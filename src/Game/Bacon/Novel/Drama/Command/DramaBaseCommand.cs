@@ -190,6 +190,7 @@ namespace Game.Bacon.Novel.Drama.Command {
 	    // インスタンス追加
 	    entity.gameObject.name = param.instance_name + " (" + entity.order + ")";
 	    entity.transform.localPosition = new Vector3(PositionValue(param.x), PositionValue(param.y), 0f);
+	    entity.transform.localScale = Vector3.one * param.scale;
 	    entity.SetOrder(param.order, _intep.orderBase);
 	    entity.type = param.type;
 
@@ -429,10 +430,11 @@ namespace Game.Bacon.Novel.Drama.Command {
 
 	System.Action<string,string> MessageInterrupt(Process process) {
 	    return (target_instance_name, command) => {
-		// A dictionary indexer lookup, so a target name not on the current pane throws instead of
-		// returning null. The null check only covers entities that are not actors.
-		var entity = _intep.currentPane.entityDict[target_instance_name] as ActorEntity;
-		if(null == entity) {
+		// A narrator or a name not on the current pane has no actor: only the "c" marker, which
+		// needs none, is still resolved for it.
+		Entity found;
+		var entity = (_intep.currentPane.entityDict.TryGetValue(target_instance_name, out found) ? found : null) as ActorEntity;
+		if(null == entity && "c" != command) {
 		    return;
 		}
 
