@@ -433,7 +433,8 @@ namespace Game.Bacon.Novel.Drama.Command {
 		// A narrator or a name not on the current pane has no actor: only the "c" marker, which
 		// needs none, is still resolved for it.
 		Entity found;
-		var entity = (_intep.currentPane.entityDict.TryGetValue(target_instance_name, out found) ? found : null) as ActorEntity;
+		_intep.currentPane.entityDict.TryGetValue(target_instance_name, out found);
+		var entity = found as ActorEntity;
 		if(null == entity && "c" != command) {
 		    return;
 		}
