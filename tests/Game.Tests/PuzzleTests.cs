@@ -181,8 +181,9 @@ namespace Game.Tests
 			Assert.True(Runtime.RunUntil(() => Logs(stage).Contains(" 4:" + charged.Count + ":"), 5f));
 			Runtime.RunFor(1f);
 			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			var flying = Object.FindObjectsOfType<Game.Bacon.Puzzle.Effect.DrinkChangeEffect>();   // pooled ones are inactive
 			Game.Bacon.Puzzle.Effect.EffectFactory.PlayDrinkChangeEffect((NormalBlock)typeof(BlockController).GetField("_block", flags).GetValue(Block(0, 0)));   // a pooled effect that has flown before
-			var effect = Object.FindObjectsOfType<Game.Bacon.Puzzle.Effect.DrinkChangeEffect>().Single();
+			var effect = Object.FindObjectsOfType<Game.Bacon.Puzzle.Effect.DrinkChangeEffect>().Single(e => !flying.Contains(e));
 			var sprite = (UISprite)typeof(Game.Bacon.Puzzle.Effect.SpriteEffect).GetField("_sprite", flags).GetValue(effect);
 			Assert.Equal(effect.transform.position, sprite.transform.position);   // its flight starts at the start point
 		}
